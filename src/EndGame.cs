@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class EndGame : MenuAction {
+
+	public override void Init (){
+		Application.Quit(); 
+	}
+}
