@@ -126,7 +126,7 @@ public static class AchievementManager
 	public static void CheckForEarnedAchievements(Level curLevel)
 	{
 		if (CTMain.GameState == GameState.Preview
-			|| (CTMain.GameState == GameState.Ingame && CTMainMenu.menuLastActive == CTMainMenu.MenuState.Select))
+			|| (CTMain.GameState == GameState.Ingame && CTMainMenu.menuLastActive == (int)CTMainMenu.MenuState.Select))
 			return;
 
         CheckTime += Time.deltaTime;

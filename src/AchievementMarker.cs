@@ -30,7 +30,7 @@ public class AchievementMarker : MonoBehaviour {
         isTimer = enable;
     }
 
-    public static AchievementMarker Create(string name, bool isTimer)
+    public static AchievementMarker Create(string name, bool isTimer = false)
     {
         GameObject mark = new GameObject(name);
         // Registers the object with the level loader so it belongs to the current level.

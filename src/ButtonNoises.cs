@@ -15,7 +15,7 @@ public class ButtonNoises : MonoBehaviour, IPointerClickHandler, IPointerEnterHa
 
 	void Start()
 	{
-		Button b = GetComponent<Button>();
+		UnityEngine.UI.Button b = GetComponent<UnityEngine.UI.Button>();
 		// A missing or non-interactable Button never plays sounds, because OnPointerEnter and
 		// OnPointerClick check enabled.
 		if (!b || !b.interactable)

@@ -1226,10 +1226,10 @@ public class CTHUD : MonoBehaviour
             && !ShowControls
             && !CTMain.CTIngame.msgResetLevel.Visible)
         {
-            // The restart reloads from the source of the level. For survival, menuLastActive 0 is
+            // The restart reloads from the source of the level. For single player, menuLastActive 0 is
             // campaign, 1 is special and 2 is custom. For multiplayer, selectedSource 0 is
             // campaign and anything else is custom.
-            if (CTIngame.LevelCurrent.RulesetType == RulesetType.Survival
+            if (CTIngame.LevelCurrent.RulesetType == RulesetType.Singleplayer
                 && CTMain.GameState == GameState.Ingame)
             {
                 if (CTMainMenu.menuLastActive == 0)
@@ -1520,12 +1520,12 @@ public class CTHUD : MonoBehaviour
                         if (CTIngame.LevelCurrent == null ||
                             (CTIngame.LevelCurrent != null && CTIngame.LevelCurrent.Name == strEmpty))
                         {
-                            (CTMain.CTMainMenu.menuCustomLevels as MenuScreen).Active = false;
-                            (CTMain.CTMainMenu.menuSpecialLevels as MenuScreen).Active = false;
-                            (CTMain.CTMainMenu.SPTrialMenu as MenuScreen).Active = false;
-                            (CTMain.CTMainMenu.SPCampaignMenu as MenuScreen).Active = false;
+                            (CTMain.CTMainMenu.menuCustomLevels as MenuSystem).Active = false;
+                            (CTMain.CTMainMenu.menuSpecialLevels as MenuSystem).Active = false;
+                            (CTMain.CTMainMenu.SPTrialMenu as MenuSystem).Active = false;
+                            (CTMain.CTMainMenu.SPCampaignMenu as MenuSystem).Active = false;
                             CTMain.GameState = GameState.MainMenu;
-                            (CTMain.CTMainMenu.MainMenu as MenuScreen).Active = true;
+                            (CTMain.CTMainMenu.MainMenu as MenuSystem).Active = true;
                         }
                         else
                         {
@@ -1773,7 +1773,7 @@ public class CTHUD : MonoBehaviour
         }
 
         if (CTIngame.LevelCurrent != null 
-            && CTIngame.LevelCurrent.RulesetType == RulesetType.Survival
+            && CTIngame.LevelCurrent.RulesetType == RulesetType.Singleplayer
             && !CTIngame.LevelCurrent.SpecialLevel)
         {
             if (CTMain.GameState == GameState.Preview || CTMain.GameState == GameState.Ingame)
@@ -2410,7 +2410,7 @@ public class CTHUD : MonoBehaviour
     /// <summary>
     /// The same square stamping as above, with an explicit font, text, colour and radius.
     /// </summary>
-    public void DrawOutline(SpriteFont font, string str, Vector2 position, Color color, float offset)
+    public void DrawOutline(SpriteFont font, string str, Vector2 position, Color color, float offset = 1f)
     {
         for (int x = -1 * (int)offset; x <= 1 * (int)offset; x++)
         {

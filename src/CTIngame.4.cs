@@ -327,7 +327,7 @@ public partial class CTIngame
 
             // Blood splotches are left out because they are drawn in the full-screen blood pass
             // above.
-            if (DecalManager.Decals[i].DecalType != DecalType.BloodSplotch) // not blood splotches
+            if (DecalManager.Decals[i].DecalType != DecalType.Blood) // not blood splotches
             {
                 // The RGB comes from the decal's colour and the alpha is replaced by the decal's
                 // Alpha field, e.g. colour alpha 1 with Alpha 0.3 draws at 0.3.

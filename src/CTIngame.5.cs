@@ -101,7 +101,7 @@ public partial class CTIngame
                     }
 
                     //is there another level queued up?
-                    if (LevelCurrent.RulesetType == RulesetType.Campaign && CTMain.GameState == GameState.Ingame && CTMainMenu.menuLastActive == 0 && !CTMainMenu.IsLevelOfTheWeek)
+                    if (LevelCurrent.RulesetType == RulesetType.Singleplayer && CTMain.GameState == GameState.Ingame && CTMainMenu.menuLastActive == 0 && !CTMainMenu.IsLevelOfTheWeek)
                     {
                         // The final named level, when finished, skips the menu return and goes to
                         // the credits further down.
@@ -204,7 +204,7 @@ public partial class CTIngame
                         }
                     }
                     //special levels end by game
-                    else if (LevelCurrent.RulesetType == RulesetType.Campaign && CTMain.GameState == GameState.Ingame && CTMainMenu.menuLastActive == 1)
+                    else if (LevelCurrent.RulesetType == RulesetType.Singleplayer && CTMain.GameState == GameState.Ingame && CTMainMenu.menuLastActive == 1)
                     {
                         CTMain.GameState = GameState.MainMenu;
 
@@ -297,7 +297,7 @@ public partial class CTIngame
                         }
                         else
                         {
-                            if (LevelCurrent.RulesetType == RulesetType.Campaign && (CTMain.GameState == GameState.Ingame) && CTMainMenu.menuLastActive == 2 && !Transition.IsTransitioning && !msgResetLevel.Visible)
+                            if (LevelCurrent.RulesetType == RulesetType.Singleplayer && (CTMain.GameState == GameState.Ingame) && CTMainMenu.menuLastActive == 2 && !Transition.IsTransitioning && !msgResetLevel.Visible)
                             {
                                 Transition.Instance.StartCoroutine(Transition.Instance.TransitionEndCustomLevel(CTMain.CTMainMenu.menuCustomLevels));
                             }
@@ -515,7 +515,7 @@ public partial class CTIngame
             // drawn than the camera holds sprites.
             for (int b = Mathf.Min(DecalManager.Decals.Count - 1, MainCamera.Instance.TotalSprites - 1); b >= 0; b--)
             {
-                if (DecalManager.Decals[b].DecalType == DecalType.Prerender)
+                if (DecalManager.Decals[b].DecalType == DecalType.Blood)
                     CTMain.SpriteBatch.Draw(DecalManager.Decals[b].Texture, DecalManager.Decals[b].Position, null, DecalManager.Decals[b].Color * CTHUD.cWhiteA0 + CTHUD.cOnlyAlpha * DecalManager.Decals[b].Alpha, DecalManager.Decals[b].Rotation, DecalManager.Decals[b].Origin, DecalManager.Decals[b].Scale, SpriteEffects.None, DecalManager.Decals[b].DrawOrder + DecalManager.Decals[b].DrawOrderModifier);
             }
             CTMain.SpriteBatch.End();

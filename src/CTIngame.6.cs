@@ -191,7 +191,7 @@ public partial class CTIngame
         // half-transparent while the precision key is held.
         if (CTMain.IsOnPC && CTIngame.fArrowScale[0] > 0.05f && Input.GetMouseButton(0))
         {
-            CTMain.SpriteBatch.Draw(CTLevelEditor.texArrow, CTIngame.TargetPlayer[0].Position + RelativeMousePosition, CTHUD.cWhite * (Input.GetKey(Key.Precision) ? 0.5f : 1f));
+            CTMain.SpriteBatch.Draw(CTLevelEditor.texArrow, CTIngame.TargetPlayer[0].Position + RelativeMousePosition, CTHUD.cWhite * (Input.GetKey(CTMain.PlayerOptions.KeyPrecision) ? 0.5f : 1f));
         }
 
         if (ShowBoundingBoxes)

@@ -225,7 +225,7 @@ public partial class CTIngame
 
 
 	private Vector2 vec128		= new Vector2(128, 128);
-	private Vector2 vec192		= new Vector2(192, 64);
+	private static Vector2 vec192	= new Vector2(192, 64);
 	private Vector2 vec384		= new Vector2(384, 128);
 
 	private Rect rectTargetFillColor = new Rect(0, 0, 1, 1);

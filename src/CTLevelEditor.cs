@@ -1879,7 +1879,7 @@ public class CTLevelEditor
 						xRect.x = beg;
 						xRect.y = (int)lo.Position.y;
 						xRect.height = 2;
-						xRect.width = (int)(tempActivator.Position.x - lo.Position.x).Abs();
+						xRect.width = (int)Mathf.Abs(tempActivator.Position.x - lo.Position.x);
 					}
 					else
 					{
@@ -1896,7 +1896,7 @@ public class CTLevelEditor
 					if(lo.Position.y != tempActivator.Position.y)
 					{
 						yRect.width = 2;
-						yRect.height = (int)(lo.Position.y - tempActivator.Position.y).Abs();
+						yRect.height = (int)Mathf.Abs(lo.Position.y - tempActivator.Position.y);
 						if(xRect.width != 0)
 						{
 							int bex = lo.Position.x < tempActivator.Position.x ? (int)xRect.xMax : (int)xRect.x;

@@ -277,6 +277,7 @@ public class CTMainMenu
 	/// Down cycle through these.
 	/// </summary>
 	public static int menuLastActive = 0;
+	public enum MenuState { Select = 2 }
 	public static List<string> SPCampaignShadowList = new List<string>();
 	public static List<int> SPCampaignCostList = new List<int>();
 	public static List<int> SPTrialCostList = new List<int>();
@@ -1135,7 +1136,7 @@ public class CTMainMenu
 		}
 		
 		if (msgBack.WasClicked || Input.GetKeyDown(KeyCode.Escape))
-		{	if (!MainMenu.Active && SPCampaignMenu.UnlockStatus == UnlockStatus.None && SPTrialMenu.UnlockStatus == UnlockStatus.None)
+		{	if (!MainMenu.Active && SPCampaignMenu.UnlockStatus == UnlockStatus.NotUnlocking && SPTrialMenu.UnlockStatus == UnlockStatus.NotUnlocking)
 			{	MainMenu.ResetPosition();
 				
 				if (SPCampaignMenu.Active)

@@ -91,7 +91,7 @@ public class CritDeadChopped : MonoBehaviour {
         if (!this.enabled) return;
 
         // Only solid platforms cause a bounce; other triggers are ignored.
-        if (collider.gameObject.layer != (int)GameLayer.SolidPlatform)
+        if (collider.gameObject.layer != LayerMask.NameToLayer("SolidPlatform"))
             return;
 
         float box1Width = Collider.bounds.extents.x;

@@ -477,7 +477,7 @@ public class Critter : PhysObject
             if (yCoordList[0] == yCoordList[1] && yCoordList[2] == yCoordList[3] && yCoordList[1] == yCoordList[2] && 
                 (this.isGrounded || this.LastBounceNormal.y == 1.0f))
             {
-                if (!Dead && OnLevelDragObject() == false)
+                if (!Dead && CTIngame.lvlDragObject[0] != this && CTIngame.lvlDragObject[1] != this)
                 {
                     // Below 512 speed, a settled critter is given a 64 sideways walk, in its
                     // facing direction if it had no X speed. Faster, it skids, losing 1600 units
@@ -820,7 +820,7 @@ public class Critter : PhysObject
     /// The shared part runs for every call, including decoys and already dead critters. Only the
     /// first kill of a live, non-decoy critter adds to the total count.
     /// </summary>
-    public void Kill(DeathType deathType, LevelObject obj)
+    public void Kill(DeathType deathType, LevelObject obj = null)
     {
         if (CTIngame.LevelCurrent != null && CTIngame.LevelCurrent.testTimer == -1.0f)
         {
@@ -910,7 +910,7 @@ public class Critter : PhysObject
         
 
 
-        if (CTIngame.LevelCurrent != null && CTIngame.LevelCurrent.RulesetType == RulesetType.Rescue && !CTIngame.LevelCurrent.SpecialLevel)
+        if (CTIngame.LevelCurrent != null && CTIngame.LevelCurrent.RulesetType == RulesetType.Singleplayer && !CTIngame.LevelCurrent.SpecialLevel)
         {
             CTIngame.TotalDeadCritters += 1;
         }

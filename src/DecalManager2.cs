@@ -187,7 +187,7 @@ public class DecalManager2 : MonoBehaviour
         {
             // The splash is returned to the pool one frame after its duration has passed.
             yield return new WaitForSeconds(ps.duration + Time.deltaTime);
-            LevelPrefabs.PoolEnqueue<ParticleSystem>(LevelPrefabs.Instance.FXBloodDecalSplash, ps);
+            LevelPrefabs.PoolEnqueue(LevelPrefabs.Instance.FXBloodDecalSplash, ps);
         }
     }
 
@@ -288,7 +288,7 @@ public class BloodSpackle : MonoBehaviour
 
     private void Kill()
     {
-        LevelPrefabs.PoolEnqueue<BloodSpackle>(LevelPrefabs.Instance.FXBloodSpackler, this);
+        LevelPrefabs.PoolEnqueue(LevelPrefabs.Instance.FXBloodSpackler, this);
     }
 
     void OnTriggerEnter2D(Collider2D collider)

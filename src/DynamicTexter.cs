@@ -72,13 +72,13 @@ public class DynamicTexter : MonoBehaviour
 	TextMesh testTextMesh;
 	Vector3 tempVec3;
 	/// <summary>
-	/// A Temp layer applies only to the next DrawText call; any other persistence keeps the layer
+	/// A Once layer applies only to the next DrawText call; any other persistence keeps the layer
 	/// for all later calls until changed again.
 	/// </summary>
 	public void SetTextLayer(int iLayer, DrawPersistence persistence)
 	{
 		iNextLayer = iLayer;
-		if (persistence == DrawPersistence.Temp)
+		if (persistence == DrawPersistence.Once)
 			bResetLayer = true;
 		else
 			bResetLayer = false;

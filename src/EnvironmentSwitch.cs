@@ -51,7 +51,7 @@ public class EnvironmentSwitch : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Versions must hold six sprites ordered Tropics, Desert, Default, Autumn, Snowy, Storm; an
+	/// Versions must hold six sprites ordered Tropics, Desert, Swamp, Autumn, Snowy, Storm; an
 	/// unknown style falls back to the first.
 	/// </summary>
 	public Sprite GetStyle() {
@@ -69,7 +69,7 @@ public class EnvironmentSwitch : MonoBehaviour {
 		else if(Style == LevelStyle.Desert) {
 			sprite = Versions[1];
 		}
-		else if(Style == LevelStyle.Default) {
+		else if(Style == LevelStyle.Swamp) {
 			sprite = Versions[2];
 		}
 		else if(Style == LevelStyle.Autumn) {

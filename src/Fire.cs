@@ -233,7 +233,7 @@ public static class FireManager {
         else if (i > 0 && !AudioManager.sndFireCrackleSE.isPlaying) {
             AudioManager.sndFireCrackleSE.Play();
         }
-        AudioManager.sndFireCrackleSE.volume = (float)i / (float)16 * AudioManager.VolumeSound;
+        AudioManager.sndFireCrackleSE.volume = (float)i / (float)16 * (float)AudioManager.VolumeSound;
     }
 }
 

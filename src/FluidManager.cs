@@ -103,7 +103,7 @@ public static class FluidManager
                         // Unlike Initialize, breakable objects block here only when their
                         // collision rules are ALL.
                         if (obj.Type == typeof(LevelSolidObject) ||
-                            (obj.Type == typeof(LevelBreakableObject) && obj.CollisionRules == LevelBreakableObject.COLLISION_RULES.ALL) ||
+                            (obj.Type == typeof(LevelBreakableObject) && obj.CollisionRules == CollisionRules.Solid) ||
                             (obj.Type == typeof(LevelColoredObject) && obj.Enabled))
                         {
                             if (obj.BoundingRect.Contains2(FluidGrid[j, i].DrawRect))

@@ -57,7 +57,7 @@ public class HateBot2 : PhysObject2 {
         Rigidbody.velocity = Vector2.up * -SpeedDescend;
 
         Attack = null;
-        if (Type == BossBotType.Timebomb) {
+        if (Type == BossBotType.Timebombs) {
             Attack = GetComponent<HB_Timebomb>();
         } else if (Type == BossBotType.Buzzsaw) {
             Attack = GetComponent<HB_Buzzsaw>();

@@ -8,7 +8,7 @@ public class Input2 : MonoBehaviour
 	public float AimBorderTime = 0.5f;
 	public DialogBox DefaultInfoDialogBox;
 	public LayerMask PhysObjectMask;
-	private Button FlickButton;
+	private UnityEngine.UI.Button FlickButton;
 	private RectTransform FlickTrans;
 	private Rect FlickRect;
 	private SpriteRenderer[] AimBorderRenderer = new SpriteRenderer[4];
@@ -182,7 +182,7 @@ public class Input2 : MonoBehaviour
 	{
 		if (Rules2.LevelDone)
 			return;
-		if (!XNAGame.IsMobile || CamMobile.Instance.SimulateMobileMode != CamMobile.MobileMode.Default)
+		if (!XNAGame.IsMobile || CamMobile.Instance.SimulateMobileMode != SimMobileMode.Off)
 		{
 			update();
 		}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-using CT.Extensions;
+using Extensions;
 
 /// <summary>
 /// InputManager receives user input and passes it along to other classes that are
@@ -89,15 +89,15 @@ public class InputManager : MonoBehaviour
                 {
                     // Tested in the order link 2, link 1, link 3. If the rectangles ever overlap,
                     // the first match wins and only one page opens per click.
-                    if (CT.Extensions.MyExtensions.Contains2(AboutLink2, CTMain.MousePoint))
+                    if (MyExtensions.Contains2(AboutLink2, CTMain.MousePoint))
                     {
                         PCOperations.OpenWebpage("https://twitter.com/#!/ExampleDeveloper");
                     }
-                    else if (CT.Extensions.MyExtensions.Contains2(AboutLink1, CTMain.MousePoint))
+                    else if (MyExtensions.Contains2(AboutLink1, CTMain.MousePoint))
                     {
                         PCOperations.OpenWebpage("http://www.studio.example");
                     }
-                    else if (CT.Extensions.MyExtensions.Contains2(AboutLink3, CTMain.MousePoint))
+                    else if (MyExtensions.Contains2(AboutLink3, CTMain.MousePoint))
                     {
                         PCOperations.OpenWebpage("http://www.facebook.com/ExampleStudio/");
                     }
@@ -120,7 +120,7 @@ public class InputManager : MonoBehaviour
             if (CTHUD.CurrentMessageBox == null || !CTHUD.CurrentMessageBox.Visible)
             {
                 if (msg.Visible && msg.IsClickable &&
-                    CT.Extensions.MyExtensions.Contains2(msg.ClickZone, CTMain.MousePoint) && Input.GetMouseButtonDown(0))
+                    MyExtensions.Contains2(msg.ClickZone, CTMain.MousePoint) && Input.GetMouseButtonDown(0))
                 {
                     msg.WasClicked = true;
                 }

@@ -208,7 +208,7 @@ public class LevelObject
     public bool Enabled = false;
     public bool Colorable;
     public int ColorIndex;
-    public CT.Extensions.MyExtensions.SpriteEffects SpriteEffects;
+    public SpriteEffects SpriteEffects;
     public CollisionRules CollisionRules;
     [XmlIgnoreAttribute]
     public float PreviousCollisionDepth;
@@ -650,7 +650,7 @@ public class Target : PhysObject
     public override void Clone(Level level)
     {
         // Single-player campaigns allow one target. Other rulesets allow two, one per player slot.
-        if (level.RulesetType == RulesetType.SP_Campaign)
+        if (level.RulesetType == RulesetType.Singleplayer)
         {
             if (level.MP_TargetPlayer1 < 0)
             {

@@ -17,13 +17,13 @@ public class LevelEditor2 : MonoBehaviour
 	public Text ObjectText;
 	public RectTransform EditPanel;
 	private bool isEditing = false;
-	public Button EditColor;
-	public Button EditRotation;
-	public Button EditLink;
-	public Button EditToggle;
-	public Button EditCritter;
-	public Button EditText;
-	public Button EditHateBot;
+	public UnityEngine.UI.Button EditColor;
+	public UnityEngine.UI.Button EditRotation;
+	public UnityEngine.UI.Button EditLink;
+	public UnityEngine.UI.Button EditToggle;
+	public UnityEngine.UI.Button EditCritter;
+	public UnityEngine.UI.Button EditText;
+	public UnityEngine.UI.Button EditHateBot;
 	public Canvas TextEntryCanvas;
 	public Image ActiveImage;
 	public Image Trash;
@@ -39,7 +39,7 @@ public class LevelEditor2 : MonoBehaviour
 
 	private List<GameObject> PrefabList = new List<GameObject>();
 	LevelStyle[] LevelStyles = new LevelStyle[]{ LevelStyle.Tropics, LevelStyle.Desert, LevelStyle.Swamp, LevelStyle.Autumn, LevelStyle.Snowy, LevelStyle.Storm };
-	public Button DefaultButton;
+	public UnityEngine.UI.Button DefaultButton;
 
 	private List<GameObject> Links = new List<GameObject>();
 	public GameObject LinkTemplate;
@@ -793,7 +793,7 @@ public class LevelEditor2 : MonoBehaviour
 	#endregion
 
 	#region Toolbar methods
-	public void ObjectTextSet(Button button)
+	public void ObjectTextSet(UnityEngine.UI.Button button)
 	{
 		if (Application.isMobilePlatform) { return; }
 		
@@ -804,7 +804,7 @@ public class LevelEditor2 : MonoBehaviour
 
 	public void ObjectTextClear() { ObjectText.enabled = false; }
 
-	public void ButtonClick(Button button)
+	public void ButtonClick(UnityEngine.UI.Button button)
 	{
 		// This allows us to use the button to set the active object
 		

@@ -298,7 +298,7 @@ public class LevelLoader : MonoBehaviour
 			CamMobile.Instance.GetComponent<FSFX_FogScreen> ().enabled = true;
 		}
 
-		if (level.RulesetType == RulesetType.InGame) {
+		if (level.RulesetType == RulesetType.Singleplayer) {
 			GameObject rules = Instantiate (LevelPrefabs.Instance.RulesSP) as GameObject;
 			Grab (rules);
 		}

@@ -151,7 +151,7 @@ public class LevelPrefabs : MonoBehaviour {
 	/// component. A second call for the same prefab does nothing. T must be a Component type on the
 	/// prefab.
 	/// </summary>
-	static public void PoolCreate<T>(GameObject prefab,int count, string startMethod,string endMethod)
+	static public void PoolCreate<T>(GameObject prefab,int count, string startMethod = null,string endMethod = null)
 	{
 		if (PoolParent == null) 
 		{

@@ -10,7 +10,7 @@ public class LevelScreenSP : MonoBehaviour {
 	public RectTransform[] StagePanels;
 	public RectTransform ScrollPanel;
 	public ScrollRect 	 ScrollComponent;
-	public Button[]		NavigationButtons;
+	public UnityEngine.UI.Button[]		NavigationButtons;
 
 	private bool 		bSetupComplete = false;
 	private float 		fWidth;
@@ -62,7 +62,7 @@ public class LevelScreenSP : MonoBehaviour {
 
     private System.Collections.IEnumerator increment(int lastStage, int curStage){
 
-		foreach(Button button in NavigationButtons)
+		foreach(UnityEngine.UI.Button button in NavigationButtons)
 			button.interactable = false;
 
 		Debug.Log("Increment at " + Time.time);
@@ -79,7 +79,7 @@ public class LevelScreenSP : MonoBehaviour {
         }
 		ScrollPanel.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, offsetEnd, ScrollPanel.rect.width);
 
-		foreach(Button button in NavigationButtons)
+		foreach(UnityEngine.UI.Button button in NavigationButtons)
 			button.interactable = true;
     }
 
@@ -152,7 +152,7 @@ public class LevelScreenSP : MonoBehaviour {
 
 	private System.Collections.IEnumerator repositionAfterDrag(float avgX, int newStage){
 
-		foreach(Button button in NavigationButtons)
+		foreach(UnityEngine.UI.Button button in NavigationButtons)
 			button.interactable = false;
 
 		float offsetEnd 	= fWidth * -newStage;
@@ -171,7 +171,7 @@ public class LevelScreenSP : MonoBehaviour {
 		}
 		ScrollPanel.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, offsetEnd, ScrollPanel.rect.width);
 
-		foreach(Button button in NavigationButtons)
+		foreach(UnityEngine.UI.Button button in NavigationButtons)
 			button.interactable = true;
 
 		Campaign.Instance.Stage = newStage;

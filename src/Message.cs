@@ -132,7 +132,7 @@ public class Message
         #endregion
     }
 
-    public Message(string text, SpriteFont font, Color color, float disptime, Vector2 position)
+    public Message(string text, SpriteFont font, Color color, float disptime = 0f, Vector2 position = default(Vector2))
     {
         Text = text;
         Font = font;

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class MouseOverText : MonoBehaviour {
 
 	public bool ClearOnPauseStateChange;
-	public Button[] Buttons;
+	public UnityEngine.UI.Button[] Buttons;
 	public Text 	Text;
 	public string[] Phrases;
 

@@ -25,9 +25,9 @@ public class CreateLevels : MonoBehaviour
     public RectTransform ScrollRect;
     public RectTransform LevelEntryTemplate;
     public RectTransform OffsetRect;
-    public Button[] EditAndDeleteButtons;
-    public Button UploadButton;
-    public Button UnpublishButton;
+    public UnityEngine.UI.Button[] EditAndDeleteButtons;
+    public UnityEngine.UI.Button UploadButton;
+    public UnityEngine.UI.Button UnpublishButton;
 
     public Color SelectedButtonColor;
     public Color UnselectedButtonColor;
@@ -43,7 +43,7 @@ public class CreateLevels : MonoBehaviour
     private List<GameObject> LevelEntries = new List<GameObject>();
     private string strLoadLevelName = String.Empty;
 
-    private Button ActiveButton;
+    private UnityEngine.UI.Button ActiveButton;
     private TouchScreenKeyboard Keyboard;
     private bool bInitSetupDone = false;
 
@@ -192,11 +192,11 @@ public class CreateLevels : MonoBehaviour
     /// Resets every child button tagged "CustomLevelButton" to the unselected colors, then
     /// highlights the given button; passing null only clears the highlight.
     /// </summary>
-    public void SetActiveLevelButton(Button button)
+    public void SetActiveLevelButton(UnityEngine.UI.Button button)
     {
         // Flip back previous button to normal color.
-        Button[] buttons = ScrollRect.gameObject.GetComponentsInChildren<Button>();
-        foreach(Button b in buttons)
+        UnityEngine.UI.Button[] buttons = ScrollRect.gameObject.GetComponentsInChildren<UnityEngine.UI.Button>();
+        foreach(UnityEngine.UI.Button b in buttons)
         {
             if (b.gameObject.tag == "CustomLevelButton")
             {
@@ -220,7 +220,7 @@ public class CreateLevels : MonoBehaviour
     /// </summary>
     public void SetEditButtonsVisibility(bool enable)
     {
-        foreach (Button b in EditAndDeleteButtons)
+        foreach (UnityEngine.UI.Button b in EditAndDeleteButtons)
             b.gameObject.SetActive(enable);
 
         if (Steam2.Instance && Steam2.Instance.enabled)
@@ -390,7 +390,7 @@ public class CreateLevels : MonoBehaviour
             // survives a refresh.
             if (t.text == strLoadLevelName)
             {
-                SetActiveLevelButton(g.GetComponentInChildren<Button>());
+                SetActiveLevelButton(g.GetComponentInChildren<UnityEngine.UI.Button>());
                 SetEditButtonsVisibility(true);
             }
 
@@ -670,7 +670,7 @@ public class CustomLevels : MonoBehaviour
         {
             GameObject go = Instantiate(Template.gameObject) as GameObject;
             Text t = go.GetComponentInChildren<Text>();
-            Button b = go.GetComponent<Button>();
+            UnityEngine.UI.Button b = go.GetComponent<UnityEngine.UI.Button>();
 
             try
             {

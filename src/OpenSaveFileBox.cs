@@ -40,10 +40,10 @@ public class OpenSaveFileBox : MonoBehaviour
     public VerticalLayoutGroup FilesVertLayout;
 
     public InputField[] Inputs;
-    public Button ActionButton;
-    public Button BackButton;
-    public Button ForwardButton;
-    public Button UpButton;
+    public UnityEngine.UI.Button ActionButton;
+    public UnityEngine.UI.Button BackButton;
+    public UnityEngine.UI.Button ForwardButton;
+    public UnityEngine.UI.Button UpButton;
 
     public Text MessageBoxText;
 

@@ -14,7 +14,7 @@ public class OverworldScreenSP : MonoBehaviour
     Canvas Canvas;
     bool bOldCanvasStatus;
 
-    public Button[] ButtonsSP;
+    public UnityEngine.UI.Button[] ButtonsSP;
 
 	// Use this for initialization
 	void Start()

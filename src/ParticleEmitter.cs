@@ -865,7 +865,7 @@ public class ParticleEmitter
 									}
 								}
 								CalculateDepth(particle, tempObj, out particle.CollisionDepth);
-								if (tempObj.IsSolidObject && tempObj.CollisionRules == Hit.Collidable)
+								if (tempObj.IsSolidObject && tempObj.CollisionRules == CollisionRules.Solid)
 								{
 									// The particle is resolved along the shallower axis, and that
 									// axis alone is used as the bounce normal.

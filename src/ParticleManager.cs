@@ -1391,7 +1391,7 @@ public class ParticleManager
             {
                 pe.pColor = new Color(0.7764706f, 0.7490196f, 0.6901961f, 1.0f);
             }
-            else if (CTIngame.LevelCurrent.LevelStyle == LevelStyle.Default)
+            else if (CTIngame.LevelCurrent.LevelStyle == LevelStyle.Swamp)
             {
                 pe.pColor = new Color(0.76862746f, 0.6431373f, 0.45490196f, 1.0f);
             }

@@ -39,7 +39,7 @@ public class ParticleWorld : MonoBehaviour
 
 	public bool CreateDecals = false;
 
-	public DecalType DecalType = null;
+	public DecalType DecalType;
 
 	public Vector2 DecalScales = Vector2.zero;
 

@@ -35,7 +35,7 @@ public class ParticleWorldCreator : MonoBehaviour
 
 	public bool CreateDecals = false;
 
-	public DecalType DecalType = null;
+	public DecalType DecalType;
 
 	public Vector2 DecalScaleRange = Vector2.one;
 

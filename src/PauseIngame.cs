@@ -16,8 +16,8 @@ public class PauseIngame : MonoBehaviour, IDontPause
     public GameObject OuterInvertButton;
     public GameObject OuterTrajectoryButton;
 
-    public Button TrajectoryButton;
-    public Button InvertButton;
+    public UnityEngine.UI.Button TrajectoryButton;
+    public UnityEngine.UI.Button InvertButton;
 
     public GameObject[] PauseMenuObjs;
     public GameObject ObscureObj;

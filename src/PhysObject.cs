@@ -224,7 +224,7 @@ public class PhysObject : LevelObject
                     if (!critTest.Dead)
                     {
                         Captured = true;
-                        if (curLevel.RulesetType == RulesetType.Single)
+                        if (curLevel.RulesetType == RulesetType.Singleplayer)
                         {
                             curLevel.Ruleset.Tracker_CrittersSaved++;
                             curLevel.Ruleset.sp_IconFadeTimer = 2.0f;

@@ -1,14 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Logic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class ProgressButton : MonoBehaviour
 {
-    public Button Button;
+    public UnityEngine.UI.Button Button;
     public Sprite SpriteUnbeaten;
     public Sprite SpriteLocked;
     public Sprite SpriteBeaten;
@@ -44,7 +43,7 @@ public class ProgressButton : MonoBehaviour
   {
   	// LevelList is flat across stages. For example, stage 2 with 10 levels per stage and index 3
   	// gives entry 23.
-  	LevelLoader.SetLoadingScreenText( Campaign.Instance.LevelList[ Campaign.Instance.Stage * Campaign.Instance.LevelsPerStage + iNumber], loadArt:true );
+  	LevelLoader.SetLoadingScreenText( Campaign.Instance.LevelList[ Campaign.Instance.Stage * Campaign.Instance.LevelsPerStage + iNumber], true );
     StartCoroutine( loadSPLevel( iNumber ) );
   }
 

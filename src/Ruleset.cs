@@ -293,7 +293,7 @@ public class Ruleset {
         PowerupOdds_MPMenuRarity[2] = 4;
         PowerupOdds_MPMenuRarity[3] = 6;
 
-        if (type == RulesetType.SinglePlayer) {
+        if (type == RulesetType.Singleplayer) {
             numPlayers = 1;
             eRulesetElevator = new ElevatorEventHandler(sp_ElevatorDone);
             Elevator.ElevatorHandler += eRulesetElevator;
@@ -1364,7 +1364,7 @@ public class Ruleset {
     /// laser levels share eLaserDeath.
     /// </summary>
     public void Unsubscribe(string str) {
-        if (CTIngame.LevelCurrent.RulesetType == RulesetType.SinglePlayer)
+        if (CTIngame.LevelCurrent.RulesetType == RulesetType.Singleplayer)
             Elevator.ElevatorHandler -= eRulesetElevator;
 
         if (str == strNameSaws)

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using XnaGeometry;
-
 public class SensitivityBar : MonoBehaviour
 {
   public Slider Bar;

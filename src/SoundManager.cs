@@ -23,7 +23,7 @@ public class SoundManager : MonoBehaviour {
 	void Update(){
 	}
 	
-	public static void PlayOnce(string sound, float volumeMod){
+	public static void PlayOnce(string sound, float volumeMod = 1f){
 		
 		int i = 0;
 		// Linear search stops at the first clip whose name matches; a duplicate name later in the
@@ -54,7 +54,7 @@ public class SoundManager : MonoBehaviour {
 	public AudioMixerGroup AudioMixerGroup;
 	public AudioSource AudioSource;
 	
-	public static AudioSource PlayLooped(string sound, float volumeMod, float pitchMod){
+	public static AudioSource PlayLooped(string sound, float volumeMod, float pitchMod = 1f){
 		
 		int i = 0;
 		for (; i < Instance.AllSounds.Length && Instance.AllSounds[i].name != sound ; i ++){}
@@ -79,7 +79,7 @@ public class SoundManager : MonoBehaviour {
 		return source;
 	}
 	
-	public static AudioSource CreateLooped(string sound, float volumeMod, float pitchMod){
+	public static AudioSource CreateLooped(string sound, float volumeMod, float pitchMod = 1f){
 		
 		int i = 0;
 		for (; i < Instance.AllSounds.Length && Instance.AllSounds[i].name != sound ; i ++){}

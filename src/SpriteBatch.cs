@@ -489,7 +489,7 @@ public class SpriteBatch
             SpriteBatch2.Instance.iAvailableMaterial[(int)matCurrent] = MainCamera.Instance.TotalSprites - 1;
         }
         // A one-use material type falls back to AlphaBlend after one draw.
-        if (matCurrentOptions == DrawPersistence.Oneuse)
+        if (matCurrentOptions == DrawPersistence.Once)
         { matCurrent = MaterialType.AlphaBlend; }
 
         // Set after each draw and cleared again by RectToPos, so a rect overload turns it off for

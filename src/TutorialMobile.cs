@@ -1042,11 +1042,11 @@ public class TutorialMobile : MonoBehaviour
     private IEnumerator Tutorial_i1()
     {
         SlideTutorial(Tutorial1Rects[0], TutorialSlide.InFromLeft);
-        var buttons = Tutorial1Rects[0].GetComponentsInChildren<Button>();
-        foreach (Button b in buttons)
+        var buttons = Tutorial1Rects[0].GetComponentsInChildren<UnityEngine.UI.Button>();
+        foreach (UnityEngine.UI.Button b in buttons)
         { b.interactable = false; }
         while (isSlidingText) { yield return null; }
-        foreach (Button b in buttons)
+        foreach (UnityEngine.UI.Button b in buttons)
         { b.interactable = true; }
 
         string test = string.Empty;
@@ -1059,7 +1059,7 @@ public class TutorialMobile : MonoBehaviour
 
         strHand = test;
 
-        foreach (Button b in buttons)
+        foreach (UnityEngine.UI.Button b in buttons)
         { b.interactable = false; }
 
         SlideTutorial(Tutorial1Rects[0], TutorialSlide.OutRight);
@@ -1076,7 +1076,7 @@ public class TutorialMobile : MonoBehaviour
     private IEnumerator Tutorial_i2()
     {
         SlideTutorial(Tutorial1Rects[1], TutorialSlide.InFromLeft);
-        var button = Tutorial1Rects[1].GetComponentInChildren<Button>();
+        var button = Tutorial1Rects[1].GetComponentInChildren<UnityEngine.UI.Button>();
         button.interactable = false;
 
         if (CamMobile.CalculateScreenInches() <= 5f)

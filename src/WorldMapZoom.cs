@@ -22,7 +22,7 @@ public class WorldMapZoom : MonoBehaviour
   {}
 
 
-  public void ZoomAt( Button button )
+  public void ZoomAt( UnityEngine.UI.Button button )
   {
     // The target is the negated button position shifted by pivot times rect origin, so the map
     // moves opposite the button.

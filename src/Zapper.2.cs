@@ -46,7 +46,7 @@ public class Zapper2 : LevelObject2
 	void Start ()
 	{
 		// Outside the editing state, each zapper subscribes to button presses once.
-		if(!bSubscribed && LevelLoader.CheckState(this) != LevelState.Editing)
+		if(!bSubscribed && LevelLoader.CheckState(this) != ObjectState.LevelEditor)
 		{	
 			InputOutput.Subscribe("buttonPress", Switch);
 			bSubscribed = true;

@@ -1,0 +1,5 @@
+public enum AchievementTrackerType
+{
+	Integer,
+	BoolArray,
+}

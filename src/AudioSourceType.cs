@@ -1,0 +1,6 @@
+public enum AudioSourceType
+{
+	SFX,
+	Voice,
+	Music,
+}

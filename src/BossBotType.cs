@@ -1,0 +1,9 @@
+public enum BossBotType
+{
+	Timebombs,
+	Buzzsaw,
+	Drill,
+	Zapper,
+	Rampaging,
+	Flamethrower,
+}

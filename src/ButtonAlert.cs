@@ -1,0 +1,5 @@
+public enum ButtonAlert
+{
+	Down,
+	Up,
+}

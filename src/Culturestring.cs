@@ -1,0 +1,13 @@
+public class Culturestring
+{
+	/// <summary>
+	/// Indexed by CultureManager.Locale: English, Spanish, French, German.
+	/// </summary>
+	public string[] Text;
+
+	public Culturestring(string english, string spanish, string french, string german)
+	{
+		Text = new string[] { english, spanish, french, german };
+		CultureManager.TextList.Add(english, this);
+	}
+}

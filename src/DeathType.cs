@@ -1,0 +1,12 @@
+public enum DeathType
+{
+	None,
+	Burned,
+	Chopped,
+	Exploded,
+	Fell,
+	Impaled,
+	Shredded,
+	Spiked,
+	Zapped,
+}

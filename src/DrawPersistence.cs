@@ -1,0 +1,5 @@
+public enum DrawPersistence
+{
+	Once,
+	Continuous,
+}

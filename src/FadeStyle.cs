@@ -1,0 +1,6 @@
+public enum FadeStyle
+{
+	Linear,
+	SoftToHard,
+	HardToSoft,
+}

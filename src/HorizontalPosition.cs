@@ -1,0 +1,6 @@
+public enum HorizontalPosition
+{
+	Left,
+	Center,
+	Right,
+}

@@ -1,0 +1,1 @@
+public delegate void IOResult(LevelObject2 sender, object obj);

@@ -1,0 +1,8 @@
+public enum LevelButtonStatus
+{
+	Locked,
+	Unbeaten,
+	Beaten,
+	Perfect,
+	DebugUnlock,
+}

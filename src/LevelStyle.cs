@@ -1,0 +1,12 @@
+public enum LevelStyle
+{
+	Swamp,
+	Tropics,
+	Desert,
+	Autumn,
+	Snowy,
+	Storm,
+	Debug,
+	Forest,
+	City,
+}

@@ -1,0 +1,4 @@
+public enum LevelTexture
+{
+	Background = 63,
+}

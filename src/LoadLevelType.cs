@@ -1,0 +1,6 @@
+public enum LoadLevelType
+{
+	Campaign,
+	Custom,
+	Special,
+}

@@ -1,0 +1,6 @@
+public enum LoadState
+{
+	GetPlayer,
+	InitialLoad,
+	BriefPause,
+}

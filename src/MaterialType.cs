@@ -1,0 +1,8 @@
+public enum MaterialType
+{
+	AlphaBlend,
+	Opaque,
+	Mask,
+	Reserved,
+	Bubble,
+}

@@ -1,0 +1,11 @@
+public enum MessageBoxPrompt
+{
+	Okay,
+	OkayAndCancel,
+	OkayAndQuit,
+	OkayAndDelete,
+	YesAndNo,
+	BuyAndCancel,
+	Instructions,
+	Paused,
+}

@@ -1,0 +1,8 @@
+public enum MusicType
+{
+	Stopped,
+	Menu,
+	Ingame,
+	Boss,
+	Credits,
+}

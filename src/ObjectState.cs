@@ -1,0 +1,5 @@
+public enum ObjectState
+{
+	Ingame,
+	LevelEditor,
+}

@@ -1,0 +1,9 @@
+public enum ParticleImpactType
+{
+	None,
+	Blood,
+	Fire,
+	Fireball,
+	Oil,
+	Water,
+}

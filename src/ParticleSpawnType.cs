@@ -1,0 +1,5 @@
+public enum ParticleSpawnType
+{
+	Point,
+	Rect,
+}

@@ -1,0 +1,11 @@
+public enum PowerupType
+{
+	None,
+	Bomb,
+	Fireball,
+	Gravity,
+	Laser,
+	Shockwave,
+	Oilspray,
+	WaterBalloon,
+}

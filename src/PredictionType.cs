@@ -1,0 +1,6 @@
+public enum PredictionType
+{
+	Static,
+	StaticTrigger,
+	Dynamic,
+}

@@ -1,0 +1,6 @@
+public enum RulesetType
+{
+	Singleplayer,
+	Multiplayer,
+	Abyss,
+}

@@ -1,0 +1,6 @@
+public enum ScaleStyle
+{
+	Linear,
+	SoftToHard,
+	HardToSoft,
+}

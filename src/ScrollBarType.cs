@@ -1,0 +1,5 @@
+public enum ScrollBarType
+{
+	Horizontal,
+	Vertical,
+}

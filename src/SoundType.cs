@@ -1,0 +1,9 @@
+public enum SoundType
+{
+	CritterFall,
+	Explosion,
+	Spatter,
+	BullseyeBreak,
+	TargetFlick,
+	OilBubbles,
+}

@@ -1,0 +1,4 @@
+public enum SpecialLevel
+{
+	Creepers = 9,
+}

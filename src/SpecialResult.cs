@@ -1,0 +1,6 @@
+public enum SpecialResult
+{
+	Neither,
+	BestScore,
+	Tied,
+}

@@ -1,0 +1,6 @@
+public enum SpriteEffects
+{
+	None,
+	FlipHorizontally,
+	FlipVertically,
+}

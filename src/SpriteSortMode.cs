@@ -1,0 +1,7 @@
+public enum SpriteSortMode
+{
+	Deferred,
+	Immediate,
+	BackToFront,
+	UnityDeferred,
+}

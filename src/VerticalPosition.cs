@@ -1,0 +1,6 @@
+public enum VerticalPosition
+{
+	Top,
+	Center,
+	Bottom,
+}

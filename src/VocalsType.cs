@@ -1,0 +1,11 @@
+public enum VocalsType
+{
+	Idle,
+	Grabbed,
+	Ungrabbed,
+	Falling,
+	Impact,
+	OnFire,
+	AboutToDie,
+	Dying,
+}
