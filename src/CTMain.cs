@@ -1588,7 +1588,7 @@ public class CTMain : MonoBehaviour
 		}
 		#endregion
 		
-		if(Audio != null)
+		if(Audio != null && finishedBulkLoad)
 		{
 			Audio.Update();
 		}
