@@ -5,6 +5,7 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
@@ -108,18 +109,24 @@ public class UnityUiTests
 		server.Start();
 		IWebProxy proxy = HttpClient.DefaultProxy;
 		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
-		server.BeginAcceptTcpClient(r =>
+		Task.Run(() =>
 		{
-			using (TcpClient c = server.EndAcceptTcpClient(r))
+			try
 			{
-				NetworkStream s = c.GetStream();
-				s.Read(new byte[4096], 0, 4096);
-				byte[] body = Encoding.UTF8.GetBytes("3\n\n14\n2014\n  --\nNew levels!\nNew levels on phones!\nhttp://news.example/pc\nhttp://news.example/phone\n");
-				byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
-				s.Write(head, 0, head.Length);
-				s.Write(body, 0, body.Length);
+				using (TcpClient c = server.AcceptTcpClient())
+				{
+					NetworkStream s = c.GetStream();
+					s.Read(new byte[4096], 0, 4096);
+					byte[] body = Encoding.UTF8.GetBytes("3\n\n14\n2014\n  --\nNew levels!\nNew levels on phones!\nhttp://news.example/pc\nhttp://news.example/phone\n");
+					byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+					s.Write(head, 0, head.Length);
+					s.Write(body, 0, body.Length);
+				}
 			}
-		}, null);
+			catch (Exception)
+			{
+			}
+		});
 		try
 		{
 			LatestNews news = Make<LatestNews>("News");
