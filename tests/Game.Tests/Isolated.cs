@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
@@ -23,12 +25,29 @@ public static class Isolated
 		}
 	}
 
+	/// <summary>
+	/// The local port every run names as its HTTP proxy. HttpClient reads the proxy once a process, so it is set
+	/// before the first run; nothing listens there unless a test starts the level host, so no run leaves this machine.
+	/// </summary>
+	static readonly int ProxyPort = FreePort();
+
+	static int FreePort()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+
 	/// <summary>Runs a static test body; returns the data folder it ran on.</summary>
 	public static string Run(Action body, string dataPath = null)
 	{
 		dataPath = dataPath ?? Directory.CreateTempSubdirectory("game-test-").FullName;
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
 		Environment.SetEnvironmentVariable("STEAM_STANDIN_PATH", Path.Combine(dataPath, "steam"));
+		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + ProxyPort);
+		Environment.SetEnvironmentVariable("http_proxy", null);
 		MethodInfo method = body.Method;
 		Assembly tests = new FreshContext().LoadFromAssemblyName(typeof(Isolated).Assembly.GetName());
 		MethodInfo fresh = tests.GetType(method.DeclaringType.FullName).GetMethod(method.Name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
