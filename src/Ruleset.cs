@@ -573,6 +573,7 @@ public class Ruleset {
                 Critter.DeathHandler += eLaserDeath;
 
                 arenaSaw = new Buzzsaw(new Rect(0f, 0f, 128f, 128f), 10);
+                arenaSaw.LegacyActivate(level);
                 arenaSaw.Position = new Vector2(UnityEngine.Random.Range(CTMain.TITLESAFEAREA.x + 64f, CTMain.TITLESAFEAREA.xMax - 64f), -96f);
                 level.ListAllObjects.Add(arenaSaw);
 
