@@ -1306,7 +1306,7 @@ public class CTHUD : MonoBehaviour
             StorageHandler.ScheduleSaveLevel(CTLevelEditor.LevelCurrent);
             print("Saving level...");
 
-            CTLevelEditor.LevelEditorStatus = LevelEditorStatus.Startup;
+            CTLevelEditor.LevelEditorStatus = LevelEditorStatus.LevelSelect;
             CTLevelEditor.mboxLevelEditorInfo.Visible = false;
             CurrentMessageBox = null;
             InputManager.StoreInputStates();

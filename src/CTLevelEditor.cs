@@ -77,7 +77,7 @@ public class CTLevelEditor
 		if (CTMain.IsOnPC)
 			strAllowed = strAllowed + "/".ToString();
 
-		LevelEditorStatus = LevelEditorStatus.Startup;
+		LevelEditorStatus = LevelEditorStatus.LevelSelect;
 		
 		rectArrow = new Rect(CTMain.TITLESAFEAREA.center.x, CTMain.TITLESAFEAREA.center.y, 32, 32);
 		posArrow = new Vector2(rectArrow.x, rectArrow.y);
