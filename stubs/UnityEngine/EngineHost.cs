@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): the player loop. It is not part of Unity's API; it plays the
 // part of Unity's native player. It keeps the scene's objects and runs a frame as Unity documents it:
 // Awake and OnEnable when an object becomes active, Start before the first Update, then FixedUpdate,
-// Update, coroutines and Invoke, LateUpdate, OnGUI, end-of-frame coroutines, and deferred Destroy.
+// Update, coroutines and Invoke, LateUpdate, OnRenderImage, OnGUI, end-of-frame coroutines, and deferred Destroy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -501,6 +501,7 @@ namespace UnityEngine
 			ResumeCoroutines(Ready);
 			RunInvocations();
 			ForEachBehaviour("LateUpdate");
+			RunRenderImage();
 			RunGUI();
 			ResumeCoroutines(co => co.waitingOn is WaitForEndOfFrame);
 			RunDestroyQueue();
@@ -545,6 +546,20 @@ namespace UnityEngine
 			{
 				if (c is MonoBehaviour mb && !mb.destroyed && started.Contains(mb) && mb.isActiveAndEnabled) Call(mb, message);
 				if (QuitRequested) return;
+			}
+		}
+
+		/// <summary>Image effects: each camera's behaviours get OnRenderImage with a blank frame, as nothing is drawn.</summary>
+		static void RunRenderImage()
+		{
+			foreach (Camera camera in components.OfType<Camera>().Where(c => !c.destroyed && c.isActiveAndEnabled).ToList())
+			{
+				RenderTexture frame = new RenderTexture(Screen.width, Screen.height, 0);
+				foreach (MonoBehaviour mb in camera.GetComponents<MonoBehaviour>())
+				{
+					MethodInfo m = mb.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					if (m != null && started.Contains(mb) && mb.isActiveAndEnabled) Guard(() => m.Invoke(mb, new object[] { frame, null }));
+				}
 			}
 		}
 
