@@ -16,7 +16,7 @@ public class EditorTests
 		return At(frame, button.Position.x + 10, button.Position.y + 10);
 	}
 
-	/// <summary>From the start to the editor's level list: three rows up from Singleplayer is "Level Editor".</summary>
+	/// <summary>From the start to the editor's level list: up from Singleplayer wraps to Exit, then Options, then "Level Editor".</summary>
 	static void ToEditor()
 	{
 		GuideLink.IsTrialMode = false;
@@ -74,6 +74,7 @@ public class EditorTests
 		Assert.All(saved.ListAllObjects, o => Assert.IsType<Critter>(o));
 		Assert.Equal(new[] { 288f, 592f }, saved.ListAllObjects.Select(o => o.Position.x));
 		Assert.Contains("My Level", Rows());
+		Assert.Contains("My Level", CTMain.CTMainMenu.menuCustomLevels.MenuEntryList.Select(e => e.Text));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
