@@ -50,7 +50,9 @@ public static class Scene
 		batch.PeekDecal = NewMaterial("PeekDecal");
 		batch.DrawDepthMaterial = NewMaterial("DrawDepth");
 
-		Create(scene, "Campaign").AddComponent<Campaign>().CampaignList = Resources.Load<TextAsset>("CampaignList");
+		Campaign campaign = Create(scene, "Campaign").AddComponent<Campaign>();
+		campaign.CampaignList = Resources.Load<TextAsset>("CampaignList");
+		campaign.LevelsPerStage = 2;
 		Create(scene, "ClearSprites").AddComponent<ClearSprites>();
 		Create(scene, "FXMisc").AddComponent<FXMisc>();
 		Create(scene, "InputManager").AddComponent<InputManager>();

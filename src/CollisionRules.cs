@@ -9,7 +9,7 @@ public enum CollisionRules
 	SeeThrough = 4,
 	WaterproofSeal = 8,
 	Critter = 16,
-	Prison = 32,
+	Prison = Solid | SeeThrough | WaterproofSeal,
 	Buzzsaw = 64,
 	Spikes = 128,
 	Spring = 256,

@@ -368,12 +368,13 @@ public class LevelObject
             }
             return brContainer;
         }
-        // Only width and height are copied back into BoundingRect. The position is left as it was.
+        // Only width and height are copied back into BoundingRect, which is then centred on Position.
         set
         {
             brContainer = value;
             BoundingRect.width = brContainer.Width;
             BoundingRect.height = brContainer.Height;
+            Position = position;
         }
     }
 

@@ -1,0 +1,151 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests
+{
+	/// <summary>Grabs the critter under the target, pulls the mouse up and a little right, lets go: a lob into the elevator.</summary>
+	static string Flick(int frame)
+	{
+		return frame + " press Mouse0\n" + string.Concat(Enumerable.Range(1, 10).Select(i => (frame + 1 + i) + " move " + (640 + 25 * i) + " " + (200 + 75 * i) + "\n"))
+			+ (frame + 14) + " release Mouse0\n";
+	}
+
+	static void Click(int frame, MenuButton button, int frames)
+	{
+		Play.Frames(frames, FormattableString.Invariant($"{frame} click {button.Position.x + 10} {Screen.height - button.Position.y - 10}"));
+	}
+
+	static LevelObject Put(Level level, LevelObject o, float x, float y)
+	{
+		o.Position = new Vector2(x, y);
+		if (o.Type != typeof(Elevator))
+			o.Origin = o.BoundingRect.size / 2f;
+		o.UniqueID = level.ListAllObjects.Count + 1;
+		level.ListAllObjects.Add(o);
+		return o;
+	}
+
+	/// <summary>A floor, an open elevator on the right, a critter on the left with the target over it.</summary>
+	static Level Room(string name)
+	{
+		Level level = new Level(RulesetType.Singleplayer) { Name = name };
+		Put(level, new LevelSolidObject(new Rect(0, 0, 1280, 64), 2), 640, 688);
+		level.MP_Elevator1 = Put(level, new Elevator(new Rect(0, 0, 132, 164), 19) { Enabled = true }, 1100, 574).UniqueID;
+		Put(level, new Critter(new Rect(0, 0, 50, 60), 5), 300, 626);
+		level.MP_TargetPlayer1 = Put(level, new Target(new Rect(0, 0, 64, 64), 6), 300, 626).UniqueID;
+		return level;
+	}
+
+	/// <summary>Singleplayer, PageUp to Custom Levels, Enter on the first row; the pointer waits where Flick starts.</summary>
+	static void OpenCustomLevel(Level level)
+	{
+		GuideLink.IsTrialMode = false;
+		Play.Write("CustomSP/" + level.Name + ".xml", level);
+		Play.Start(Play.ToMainMenu);
+		Play.Frames(420, "10 tap KeypadEnter\n100 tap PageUp\n200 tap KeypadEnter\n250 move 640 200");
+		Assert.Equal(level.Name, CTIngame.LevelCurrent.Name);
+	}
+
+	static void OpenTrialLevel()
+	{
+		Play.Start(Play.ToMainMenu);
+		AssetStreamer.Instance.Assets = AssetBundle.LoadFromFile(Application.streamingAssetsPath);
+		Play.Frames(320, "10 tap KeypadEnter\n100 tap KeypadEnter\n150 move 640 200");
+		Assert.Equal("First Steps", CTIngame.LevelCurrent.Name);
+	}
+
+	[Fact]
+	public void ACustomLevelIsPlayedToItsEndAndTheGameReturnsToTheMenu() { Isolated.Run(CustomLevelToItsEnd); }
+
+	static void CustomLevelToItsEnd()
+	{
+		OpenCustomLevel(Room("Lob"));
+
+		Play.Frames(200, Flick(0));
+		Ruleset rules = CTIngame.LevelCurrent.Ruleset;
+		Assert.Equal(1, rules.Tracker_CrittersSaved);
+
+		Play.Frames(600);
+		Assert.True(rules.Tracker_ElevatorDeparted);
+		Assert.Equal(GameState.MainMenu, CTMain.GameState);
+		Assert.True(CTMain.CTMainMenu.menuCustomLevels.Active);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ACritterFallingOnSpikesDiesAndTheLevelFailsWithoutCountingAKill() { Isolated.Run(CritterOnSpikes); }
+
+	static void CritterOnSpikes()
+	{
+		Level level = Room("Spiked");
+		level.ListAllObjects[2].Position = new Vector2(300, 450);
+		Put(level, new Spikes(new Rect(0, 0, 128, 32), 7), 300, 640);
+		OpenCustomLevel(level);
+
+		Play.Frames(60);
+		Assert.True(((Critter)CTIngame.LevelCurrent.ListAllObjects.First(o => o.Type == typeof(Critter))).Dead);
+		Assert.Equal(0, CTIngame.LevelCurrent.Ruleset.Tracker_CrittersSaved);
+		Assert.True(CTMain.CTIngame.msgEverythingDied.Visible);
+		Assert.True(CTMain.CTIngame.btnRestart.Visible);
+		// Custom levels leave the player's statistics alone.
+		Assert.Equal(0, CTMain.PlayerInfo.Ac_TotalKills);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ATrialLevelPlayedToItsEndSavesTheBestResultAndGoesOn() { Isolated.Run(TrialLevelSavesProgress); }
+
+	static void TrialLevelSavesProgress()
+	{
+		OpenTrialLevel();
+
+		Play.Frames(500, Flick(0));
+		Assert.True(CTMain.CTIngame.btnNext.Visible);
+		Click(0, CTMain.CTIngame.btnNext, 400);
+
+		Assert.Equal("Second Helping", CTIngame.LevelCurrent.Name);
+		Assert.Equal(1, Play.Read<PlayerStoredInfo>("progress.xml").PlayerBestResults[0]);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void RestartFromThePauseMenuLoadsTheLevelAgain() { Isolated.Run(RestartFromPause); }
+
+	static void RestartFromPause()
+	{
+		OpenTrialLevel();
+		Level before = CTIngame.LevelCurrent;
+		Play.Frames(40, Flick(0) + "30 tap Escape");
+		Assert.True(CTMain.CTIngame.mboxPause.Visible);
+
+		Click(0, CTHUD.RestartButton, 300);
+		Assert.NotSame(before, CTIngame.LevelCurrent);
+		Assert.Equal("First Steps", CTIngame.LevelCurrent.Name);
+		Assert.Equal(GameState.Ingame, CTMain.GameState);
+		Assert.Equal(new Vector2(300, 626), CTIngame.LevelCurrent.ListAllObjects.First(o => o.Type == typeof(Critter)).Position);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheLastCampaignLevelRollsTheCreditsThenTheMainMenu() { Isolated.Run(CreditsAfterLastLevel); }
+
+	static void CreditsAfterLastLevel()
+	{
+		GuideLink.IsTrialMode = false;
+		PlayerStoredInfo profile = new PlayerStoredInfo();
+		profile.PlayerBestResults.AddRange(Enumerable.Repeat(3, 12));
+		Play.Write("progress.xml", profile);
+		Play.Start(Play.ToMainMenu);
+		AssetStreamer.Instance.Assets = AssetBundle.LoadFromFile(Application.streamingAssetsPath);
+		Play.Frames(320, "10 tap KeypadEnter\n100 tap UpArrow\n120 tap KeypadEnter\n150 move 640 200");
+		Assert.Equal("The F$@! Stops Here", CTIngame.LevelCurrent.Name);
+
+		Play.Frames(800, Flick(0));
+		Assert.Equal(GameState.Credits, CTMain.GameState);
+		Play.Frames(200, "0 tap Escape");
+		Assert.Equal(GameState.MainMenu, CTMain.GameState);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}
