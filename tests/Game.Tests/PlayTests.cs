@@ -95,7 +95,17 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void ATrialLevelPlayedToItsEndSavesTheBestResultAndGoesOn() { Isolated.Run(TrialLevelSavesProgress); }
+	public void ATrialLevelPlayedToItsEndSavesTheBestResultWhichTheNextStartReadsBack()
+	{
+		Isolated.Run(ProgressReadBack, Isolated.Run(TrialLevelSavesProgress));
+	}
+
+	static void ProgressReadBack()
+	{
+		Play.Start(Play.ToMainMenu);
+		Assert.Equal(1, CTMain.PlayerBestResults[0]);
+		Assert.Equal(1, CTMain.PlayerCrittersSaved);
+	}
 
 	static void TrialLevelSavesProgress()
 	{
