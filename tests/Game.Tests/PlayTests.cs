@@ -95,6 +95,21 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void ABrokenCustomLevelFileShowsTheFileNotFoundBox() { Isolated.Run(BrokenCustomLevel); }
+
+	static void BrokenCustomLevel()
+	{
+		GuideLink.IsTrialMode = false;
+		System.IO.Directory.CreateDirectory(Play.DataFile("CustomSP"));
+		System.IO.File.WriteAllText(Play.DataFile("CustomSP/Broken.xml"), "<Level><Name>Bro");
+		Play.Start(Play.ToMainMenu);
+		Play.Frames(420, "10 tap KeypadEnter\n100 tap PageUp\n200 tap KeypadEnter");
+
+		Assert.Same(StorageHandler.mboxFileNotFound, CTHUD.CurrentMessageBox);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void ATrialLevelPlayedToItsEndSavesTheBestResultWhichTheNextStartReadsBack()
 	{
 		Isolated.Run(ProgressReadBack, Isolated.Run(TrialLevelSavesProgress));
