@@ -154,6 +154,20 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void QuitFromThePauseMenuReturnsToTheTrialMenu() { Isolated.Run(QuitFromPause); }
+
+	static void QuitFromPause()
+	{
+		OpenTrialLevel();
+		Play.Frames(10, "0 tap Escape");
+		Click(0, CTHUD.QuitButton, 300);
+
+		Assert.Equal(GameState.MainMenu, CTMain.GameState);
+		Assert.True(CTMain.CTMainMenu.SPTrialMenu.Active);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void TheLastCampaignLevelRollsTheCreditsThenTheMainMenu() { Isolated.Run(CreditsAfterLastLevel); }
 
 	static void CreditsAfterLastLevel()
