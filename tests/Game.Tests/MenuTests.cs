@@ -46,4 +46,52 @@ public class MenuTests
 		Assert.True(CTHUD.ShowTitleSafeArea);
 		Assert.Null(CTHUD.CurrentMessageBox);
 	}
+
+	const string ToOptions = "0 tap DownArrow\n4 tap DownArrow\n8 tap DownArrow\n12 tap DownArrow\n20 tap KeypadEnter\n";
+
+	[Fact]
+	public void OptionsChangedOnTheScreenAreSavedOnEscapeAndReadBackOnTheNextStart()
+	{
+		string data = Isolated.Run(ChangeOptions);
+		Isolated.Run(ReadOptionsBack, data);
+	}
+
+	static void ChangeOptions()
+	{
+		Play.Start(Play.ToMainMenu);
+		// Sound FX to its lowest, mouse sensitivity to its highest, profanity to "Salty.", then the window to full screen.
+		Play.Frames(120, ToOptions);
+		Play.Frames(60, "0 move 985 319\n2 click 985 319\n6 move 1175 351\n8 click 1175 351\n12 move 838 226\n14 click 838 226\n18 move 838 154\n20 click 838 154\n"
+			+ "24 move 1000 417\n26 click 1000 417\n30 move 1000 393\n32 click 1000 393\n40 tap Escape");
+
+		Assert.Equal(GameState.MainMenu, CTMain.GameState);
+		Assert.Equal(8f, Play.Read<PlayerOptionsInfo>("options.xml").MouseSensitivity);
+		Assert.Equal(0, Play.Read<PlayerStoredInfo>("progress.xml").VolumeSoundFX);
+	}
+
+	static void ReadOptionsBack()
+	{
+		Play.Start(Play.ToMainMenu);
+
+		Assert.Equal(8f, CTMain.PlayerOptions.MouseSensitivity);
+		Assert.True(CTMain.PlayerOptions.FullScreen);
+		Assert.Equal(0, CTMain.PlayerInfo.VolumeSoundFX);
+		Assert.Equal(2, CTMain.PlayerInfo.Profanity);
+	}
+
+	[Fact]
+	public void AKeyReboundToAnotherActionsKeySwapsTheTwoAndIsSaved() { Isolated.Run(RebindKey); }
+
+	static void RebindKey()
+	{
+		Play.Start(Play.ToMainMenu);
+		Play.Frames(120, ToOptions);
+		// Remap, then the Move Left slot, then D, which Move Right holds.
+		Play.Frames(180, "0 move 1088 148\n2 click 1088 148\n100 move 1056 540\n102 click 1056 540\n110 tap D\n130 tap Escape");
+
+		PlayerOptionsInfo saved = Play.Read<PlayerOptionsInfo>("options.xml");
+		Assert.Equal(KeyCode.D, saved.KeyLeft);
+		Assert.Equal(KeyCode.A, saved.KeyRight);
+		Assert.Equal(GameState.Options, CTMain.GameState);
+	}
 }
