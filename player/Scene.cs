@@ -52,7 +52,10 @@ public static class Scene
 
 		Create(scene, "Campaign").AddComponent<Campaign>().CampaignList = Resources.Load<TextAsset>("CampaignList");
 		Create(scene, "ClearSprites").AddComponent<ClearSprites>();
-		Create(scene, "FXMisc").AddComponent<FXMisc>();
+		GameObject alert = new GameObject("SpecialLevelAlert");
+		alert.AddComponent<ParticleSystem>();
+		alert.AddComponent<ParticleSystemRenderer>();
+		Create(scene, "FXMisc").AddComponent<FXMisc>().SpecialLevelAlert = EngineHost.Prefab(alert);
 		Create(scene, "InputManager").AddComponent<InputManager>();
 		Create(scene, "GUIWrapper").AddComponent<GUIWrapper>().Skin = ScriptableObject.CreateInstance<GUISkin>();
 		Create(scene, "LevelEmulation").AddComponent<LevelEmulation>().Colors = new Color[]

@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class SteamTests
+{
+	static string SteamFile(string name)
+	{
+		return Path.Combine(Environment.GetEnvironmentVariable("STEAM_STANDIN_PATH"), name);
+	}
+
+	static Level Room(string name)
+	{
+		Level level = new Level(RulesetType.Singleplayer);
+		level.Name = name;
+		return level;
+	}
+
+	[Fact]
+	public void ALevelSharedFromTheEditorIsPublishedAndListedBack() { Isolated.Run(ShareFromEditor); }
+
+	static void ShareFromEditor()
+	{
+		GuideLink.IsTrialMode = false;
+		Play.Write("CustomSP/Shared Room.xml", Room("Shared Room"));
+		Play.Start(Play.ToMainMenu);
+		// The Level Editor, then the share button on the row of Shared Room.
+		Play.Frames(120, "0 tap DownArrow\n4 tap DownArrow\n8 tap DownArrow\n20 tap KeypadEnter");
+		Assert.Equal(LevelEditorStatus.LevelSelect, CTLevelEditor.LevelEditorStatus);
+		Play.Frames(30, "0 move 1056 484\n2 click 1056 484");
+
+		Assert.Equal(new[] { "shared room" }, SteamMgr.GetSharedLevels());
+		Assert.Equal("1", File.ReadAllText(SteamFile("published.txt")).Trim());
+		Assert.Equal("Shared Room", File.ReadAllText(SteamFile("workshop/1/title.txt")));
+		Assert.Empty(Token.Tokens);
+		Assert.Equal(1, CTLevelEditor.iSharedLevels);
+	}
+
+	[Fact]
+	public void ASubscribedLevelLandsInSubscribedAndIsListedAmongTheCustomLevels() { Isolated.Run(Subscribe); }
+
+	static void Subscribe()
+	{
+		Directory.CreateDirectory(SteamFile("workshop/7"));
+		File.WriteAllText(SteamFile("workshop/7/title.txt"), "Borrowed Room");
+		Play.Write("steam/workshop/7/room.xml", Room("Borrowed Room"));
+		File.WriteAllText(SteamFile("subscribed.txt"), "7\n");
+		Play.Start(Play.ToMainMenu);
+
+		Level landed = Play.Read<Level>("Subscribed/Borrowed Room.xml");
+		Assert.Equal("Borrowed Room", landed.Name);
+		Assert.Contains(CTMain.CTMainMenu.menuCustomLevels.MenuEntryList, e => e.WorkshopItem && e.Text == "Borrowed Room");
+	}
+
+	[Fact]
+	public void AnAchievementEarnedByItsRuleShowsUnlockedOnTheScreenAndReachesSteam() { Isolated.Run(EarnAchievement); }
+
+	static void EarnAchievement()
+	{
+		Play.Start(Play.ToMainMenu);
+		// A level without solid objects has blood on all of them: the rule samples once a second.
+		Level bare = Room("Bare Room");
+		for (int i = 0; i < 70; i++)
+		{
+			Play.Frames(1);
+			AchievementManager.CheckForEarnedAchievements(bare);
+		}
+		Play.Frames(60, "0 tap DownArrow\n10 tap KeypadEnter");
+
+		Assert.Equal(GameState.Achievements, CTMain.GameState);
+		Assert.True(CTMain.CTAchieve.IsUnlocked(13));
+		Assert.False(CTMain.CTAchieve.IsUnlocked(23));
+		Assert.Contains("achievement14", File.ReadAllLines(SteamFile("achievements.txt")));
+
+		Play.Frames(60, "0 tap Escape");
+		Assert.Equal(GameState.MainMenu, CTMain.GameState);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}
