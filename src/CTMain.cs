@@ -788,6 +788,7 @@ public class CTMain : MonoBehaviour
 		}
 		
 		CTMainMenu = new CTMainMenu();
+		CTMultiplayerMenu = new CTMultiplayerMenu();
 		CTLevelEditor = new CTLevelEditor();
 		CTLevelEditor.Initialize();
 		CTLevelEditor.LoadContent();

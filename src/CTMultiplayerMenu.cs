@@ -70,6 +70,38 @@ public class CTMultiplayerMenu
 		CTHUD.AddMessage(msgChangeLevelViewOL);
 		
 		menuMultiplayer = new MenuSystem(7);
+		foreach (string entry in new string[] { "Players", "Game Type", "Score Limit", "Game Speed", "Choose Level", "Power-ups", "Start Game" })
+			menuMultiplayer.MenuEntryList.Add(new MenuEntry(entry));
+		menuPowerups = new MenuSystem(8);
+		foreach (string entry in new string[] { "Frequency", "Fireball", "Laser", "Gravity", "Bomb", "Oil", "Shockwave", "Water" })
+			menuPowerups.MenuEntryList.Add(new MenuEntry(entry));
+		foreach (MenuSystem menu in new MenuSystem[] { menuMultiplayer, menuPowerups })
+		{
+			menu.OffsetX = CTMain.TITLESAFEAREA.x + 64;
+			menu.SpriteFont = CTMain.Font36b;
+			menu.TextHeight = CTMain.Font36b.Measurestring("|").y;
+			menu.TextSpacing = 0f;
+			menu.FitToVerticalArea(CTMain.TITLESAFEAREA.y + 128, CTMain.TITLESAFEAREA.yMax - 96, false);
+			menu.Active = false;
+			menu.UpdateEntryPositions();
+		}
+		strPUfrequency = new string[] { "Never", "Sometimes", "Often", "Always" };
+		strPUrarity = new string[] { "Off", "Rare", "Normal", "Common" };
+
+		// Each setting's choices sit in a row to the right of its entry, 128 pixels apart.
+		Message[][] rows = { new Message[] { msgGametype1, msgGametype2 }, new Message[] { msgScoretype1, msgScoretype2, msgScoretype3, msgScoretype4 },
+			new Message[] { msgTimetype1, msgTimetype2, msgTimetype3 }, new Message[] { msgGamespeed1, msgGamespeed2, msgGamespeed3 } };
+		int[] rowEntry = { 1, 2, 2, 3 };
+		for (int r = 0; r < rows.Length; r++)
+			for (int i = 0; i < rows[r].Length; i++)
+			{
+				rows[r][i].Position = new Vector2(CTMain.TITLESAFEAREA.xMax - 512 + i * 128, menuMultiplayer.MenuEntryList[rowEntry[r]].Position.y);
+				CTHUD.AddMessage(rows[r][i]);
+			}
+		CTHUD.AddMessage(msgPlayer1Name);
+		CTHUD.AddMessage(msgPlayer2Name);
+		CTHUD.AddMessage(msgBack);
+		mboxInMP.AddInstructionTextures(CTHUD.texInMP);
 	}
 	
 	public void Update()
