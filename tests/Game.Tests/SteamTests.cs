@@ -18,7 +18,7 @@ public class SteamTests
 	}
 
 	[Fact]
-	public void ALevelSharedFromTheEditorIsPublishedAndListedBack() { Isolated.Run(ShareFromEditor); }
+	public void ALevelSharedFromTheEditorIsListedBackAndItsWorkshopButtonWithdrawsIt() { Isolated.Run(ShareFromEditor); }
 
 	static void ShareFromEditor()
 	{
@@ -35,13 +35,23 @@ public class SteamTests
 		Assert.Equal("Shared Room", File.ReadAllText(SteamFile("workshop/1/title.txt")));
 		Assert.Empty(Token.Tokens);
 		Assert.Equal(1, CTLevelEditor.iSharedLevels);
+
+		// The Workshop button beside it takes the level off the Workshop again.
+		Play.Frames(30, "0 move 944 484\n2 click 944 484");
+
+		Assert.Empty(SteamMgr.GetSharedLevels());
+		Assert.Equal("", File.ReadAllText(SteamFile("published.txt")).Trim());
+		Assert.False(Directory.Exists(SteamFile("workshop/1")));
+		Assert.Empty(Token.Tokens);
+		Assert.Equal(0, CTLevelEditor.iSharedLevels);
 	}
 
 	[Fact]
-	public void ASubscribedLevelLandsInSubscribedAndIsListedAmongTheCustomLevels() { Isolated.Run(Subscribe); }
+	public void ASubscribedLevelLandsInSubscribedAndItsDeleteButtonUnsubscribes() { Isolated.Run(Subscribe); }
 
 	static void Subscribe()
 	{
+		GuideLink.IsTrialMode = false;
 		Directory.CreateDirectory(SteamFile("workshop/7"));
 		File.WriteAllText(SteamFile("workshop/7/title.txt"), "Borrowed Room");
 		Play.Write("steam/workshop/7/room.xml", Room("Borrowed Room"));
@@ -51,6 +61,13 @@ public class SteamTests
 		Level landed = Play.Read<Level>("Subscribed/Borrowed Room.xml");
 		Assert.Equal("Borrowed Room", landed.Name);
 		Assert.Contains(CTMain.CTMainMenu.menuCustomLevels.MenuEntryList, e => e.WorkshopItem && e.Text == "Borrowed Room");
+
+		// Singleplayer, the custom levels, then the row's delete button, confirmed.
+		Play.Frames(200, "0 tap KeypadEnter\n60 tap PageUp\n120 move 1104 535\n122 click 1104 535\n150 move 448 184\n152 click 448 184");
+
+		Assert.False(File.Exists(Play.DataFile("Subscribed/Borrowed Room.xml")));
+		Assert.Equal("", File.ReadAllText(SteamFile("subscribed.txt")).Trim());
+		Assert.DoesNotContain(CTMain.CTMainMenu.menuCustomLevels.MenuEntryList, e => e.Text == "Borrowed Room");
 	}
 
 	[Fact]
