@@ -369,6 +369,7 @@ public class CTOptionsPC
 		if (this.dropProfanity.ValueChanged)
 		{
 			CTMain.PlayerInfo.Profanity = this.dropProfanity.CurrentSelection;
+			CTMain.Audio.UpdateProfanitySettings();
 		}
 		if (this.dropFlick.ValueChanged)
 		{

@@ -65,6 +65,8 @@ public class MenuTests
 			+ "24 move 1000 417\n26 click 1000 417\n30 move 1000 393\n32 click 1000 393\n40 tap Escape");
 
 		Assert.Equal(GameState.MainMenu, CTMain.GameState);
+		Assert.Equal(0m, AudioManager.VolumeSound);
+		Assert.Contains(AudioManager.vocAboutToDie_Salty[0], AudioManager.VocList_AboutToDie);
 		Assert.Equal(8f, Play.Read<PlayerOptionsInfo>("options.xml").MouseSensitivity);
 		Assert.Equal(0, Play.Read<PlayerStoredInfo>("progress.xml").VolumeSoundFX);
 	}
@@ -77,6 +79,7 @@ public class MenuTests
 		Assert.True(CTMain.PlayerOptions.FullScreen);
 		Assert.Equal(0, CTMain.PlayerInfo.VolumeSoundFX);
 		Assert.Equal(2, CTMain.PlayerInfo.Profanity);
+		Assert.Contains(AudioManager.vocAboutToDie_Salty[0], AudioManager.VocList_AboutToDie);
 	}
 
 	[Fact]
