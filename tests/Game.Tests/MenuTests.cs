@@ -22,15 +22,18 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TheBlogLinkAndTheWorkshopItemOpenTheirPages() { Isolated.Run(LinkAndWorkshop); }
+	public void TheBlogLinkTheWorkshopItemAndBuyOpenTheirPages() { Isolated.Run(LinkAndWorkshop); }
 
 	static void LinkAndWorkshop()
 	{
 		Play.Start(Play.ToMainMenu);
-		string output = Output(() => Play.Frames(30, "0 move 1198 149\n2 click 1198 149\n10 tap DownArrow\n14 tap DownArrow\n20 tap KeypadEnter"));
+		// Blog, then Steam Workshop, then Buy the Game.
+		string output = Output(() => Play.Frames(60, "0 move 1198 149\n2 click 1198 149\n10 tap DownArrow\n14 tap DownArrow\n20 tap KeypadEnter\n"
+			+ "30 tap DownArrow\n34 tap DownArrow\n38 tap DownArrow\n45 tap KeypadEnter"));
 
-		Assert.Contains("OpenURL: http://www.studio.example", output);
+		Assert.Equal(2, output.Split("OpenURL: http://www.studio.example").Length - 1);
 		Assert.Contains("Steam overlay: http://steamcommunity.com/app/", output);
+		Assert.True(output.IndexOf("Steam overlay") < output.LastIndexOf("OpenURL"));
 		Assert.Equal(GameState.MainMenu, CTMain.GameState);
 	}
 

@@ -94,4 +94,20 @@ public class SteamTests
 		Assert.Equal(GameState.MainMenu, CTMain.GameState);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void ALevelPublishedBeforeIsListedBackAsSharedOnTheNextStart() { Isolated.Run(PublishedBefore); }
+
+	static void PublishedBefore()
+	{
+		Play.Write("CustomSP/Old Room.xml", Room("Old Room"));
+		Play.Write("steam/workshop/3/old room.xml", Room("Old Room"));
+		File.WriteAllText(SteamFile("workshop/3/title.txt"), "Old Room");
+		File.WriteAllText(SteamFile("published.txt"), "3\n");
+		Play.Start(Play.ToMainMenu);
+
+		Assert.Equal(new[] { "old room" }, SteamMgr.GetSharedLevels());
+		Assert.True(CTLevelEditor.IsShared(CTLevelEditor.menuLevelEditor.MenuEntryList.FindIndex(e => e.Text == "Old Room")));
+		Assert.Equal(1, CTLevelEditor.iSharedLevels);
+	}
 }
