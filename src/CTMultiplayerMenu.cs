@@ -75,7 +75,9 @@ public class CTMultiplayerMenu
 		menuPowerups = new MenuSystem(8);
 		foreach (string entry in new string[] { "Frequency", "Fireball", "Laser", "Gravity", "Bomb", "Oil", "Shockwave", "Water" })
 			menuPowerups.MenuEntryList.Add(new MenuEntry(entry));
-		foreach (MenuSystem menu in new MenuSystem[] { menuMultiplayer, menuPowerups })
+		for (int i = 0; i < 8; i++)
+			menuOfficialLevels.MenuEntryList.Add(new MenuEntry("(Empty)"));
+		foreach (MenuSystem menu in new MenuSystem[] { menuMultiplayer, menuPowerups, menuOfficialLevels })
 		{
 			menu.OffsetX = CTMain.TITLESAFEAREA.x + 64;
 			menu.SpriteFont = CTMain.Font36b;

@@ -60,7 +60,7 @@ public class SteamTests
 
 		Level landed = Play.Read<Level>("Subscribed/Borrowed Room.xml");
 		Assert.Equal("Borrowed Room", landed.Name);
-		Assert.Contains(CTMain.CTMainMenu.menuCustomLevels.MenuEntryList, e => e.WorkshopItem && e.Text == "Borrowed Room");
+		Assert.Single(CTMain.CTMainMenu.menuCustomLevels.MenuEntryList.FindAll(e => e.WorkshopItem && e.Text == "Borrowed Room"));
 
 		// Singleplayer, the custom levels, then the row's delete button, confirmed.
 		Play.Frames(200, "0 tap KeypadEnter\n60 tap PageUp\n120 move 1104 535\n122 click 1104 535\n150 move 448 184\n152 click 448 184");
