@@ -530,9 +530,6 @@ public class CTLevelEditor
 		if(CTHUD.CurrentMessageBox != null)
 			if(CTHUD.CurrentMessageBox != mboxLevelEditorInfo && CTHUD.CurrentMessageBox.Visible && CTHUD.CurrentMessageBox.Prompt == MessageBoxPrompt.Okay) return; // Used to only return if mboxEditorFirstTime, but also catches "new level name" mbox
 
-		if (LevelEditorStatus == LevelEditorStatus.Startup)
-			LevelEditorStatus = LevelEditorStatus.LevelSelect;
-
 		// Hack, but none of the "show" functions fire off just in the level select menu
 		if (LevelEditorStatus == LevelEditorStatus.LevelSelect)
 		{
