@@ -25,7 +25,6 @@ namespace UnityEngine
 		}
 
 		public string text { get { return Encoding.UTF8.GetString(data); } }
-		public byte[] bytes { get { return data; } }
 		public override string ToString() { return text; }
 	}
 
@@ -73,9 +72,7 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; } = true;
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public class AssetBundleRequest : AsyncOperation
@@ -109,7 +106,6 @@ namespace UnityEngine
 		}
 
 		public bool Contains(string name) { return Resolve(name) != null; }
-		public string[] GetAllAssetNames() { return files.Keys.ToArray(); }
 		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
 		public Object LoadAsset(string name, Type type)
@@ -118,10 +114,8 @@ namespace UnityEngine
 			Object loaded = file == null ? null : Resources.LoadFile(file);
 			return loaded != null && type.IsInstanceOfType(loaded) ? loaded : null;
 		}
-		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
 		public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
 		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest { asset = LoadAsset(name, type) }; }
-		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 
 	/// <summary>file:// reads the file; http and https go through HttpClient, which follows the HTTP_PROXY setting.</summary>

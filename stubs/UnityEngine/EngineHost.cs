@@ -315,11 +315,6 @@ namespace UnityEngine
 			invocations.RemoveAll(i => i.Target == (object)target && (method == null || i.Method == method));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invocations.Any(i => i.Target == (object)target && i.Method == method);
-		}
-
 		static void RunInvocations()
 		{
 			foreach (Invocation i in invocations.Where(i => i.Time <= Time.time).ToList())

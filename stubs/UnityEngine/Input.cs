@@ -31,11 +31,8 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
@@ -44,8 +41,6 @@ namespace UnityEngine
 	{
 		public float latitude { get; set; }
 		public float longitude { get; set; }
-		public float altitude { get; set; }
-		public double timestamp { get; set; }
 	}
 
 	/// <summary>No location hardware: the user has not enabled it, and starting it fails.</summary>
@@ -56,7 +51,6 @@ namespace UnityEngine
 		public LocationInfo lastData { get { return new LocationInfo(); } }
 		public void Start() { status = LocationServiceStatus.Failed; }
 		public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { Start(); }
-		public void Stop() { status = LocationServiceStatus.Stopped; }
 	}
 
 	public static class Input
@@ -84,23 +78,14 @@ namespace UnityEngine
 		};
 
 		public static Vector3 mousePosition { get { return pointer; } }
-		public static Vector2 mouseScrollDelta { get { return new Vector2(0f, scroll); } }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 		public static string inputString { get; private set; } = string.Empty;
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
-		public static bool multiTouchEnabled { get; set; }
-		public static bool simulateMouseWithTouches { get; set; }
 		public static LocationService location { get; } = new LocationService();
-
-		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(Parse(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
@@ -111,10 +96,7 @@ namespace UnityEngine
 			return axis;
 		}
 		public static float GetAxis(string axisName) { return Axis(axisName)(); }
-		public static float GetAxisRaw(string axisName) { return Mathf.Sign(Axis(axisName)()) * (Axis(axisName)() == 0f ? 0f : 1f); }
-		public static bool GetButton(string buttonName) { return Axis(buttonName)() != 0f; }
 		public static bool GetButtonDown(string buttonName) { Axis(buttonName); return false; }
-		public static bool GetButtonUp(string buttonName) { Axis(buttonName); return false; }
 
 		public static void ResetInputAxes()
 		{
@@ -123,12 +105,6 @@ namespace UnityEngine
 			up.Clear();
 			pointerDelta = Vector3.zero;
 			scroll = 0f;
-		}
-
-		static KeyCode Parse(string name)
-		{
-			if (name.Length == 1 && char.IsLetterOrDigit(name[0])) return char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0') : (KeyCode)char.ToLowerInvariant(name[0]);
-			return (KeyCode)Enum.Parse(typeof(KeyCode), name.Replace(" ", string.Empty), true);
 		}
 
 		/// <summary>Presses a key or mouse button (KeyCode.Mouse0 and on) for the next frame.</summary>
@@ -210,19 +186,12 @@ namespace UnityEngine
 		public char character { get; set; }
 		public int button { get; set; }
 		public Vector2 mousePosition { get; set; }
-		public bool shift { get { return Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift); } }
-		public bool control { get { return Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl); } }
-		public bool alt { get { return Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt); } }
-		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-		public bool isMouse { get { return type <= EventType.MouseDrag; } }
-		public void Use() { type = EventType.Used; }
 	}
 
 	public class GUIContent
 	{
 		public string text { get; set; } = string.Empty;
 		public GUIContent() { }
-		public GUIContent(string text) { this.text = text; }
 	}
 
 	public class GUIStyle
@@ -251,9 +220,6 @@ namespace UnityEngine
 	public class GUISkin : ScriptableObject
 	{
 		public GUIStyle textField { get; set; } = new GUIStyle();
-		public GUIStyle label { get; set; } = new GUIStyle();
-		public GUIStyle button { get; set; } = new GUIStyle();
-		public GUIStyle box { get; set; } = new GUIStyle();
 	}
 
 	public static class GUI
@@ -262,11 +228,9 @@ namespace UnityEngine
 		static string focusedControl = string.Empty;
 
 		public static GUISkin skin { get; set; }
-		public static Color color { get; set; } = Color.white;
 
 		public static void SetNextControlName(string name) { nextControlName = name ?? string.Empty; }
 		public static void FocusControl(string name) { focusedControl = name ?? string.Empty; }
-		public static string GetNameOfFocusedControl() { return focusedControl; }
 
 		static string TakeControlName()
 		{
@@ -282,8 +246,6 @@ namespace UnityEngine
 			Event e = Event.current;
 			return e != null && e.type == EventType.MouseUp && e.button == 0 && position.Contains(e.mousePosition);
 		}
-
-		public static void Label(Rect position, string text) { TakeControlName(); }
 
 		/// <summary>While it has the keyboard focus, typed characters are appended and backspace removes the last one.</summary>
 		public static string TextField(Rect position, string text)

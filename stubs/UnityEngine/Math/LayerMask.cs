@@ -15,13 +15,6 @@ namespace UnityEngine
 		public int value { get => m_Mask; set => m_Mask = value; }
 
 		public static implicit operator int(LayerMask mask) => mask.m_Mask;
-		public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= s_Names.Length) return "";
-			lock (s_Names) return s_Names[layer] ?? "";
-		}
 
 		public static int NameToLayer(string layerName)
 		{
@@ -38,18 +31,6 @@ namespace UnityEngine
 				}
 				return -1;
 			}
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			if (layerNames == null) throw new ArgumentNullException(nameof(layerNames));
-			int mask = 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer != -1) mask |= 1 << layer;
-			}
-			return mask;
 		}
 	}
 }

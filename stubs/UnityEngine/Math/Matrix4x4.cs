@@ -12,14 +12,6 @@ namespace UnityEngine
 		public float m02, m12, m22, m32;
 		public float m03, m13, m23, m33;
 
-		public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-		{
-			m00 = column0.x; m10 = column0.y; m20 = column0.z; m30 = column0.w;
-			m01 = column1.x; m11 = column1.y; m21 = column1.z; m31 = column1.w;
-			m02 = column2.x; m12 = column2.y; m22 = column2.z; m32 = column2.w;
-			m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
-		}
-
 		public float this[int row, int column]
 		{
 			get => this[row + column * 4];
@@ -55,35 +47,8 @@ namespace UnityEngine
 		public static Matrix4x4 zero => new Matrix4x4();
 		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
 
-		public bool isIdentity => this == identity;
-
 		public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
 		public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-
-		public void SetColumn(int index, Vector4 column)
-		{
-			this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-		}
-
-		public void SetRow(int index, Vector4 row)
-		{
-			this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
-		}
-
-		public Matrix4x4 transpose
-		{
-			get
-			{
-				Matrix4x4 t = new Matrix4x4();
-				for (int r = 0; r < 4; r++)
-					for (int c = 0; c < 4; c++)
-						t[r, c] = this[c, r];
-				return t;
-			}
-		}
-
-		public float determinant => Determinant(this);
-		public static float Determinant(Matrix4x4 m) => (float)Invert(m, out _);
 
 		public Matrix4x4 inverse => Inverse(this);
 
@@ -135,38 +100,6 @@ namespace UnityEngine
 			return det;
 		}
 
-		public Vector3 MultiplyPoint(Vector3 point)
-		{
-			float x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-			float y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-			float z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-			float w = 1f / (m30 * point.x + m31 * point.y + m32 * point.z + m33);
-			return new Vector3(x * w, y * w, z * w);
-		}
-
-		public Vector3 MultiplyPoint3x4(Vector3 point)
-		{
-			return new Vector3(
-				m00 * point.x + m01 * point.y + m02 * point.z + m03,
-				m10 * point.x + m11 * point.y + m12 * point.z + m13,
-				m20 * point.x + m21 * point.y + m22 * point.z + m23);
-		}
-
-		public Vector3 MultiplyVector(Vector3 vector)
-		{
-			return new Vector3(
-				m00 * vector.x + m01 * vector.y + m02 * vector.z,
-				m10 * vector.x + m11 * vector.y + m12 * vector.z,
-				m20 * vector.x + m21 * vector.y + m22 * vector.z);
-		}
-
-		public static Matrix4x4 Translate(Vector3 vector)
-		{
-			Matrix4x4 m = identity;
-			m.m03 = vector.x; m.m13 = vector.y; m.m23 = vector.z;
-			return m;
-		}
-
 		public static Matrix4x4 Scale(Vector3 vector) => new Matrix4x4 { m00 = vector.x, m11 = vector.y, m22 = vector.z, m33 = 1f };
 
 		public static Matrix4x4 Rotate(Quaternion q)
@@ -191,35 +124,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) => this = TRS(pos, q, s);
-
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = 2f / (right - left);
-			m.m11 = 2f / (top - bottom);
-			m.m22 = -2f / (zFar - zNear);
-			m.m03 = -(right + left) / (right - left);
-			m.m13 = -(top + bottom) / (top - bottom);
-			m.m23 = -(zFar + zNear) / (zFar - zNear);
-			return m;
-		}
-
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-		{
-			float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-			return new Matrix4x4
-			{
-				m00 = f / aspect,
-				m11 = f,
-				m22 = (zFar + zNear) / (zNear - zFar),
-				m23 = 2f * zFar * zNear / (zNear - zFar),
-				m32 = -1f
-			};
-		}
-
-		public static Matrix4x4 LookAt(Vector3 from, Vector3 to, Vector3 up) => TRS(from, Quaternion.LookRotation(to - from, up), Vector3.one);
-
 		public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
 		{
 			Matrix4x4 m = new Matrix4x4();
@@ -228,18 +132,6 @@ namespace UnityEngine
 					m[r, c] = lhs[r, 0] * rhs[0, c] + lhs[r, 1] * rhs[1, c] + lhs[r, 2] * rhs[2, c] + lhs[r, 3] * rhs[3, c];
 			return m;
 		}
-
-		public static Vector4 operator *(Matrix4x4 lhs, Vector4 v)
-		{
-			return new Vector4(
-				lhs.m00 * v.x + lhs.m01 * v.y + lhs.m02 * v.z + lhs.m03 * v.w,
-				lhs.m10 * v.x + lhs.m11 * v.y + lhs.m12 * v.z + lhs.m13 * v.w,
-				lhs.m20 * v.x + lhs.m21 * v.y + lhs.m22 * v.z + lhs.m23 * v.w,
-				lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w);
-		}
-
-		public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs) => lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1) && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
-		public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) => !(lhs == rhs);
 
 		public override bool Equals(object other) => other is Matrix4x4 m && Equals(m);
 
@@ -251,9 +143,6 @@ namespace UnityEngine
 		}
 
 		public override int GetHashCode() => GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
-
-		public override string ToString() => ToString(null, null);
-		public string ToString(string format) => ToString(format, null);
 
 		public string ToString(string format, IFormatProvider formatProvider)
 		{

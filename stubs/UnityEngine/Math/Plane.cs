@@ -9,22 +9,10 @@ namespace UnityEngine
 		Vector3 m_Normal;
 		float m_Distance;
 
-		public Plane(Vector3 inNormal, Vector3 inPoint)
-		{
-			m_Normal = Vector3.Normalize(inNormal);
-			m_Distance = -Vector3.Dot(m_Normal, inPoint);
-		}
-
 		public Plane(Vector3 inNormal, float d)
 		{
 			m_Normal = Vector3.Normalize(inNormal);
 			m_Distance = d;
-		}
-
-		public Plane(Vector3 a, Vector3 b, Vector3 c)
-		{
-			m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
-			m_Distance = -Vector3.Dot(m_Normal, a);
 		}
 
 		public Vector3 normal
@@ -33,27 +21,9 @@ namespace UnityEngine
 			set => m_Normal = value;
 		}
 
-		public float distance
-		{
-			get => m_Distance;
-			set => m_Distance = value;
-		}
-
-		public Plane flipped => new Plane(-m_Normal, -m_Distance);
-
-		public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) => this = new Plane(inNormal, inPoint);
-		public void Set3Points(Vector3 a, Vector3 b, Vector3 c) => this = new Plane(a, b, c);
-		public void Flip() { m_Normal = -m_Normal; m_Distance = -m_Distance; }
-		public void Translate(Vector3 translation) => m_Distance += Vector3.Dot(m_Normal, translation);
-		public static Plane Translate(Plane plane, Vector3 translation) { plane.Translate(translation); return plane; }
-
 		public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
-		public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
-		public bool SameSide(Vector3 inPt0, Vector3 inPt1) => GetSide(inPt0) == GetSide(inPt1);
-		public Vector3 ClosestPointOnPlane(Vector3 point) => point - m_Normal * GetDistanceToPoint(point);
 
 		public override string ToString() => ToString(null, null);
-		public string ToString(string format) => ToString(format, null);
 
 		public string ToString(string format, IFormatProvider formatProvider)
 		{

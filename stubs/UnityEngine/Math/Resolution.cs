@@ -10,7 +10,5 @@ namespace UnityEngine
 		public int width { get => m_Width; set => m_Width = value; }
 		public int height { get => m_Height; set => m_Height = value; }
 		public int refreshRate { get => m_RefreshRate; set => m_RefreshRate = value; }
-
-		public override string ToString() => m_Width + " x " + m_Height + " @ " + m_RefreshRate + "Hz";
 	}
 }

@@ -27,7 +27,6 @@ namespace UnityEngine.UI
 		[SerializeField] float current;
 
 		public float value { get { return current; } set { current = Mathf.Clamp(value, minimum, maximum); } }
-		public float minValue { get { return minimum; } set { minimum = value; this.value = current; } }
 		public float maxValue { get { return maximum; } set { maximum = value; this.value = current; } }
 	}
 

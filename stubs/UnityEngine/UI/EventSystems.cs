@@ -32,8 +32,6 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public GameObject currentSelectedGameObject { get { return selected; } }
-
 		/// <summary>Selects an object (null clears the selection); the Selectables of the object left behind are told they lost it.</summary>
 		public void SetSelectedGameObject(GameObject selected)
 		{
@@ -49,12 +47,10 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 
 	public interface IEventSystemHandler { }
@@ -75,8 +71,5 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.Events
 {
-	/// <summary>The game imports this namespace but uses none of its members; UI callbacks were wired in scenes.</summary>
-	public delegate void UnityAction();
-
 	public class UnityEvent { }
 }
