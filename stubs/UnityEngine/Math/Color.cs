@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): math value types. Written from Unity's documentation, not Unity's code.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-	public struct Color : IEquatable<Color>, IFormattable
+	public struct Color : IEquatable<Color>
 	{
 		public float r;
 		public float g;
@@ -40,18 +39,9 @@ namespace UnityEngine
 		public override bool Equals(object other) => other is Color c && Equals(c);
 		public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
 		public override int GetHashCode() => ((Vector4)this).GetHashCode();
-
-		public override string ToString() => ToString(null, null);
-
-		public string ToString(string format, IFormatProvider formatProvider)
-		{
-			if (string.IsNullOrEmpty(format)) format = "F3";
-			if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-			return "RGBA(" + r.ToString(format, formatProvider) + ", " + g.ToString(format, formatProvider) + ", " + b.ToString(format, formatProvider) + ", " + a.ToString(format, formatProvider) + ")";
-		}
 	}
 
-	public struct Color32 : IFormattable
+	public struct Color32
 	{
 		public byte r;
 		public byte g;
@@ -63,11 +53,5 @@ namespace UnityEngine
 		static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 
 		public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-
-		public string ToString(string format, IFormatProvider formatProvider)
-		{
-			if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-			return "RGBA(" + r.ToString(format, formatProvider) + ", " + g.ToString(format, formatProvider) + ", " + b.ToString(format, formatProvider) + ", " + a.ToString(format, formatProvider) + ")";
-		}
 	}
 }

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine (UnityEngine): math value types. Written from Unity's documentation, not Unity's code.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
 	// Fields are named m<row><column>; the single index runs down the columns (index = row + column * 4).
-	public struct Matrix4x4 : IEquatable<Matrix4x4>, IFormattable
+	public struct Matrix4x4 : IEquatable<Matrix4x4>
 	{
 		public float m00, m10, m20, m30;
 		public float m01, m11, m21, m31;
@@ -143,15 +142,5 @@ namespace UnityEngine
 		}
 
 		public override int GetHashCode() => GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
-
-		public string ToString(string format, IFormatProvider formatProvider)
-		{
-			if (string.IsNullOrEmpty(format)) format = "F5";
-			if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-			string s = "";
-			for (int r = 0; r < 4; r++)
-				s += this[r, 0].ToString(format, formatProvider) + "\t" + this[r, 1].ToString(format, formatProvider) + "\t" + this[r, 2].ToString(format, formatProvider) + "\t" + this[r, 3].ToString(format, formatProvider) + "\n";
-			return s;
-		}
 	}
 }

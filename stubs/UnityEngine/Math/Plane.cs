@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): math value types. Written from Unity's documentation, not Unity's code.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-	public struct Plane : IFormattable
+	public struct Plane
 	{
 		Vector3 m_Normal;
 		float m_Distance;
@@ -22,14 +21,5 @@ namespace UnityEngine
 		}
 
 		public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
-
-		public override string ToString() => ToString(null, null);
-
-		public string ToString(string format, IFormatProvider formatProvider)
-		{
-			if (string.IsNullOrEmpty(format)) format = "F1";
-			if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-			return "(normal:" + m_Normal.ToString(format, formatProvider) + ", distance:" + m_Distance.ToString(format, formatProvider) + ")";
-		}
 	}
 }

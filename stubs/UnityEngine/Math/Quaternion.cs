@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): math value types. Written from Unity's documentation, not Unity's code.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-	public struct Quaternion : IEquatable<Quaternion>, IFormattable
+	public struct Quaternion : IEquatable<Quaternion>
 	{
 		public const float kEpsilon = 1e-6f;
 
@@ -131,12 +130,5 @@ namespace UnityEngine
 		public override bool Equals(object other) => other is Quaternion q && Equals(q);
 		public bool Equals(Quaternion other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-
-		public string ToString(string format, IFormatProvider formatProvider)
-		{
-			if (string.IsNullOrEmpty(format)) format = "F1";
-			if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-			return "(" + x.ToString(format, formatProvider) + ", " + y.ToString(format, formatProvider) + ", " + z.ToString(format, formatProvider) + ", " + w.ToString(format, formatProvider) + ")";
-		}
 	}
 }

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): math value types. Written from Unity's documentation, not Unity's code.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-	public struct Vector4 : IEquatable<Vector4>, IFormattable
+	public struct Vector4 : IEquatable<Vector4>
 	{
 		public const float kEpsilon = 1e-5f;
 
@@ -26,14 +25,5 @@ namespace UnityEngine
 		public override bool Equals(object other) => other is Vector4 v && Equals(v);
 		public bool Equals(Vector4 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-
-		public override string ToString() => ToString(null, null);
-
-		public string ToString(string format, IFormatProvider formatProvider)
-		{
-			if (string.IsNullOrEmpty(format)) format = "F1";
-			if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-			return "(" + x.ToString(format, formatProvider) + ", " + y.ToString(format, formatProvider) + ", " + z.ToString(format, formatProvider) + ", " + w.ToString(format, formatProvider) + ")";
-		}
 	}
 }
