@@ -19,6 +19,8 @@ public class SteamMgr : MonoBehaviour
 
 	private static List<PublishedLevel> publishedLevels = new List<PublishedLevel>();
 	private static List<PublishedLevel> subscribedLevels = new List<PublishedLevel>();
+	private static Callback<UserStatsReceived_t> userStatsReceived;
+	private static bool statsToRead;
 
 	void Awake()
 	{
@@ -29,6 +31,7 @@ public class SteamMgr : MonoBehaviour
 			print("Steam is not running.");
 			return;
 		}
+		userStatsReceived = Callback<UserStatsReceived_t>.Create(result => statsToRead = result.m_eResult == EResult.k_EResultOK);
 		SteamUserStats.RequestCurrentStats();
 		publishedLevels.Clear();
 		EnumeratePublished(0);
@@ -36,8 +39,15 @@ public class SteamMgr : MonoBehaviour
 
 	void Update()
 	{
-		if (IsRunning)
-			SteamAPI.RunCallbacks();
+		if (!IsRunning)
+			return;
+		SteamAPI.RunCallbacks();
+		// Steam's achievements go into the profile once both have come in: the profile is settled after the load.
+		if (statsToRead && CTMain.LoadState > LoadState.InitialLoad)
+		{
+			statsToRead = false;
+			AchievementManager.GetSteamAchievements(CTMain.PlayerInfo);
+		}
 	}
 
 	void OnApplicationQuit()

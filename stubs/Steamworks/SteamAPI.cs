@@ -1,6 +1,7 @@
 // Stand-in for the Steam client behind Steamworks.NET's SteamAPI: start-up and the pump that hands each
-// asynchronous call's answer to its CallResult. Nothing here talks to Steam. The client's state is kept in
-// files under one folder, named by the environment variable STEAM_STANDIN_PATH, by default ~/.steam-standin.
+// asynchronous call's answer to its CallResult, and each posted answer to its Callback listeners. Nothing here talks
+// to Steam. The client's state is kept in files under one folder, named by the environment variable
+// STEAM_STANDIN_PATH, by default ~/.steam-standin.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,12 +25,20 @@ namespace Steamworks
 				if (StandIn.Waiting.Remove(call.Key, out Action<object> run))
 					run(call.Value);
 			}
+			while (StandIn.Posted.Count > 0)
+			{
+				object posted = StandIn.Posted.Dequeue();
+				foreach (Action<object> listen in StandIn.Listeners.ToArray())
+					listen(posted);
+			}
 		}
 
 		public static void Shutdown()
 		{
 			StandIn.Completed.Clear();
 			StandIn.Waiting.Clear();
+			StandIn.Posted.Clear();
+			StandIn.Listeners.Clear();
 		}
 	}
 
@@ -37,6 +46,8 @@ namespace Steamworks
 	{
 		internal static readonly Queue<KeyValuePair<ulong, object>> Completed = new Queue<KeyValuePair<ulong, object>>();
 		internal static readonly Dictionary<ulong, Action<object>> Waiting = new Dictionary<ulong, Action<object>>();
+		internal static readonly Queue<object> Posted = new Queue<object>();
+		internal static readonly List<Action<object>> Listeners = new List<Action<object>>();
 		static ulong lastCall;
 
 		internal static string Root

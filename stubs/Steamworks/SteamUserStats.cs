@@ -34,7 +34,12 @@ namespace Steamworks
 				achievements.UnionWith(File.ReadAllLines(AchievementsFile).Where(a => a.Length > 0));
 		}
 
-		public static bool RequestCurrentStats() { return true; }
+		/// <summary>The stats are the local copy; the answer comes as a UserStatsReceived_t at the next RunCallbacks.</summary>
+		public static bool RequestCurrentStats()
+		{
+			StandIn.Posted.Enqueue(new UserStatsReceived_t { m_eResult = EResult.k_EResultOK });
+			return true;
+		}
 
 		public static bool GetStat(string pchName, out int pData) { return stats.TryGetValue(pchName, out pData); }
 

@@ -96,6 +96,21 @@ public class SteamTests
 	}
 
 	[Fact]
+	public void AnAchievementOnlySteamHoldsShowsUnlockedAfterAStart() { Isolated.Run(SteamAchievementReadBack); }
+
+	static void SteamAchievementReadBack()
+	{
+		Directory.CreateDirectory(SteamFile(""));
+		File.WriteAllText(SteamFile("achievements.txt"), "achievement14\n");
+		Play.Start(Play.ToMainMenu);
+		Play.Frames(60, "0 tap DownArrow\n10 tap KeypadEnter");
+
+		Assert.Equal(GameState.Achievements, CTMain.GameState);
+		Assert.True(CTMain.CTAchieve.IsUnlocked(13));
+		Assert.False(CTMain.CTAchieve.IsUnlocked(12));
+	}
+
+	[Fact]
 	public void ALevelPublishedBeforeIsListedBackAsSharedOnTheNextStart() { Isolated.Run(PublishedBefore); }
 
 	static void PublishedBefore()
