@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,9 +9,9 @@ public class SpecialLevelTests
 
 	static void OpenFlayPigeons()
 	{
-		PlayerStoredInfo profile = new PlayerStoredInfo();
-		profile.SpecialUnlocked[0] = true;
-		Play.Write("progress.xml", profile);
+		// Steam holds the achievement that unlocks it; the profile is filled from Steam at start.
+		Directory.CreateDirectory(Play.DataFile("steam"));
+		File.WriteAllText(Play.DataFile("steam/achievements.txt"), "achievement13\n");
 		Play.Start(Play.ToMainMenu);
 		AssetStreamer.Instance.Assets = AssetBundle.LoadFromFile(Application.streamingAssetsPath);
 

@@ -12,7 +12,7 @@ public class StartTests
 	{
 		Play.Write("options.xml", new PlayerOptionsInfo { MouseSensitivity = 7f, KeyHold = KeyCode.LeftShift });
 		PlayerStoredInfo profile = new PlayerStoredInfo();
-		profile.Ac_TotalKills = 41;
+		profile.Special_BossScore = 41;
 		Play.Write("progress.xml", profile);
 
 		Play.Start(Play.ToMainMenu);
@@ -20,7 +20,7 @@ public class StartTests
 		Assert.Equal(GameState.MainMenu, CTMain.GameState);
 		Assert.Equal(7f, CTMain.PlayerOptions.MouseSensitivity);
 		Assert.Equal(KeyCode.LeftShift, CTMain.PlayerOptions.KeyHold);
-		Assert.Equal(41, CTMain.PlayerInfo.Ac_TotalKills);
+		Assert.Equal(41, CTMain.PlayerInfo.Special_BossScore);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
