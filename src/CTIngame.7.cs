@@ -336,5 +336,7 @@ public partial class CTIngame
         button.Visible = msg.Visible;
         button.Position = new Vector2(msg.Position.x - button.RectClickArea.width - 16f, msg.Position.y + (msg.Dimensions.y - button.RectClickArea.height) / 2f);
         button.Update();
+        // The buttons are taller than their rows are apart: a click counts for the row it falls in.
+        button.WasClicked &= Mathf.Abs(CTMain.MousePoint.y - msg.Position.y - msg.Dimensions.y / 2f) < msg.Dimensions.y / 2f + 8f;
     }
 }

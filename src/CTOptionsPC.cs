@@ -486,8 +486,8 @@ public class CTOptionsPC
 			}
 		}
 		// This is reached only when no key was just captured. Escape then saves the bindings and
-		// returns to the options list.
-		if (this.msgBack.WasClicked || Input.GetKeyDown(KeyCode.Escape))
+		// returns to the options list, unless a slot is waiting: the capture above cancels it next frame.
+		if (this.msgBack.WasClicked || (Input.GetKeyDown(KeyCode.Escape) && this.readingKeys == -1))
 		{
 			CTMain.Audio.PlaySound(AudioManager.sndMenuClick);
 			StorageHandler.ScheduleSavePlayerOptions();

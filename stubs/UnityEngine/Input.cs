@@ -226,6 +226,8 @@ namespace UnityEngine
 	{
 		static string nextControlName = string.Empty;
 		static string focusedControl = string.Empty;
+		static int focusedFieldFrame = -1;
+		static bool textSelected;
 
 		public static GUISkin skin { get; set; }
 
@@ -247,20 +249,28 @@ namespace UnityEngine
 			return e != null && e.type == EventType.MouseUp && e.button == 0 && position.Contains(e.mousePosition);
 		}
 
-		/// <summary>While it has the keyboard focus, typed characters are appended and backspace removes the last one.</summary>
+		/// <summary>
+		/// While it has the keyboard focus, typed characters are appended and backspace removes the last one. A field that
+		/// takes the focus (it was not drawn with it the frame before) has its text selected: the first key replaces it.
+		/// </summary>
 		public static string TextField(Rect position, string text)
 		{
 			string name = TakeControlName();
 			Event e = Event.current;
-			if (e == null || e.type != EventType.KeyDown || name.Length == 0 || name != focusedControl) return text;
+			if (name.Length == 0 || name != focusedControl) return text;
+			if (focusedFieldFrame < Time.frameCount - 1) textSelected = true;
+			focusedFieldFrame = Time.frameCount;
+			if (e == null || e.type != EventType.KeyDown) return text;
 			if (e.character == '\b')
 			{
-				if (text.Length > 0) text = text.Substring(0, text.Length - 1);
+				if (text.Length > 0) text = textSelected ? string.Empty : text.Substring(0, text.Length - 1);
 			}
 			else if (e.character != '\0' && e.character != '\n' && !char.IsControl(e.character))
 			{
-				text += e.character;
+				text = (textSelected ? string.Empty : text) + e.character;
 			}
+			else return text;
+			textSelected = false;
 			return text;
 		}
 	}

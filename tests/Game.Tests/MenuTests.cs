@@ -92,8 +92,13 @@ public class MenuTests
 	{
 		Play.Start(Play.ToMainMenu);
 		Play.Frames(120, ToOptions);
-		// Remap, then the Move Left slot, then D, which Move Right holds.
-		Play.Frames(180, "0 move 1088 148\n2 click 1088 148\n100 move 1056 540\n102 click 1056 540\n110 tap D\n130 tap Escape");
+		// Remap, then the Move Left slot; Escape only cancels the wait for a key.
+		Play.Frames(180, "0 move 1088 148\n2 click 1088 148\n100 move 1056 540\n102 click 1056 540\n110 tap Escape");
+		Assert.True(CTMain.CTOptions.decoyMenu.Active);
+		Assert.Equal("A", CTOptionsPC.cmdKeys[0].Text);
+
+		// The slot again, then D, which Move Right holds.
+		Play.Frames(80, "0 click 1056 540\n10 tap D\n30 tap Escape");
 
 		PlayerOptionsInfo saved = Play.Read<PlayerOptionsInfo>("options.xml");
 		Assert.Equal(KeyCode.D, saved.KeyLeft);
