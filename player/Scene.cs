@@ -52,7 +52,7 @@ public static class Scene
 
 		Campaign campaign = Create(scene, "Campaign").AddComponent<Campaign>();
 		campaign.CampaignList = Resources.Load<TextAsset>("CampaignList");
-		campaign.LevelsPerStage = 2;
+		campaign.LevelsPerStage = 10;
 		Create(scene, "ClearSprites").AddComponent<ClearSprites>();
 		GameObject alert = new GameObject("SpecialLevelAlert");
 		alert.AddComponent<ParticleSystem>();

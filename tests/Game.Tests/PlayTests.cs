@@ -6,15 +6,15 @@ using Xunit;
 public class PlayTests
 {
 	/// <summary>Grabs the critter under the target, pulls the mouse up and a little right, lets go: a lob into the elevator.</summary>
-	static string Flick(int frame)
+	internal static string Flick(int frame)
 	{
 		return frame + " press Mouse0\n" + string.Concat(Enumerable.Range(1, 10).Select(i => (frame + 1 + i) + " move " + (640 + 25 * i) + " " + (200 + 75 * i) + "\n"))
 			+ (frame + 14) + " release Mouse0\n";
 	}
 
-	static void Click(int frame, MenuButton button, int frames)
+	static void Click(int frame, MenuButton button, int frames, string then = "")
 	{
-		Play.Frames(frames, FormattableString.Invariant($"{frame} click {button.Position.x + 10} {Screen.height - button.Position.y - 10}"));
+		Play.Frames(frames, FormattableString.Invariant($"{frame} click {button.Position.x + 10} {Screen.height - button.Position.y - 10}\n") + then);
 	}
 
 	static LevelObject Put(Level level, LevelObject o, float x, float y)
@@ -54,6 +54,27 @@ public class PlayTests
 		AssetStreamer.Instance.Assets = AssetBundle.LoadFromFile(Application.streamingAssetsPath);
 		Play.Frames(320, "10 tap KeypadEnter\n100 tap KeypadEnter\n150 move 640 200");
 		Assert.Equal("First Steps", CTIngame.LevelCurrent.Name);
+	}
+
+	/// <summary>
+	/// Behind the licence check, with the first rows of the campaign beaten: the campaign menu, down to a row and into
+	/// its level; the pointer waits where Flick starts.
+	/// </summary>
+	internal static void OpenCampaignLevel(int beaten, int row)
+	{
+		PlayerStoredInfo profile = new PlayerStoredInfo();
+		profile.PlayerBestResults.AddRange(Enumerable.Range(0, 60).Select(i => i < beaten ? 1 : 0));
+		Play.Write("progress.xml", profile);
+		Play.Start(Play.ToMainMenu);
+		AssetStreamer.Instance.Assets = AssetBundle.LoadFromFile(Application.streamingAssetsPath);
+		Play.Frames(400, "10 tap KeypadEnter\n" + string.Concat(Enumerable.Range(0, row).Select(i => (60 + 4 * i) + " tap DownArrow\n")) + "120 tap KeypadEnter\n170 move 640 200");
+	}
+
+	/// <summary>Clicks low on Go to Menu, clear of Next Level just above it.</summary>
+	internal static void GoToMenu(int frames, string then = "")
+	{
+		MenuButton menu = CTMain.CTIngame.btnMenu;
+		Play.Frames(frames, FormattableString.Invariant($"0 click {menu.Position.x + 10} {Screen.height - menu.Position.y - 50}\n") + then);
 	}
 
 	[Fact]
@@ -168,13 +189,35 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void AStagesLastLevelOpensInTheSameSessionOnceTheRestOfItsStageIsBeaten() { Isolated.Run(StageEndOpens); }
+
+	static void StageEndOpens()
+	{
+		GuideLink.IsTrialMode = false;
+		OpenCampaignLevel(8, 8);
+		Assert.Equal("Nine Lives", CTIngame.LevelCurrent.Name);
+		Assert.False(CTMain.CTMainMenu.SPCampaignMenu.MenuEntryList[9].Enabled);
+
+		// Beaten, then Next Level into the stage's last level, beaten too, and back to the menu.
+		Play.Frames(500, Flick(0));
+		Click(0, CTMain.CTIngame.btnNext, 400, "2 move 640 200");
+		Assert.Equal("Perfect Ten", CTIngame.LevelCurrent.Name);
+		Play.Frames(500, Flick(0));
+		GoToMenu(300);
+
+		Assert.True(CTMain.CTMainMenu.SPCampaignMenu.Active);
+		Assert.True(CTMain.CTMainMenu.SPCampaignMenu.MenuEntryList[9].Enabled);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void TheLastCampaignLevelRollsTheCreditsThenTheMainMenu() { Isolated.Run(CreditsAfterLastLevel); }
 
 	static void CreditsAfterLastLevel()
 	{
 		GuideLink.IsTrialMode = false;
 		PlayerStoredInfo profile = new PlayerStoredInfo();
-		profile.PlayerBestResults.AddRange(Enumerable.Repeat(3, 12));
+		profile.PlayerBestResults.AddRange(Enumerable.Repeat(3, 60));
 		Play.Write("progress.xml", profile);
 		Play.Start(Play.ToMainMenu);
 		AssetStreamer.Instance.Assets = AssetBundle.LoadFromFile(Application.streamingAssetsPath);

@@ -71,24 +71,26 @@ public class SteamTests
 	}
 
 	[Fact]
-	public void AnAchievementEarnedByItsRuleShowsUnlockedOnTheScreenAndReachesSteam() { Isolated.Run(EarnAchievement); }
+	public void ANamedLevelsAchievementEarnedByPlayShowsUnlockedOnTheScreenAndReachesSteam() { Isolated.Run(EarnAchievement); }
 
 	static void EarnAchievement()
 	{
-		Play.Start(Play.ToMainMenu);
-		// A level without solid objects has blood on all of them: the rule samples once a second.
-		Level bare = Room("Bare Room");
-		for (int i = 0; i < 70; i++)
-		{
-			Play.Frames(1);
-			AchievementManager.CheckForEarnedAchievements(bare);
-		}
+		GuideLink.IsTrialMode = false;
+		GuideLink.IsDemo = false;
+		// Hang Time: its critter saved without ever leaving the screen.
+		PlayTests.OpenCampaignLevel(11, 11);
+		Assert.Equal("Hang Time", CTIngame.LevelCurrent.Name);
+		Play.Frames(500, PlayTests.Flick(0));
+
+		// Go to Menu, back to the main menu, then the achievements.
+		PlayTests.GoToMenu(400, "300 tap Escape");
 		Play.Frames(60, "0 tap DownArrow\n10 tap KeypadEnter");
 
 		Assert.Equal(GameState.Achievements, CTMain.GameState);
-		Assert.True(CTMain.CTAchieve.IsUnlocked(13));
-		Assert.False(CTMain.CTAchieve.IsUnlocked(23));
-		Assert.Contains("achievement14", File.ReadAllLines(SteamFile("achievements.txt")));
+		Assert.True(CTMain.CTAchieve.IsUnlocked(23));
+		// Its floor and wall have no blood on them: blood on every solid is not earned.
+		Assert.False(CTMain.CTAchieve.IsUnlocked(13));
+		Assert.Contains("achievement24", File.ReadAllLines(SteamFile("achievements.txt")));
 
 		Play.Frames(60, "0 tap Escape");
 		Assert.Equal(GameState.MainMenu, CTMain.GameState);
