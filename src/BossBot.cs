@@ -123,6 +123,7 @@ public class BossBot : PhysObject
             CTMain.ParticleManager.CreateFX_BossFlamethrower(this).Parent = this;
         if (Attachment != null)
         {
+            Attachment.LegacyActivate(level);
             Attachment.Position = Position;
             level.ListAllObjects.Add(Attachment);
         }
