@@ -107,6 +107,7 @@ public partial class CTIngame
     /// between the solid objects beside it. Pressing the left mouse button, the right one or the
     /// hold key over an object grabs it, and it follows the target while a button is held. While
     /// the left button is held, mouse movement aims instead, and releasing it flicks the object.
+    /// The left button over nothing fires a held powerup the way the target last aimed.
     /// </summary>
     private void UpdatePlayer(float dt)
     {
@@ -135,6 +136,10 @@ public partial class CTIngame
             {
                 lvlDragObject[0] = grab;
                 grab.IsBeingDragged = true;
+            }
+            else if (lvlHighlightObject[0] == null && Input.GetMouseButtonDown(0))
+            {
+                Powerup.UsePowerup(0, PowerupSlot1[0] != PowerupType.None ? 0 : 1, target.Position, new Vector2(Mathf.Sin(target.Rotation), -Mathf.Cos(target.Rotation)));
             }
         }
         ReadInfoPoint();

@@ -21,12 +21,18 @@ public class LevelOfTheWeekTests
 		}
 		Assert.Equal("Level of the Week", CTMain.CTMainMenu.MainMenu.MenuEntryList[1].Text);
 
-		Play.Frames(200, "0 tap DownArrow\n20 tap KeypadEnter");
+		Play.Frames(260, "0 tap DownArrow\n20 tap KeypadEnter\n60 move 640 200");
 
 		Assert.Equal(GameState.Ingame, CTMain.GameState);
 		Assert.True(CTMainMenu.IsLevelOfTheWeek);
 		Assert.Equal("Weekly Lift", CTIngame.LevelCurrent.Name);
 		Assert.NotSame(CTMainMenu.LevelOfTheWeek, CTIngame.LevelCurrent);
+
+		// A short lob from the critter's block into the open elevator.
+		Play.Frames(100, Play.Flick(0, 640, 15, 26));
+		Assert.Equal(1, CTIngame.LevelCurrent.Ruleset.Tracker_CrittersSaved);
+		Play.Frames(500);
+		Assert.True(CTMain.CTMainMenu.MainMenu.Active);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

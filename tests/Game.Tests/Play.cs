@@ -19,6 +19,18 @@ public static class Play
 		Scene.Run(frames, script);
 	}
 
+	/// <summary>
+	/// Flicks what the target holds: the left button goes down at the frame, the mouse moves ten steps up from (fromX, 200),
+	/// the button comes up, and the mouse goes straight back down, which leaves the target where it is.
+	/// </summary>
+	public static string Flick(int frame, int fromX, int stepX, int stepY)
+	{
+		string script = frame + " press Mouse0\n";
+		for (int i = 1; i <= 10; i++)
+			script += (frame + 1 + i) + " move " + (fromX + stepX * i) + " " + (200 + stepY * i) + "\n";
+		return script + (frame + 14) + " release Mouse0\n" + (frame + 16) + " move " + (fromX + stepX * 10) + " 200\n";
+	}
+
 	public static string DataFile(string name)
 	{
 		return Path.Combine(Application.persistentDataPath, name);

@@ -1,26 +1,54 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class SpecialLevelTests
 {
-	[Fact]
-	public void TheTrialOpensAnUnlockedSpecialLevelFromTheMenu() { Isolated.Run(OpenFlayPigeons); }
-
-	static void OpenFlayPigeons()
+	/// <summary>Unlocks the special level at the row, opens it from Singleplayer and PageDown; the pointer waits where a flick starts.</summary>
+	static void OpenSpecialLevel(int row)
 	{
 		PlayerStoredInfo profile = new PlayerStoredInfo();
-		profile.SpecialUnlocked[0] = true;
+		profile.SpecialUnlocked[row] = true;
 		Play.Write("progress.xml", profile);
 		Play.Start(Play.ToMainMenu);
 		AssetStreamer.Instance.Assets = AssetBundle.LoadFromFile(Application.streamingAssetsPath);
-
-		Play.Frames(400, "0 tap KeypadEnter\n60 tap PageDown\n120 tap KeypadEnter");
-
-		Assert.True(GuideLink.IsTrialMode);
-		Assert.Equal(GameState.Ingame, CTMain.GameState);
-		Assert.Equal("specialPigeons", CTIngame.LevelCurrent.Name);
+		string down = string.Concat(Enumerable.Range(0, row).Select(i => (120 + 20 * i) + " tap DownArrow\n"));
+		Play.Frames(440 + 20 * row, "0 tap KeypadEnter\n60 tap PageDown\n" + down + (160 + 20 * row) + " tap KeypadEnter\n" + (200 + 20 * row) + " move 640 200");
 		Assert.True(CTIngame.LevelCurrent.SpecialLevel);
-		Assert.True(CTIngame.LevelCurrent.Ruleset.Special_ScoreEnable);
+	}
+
+	[Fact]
+	public void TheTrialPlaysAnUnlockedSpecialLevelAndKeepsItsTime() { Isolated.Run(PaintThemRed); }
+
+	static void PaintThemRed()
+	{
+		OpenSpecialLevel(1);
+		Assert.True(GuideLink.IsTrialMode);
+		Assert.Equal("specialSaws", CTIngame.LevelCurrent.Name);
+
+		// One critter into each saw; the first death starts the clock and drops in the next critter.
+		Play.Frames(400, Play.Flick(0, 640, 25, 75) + Play.Flick(150, 890, -25, 75));
+		Ruleset rules = CTIngame.LevelCurrent.Ruleset;
+		Assert.True(CTMain.CTIngame.msgSpecialComplete.Visible);
+		Assert.True(rules.Special_TimerSeconds >= 1);
+		Assert.Equal(rules.Special_strSeconds + ":" + rules.Special_strTenths, Play.Read<PlayerStoredInfo>("progress.xml").SpecialScores[1]);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void AClickOverNothingFiresTheHeldPowerupTheWayTheTargetAims() { Isolated.Run(FireTheLaser); }
+
+	static void FireTheLaser()
+	{
+		GuideLink.IsTrialMode = false;
+		OpenSpecialLevel(3);
+		Assert.Equal("specialLaser", CTIngame.LevelCurrent.Name);
+
+		// The target faces the two floating critters, so the beam crosses both; the level ends once it fades.
+		Play.Frames(450, "0 tap Mouse0");
+		Assert.Equal(2, CTIngame.LevelCurrent.Ruleset.Special_Score);
+		Assert.True(CTMain.CTIngame.msgSpecialComplete.Visible);
+		Assert.Equal("2", CTMain.PlayerInfo.SpecialScores[3]);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }
