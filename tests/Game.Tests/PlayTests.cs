@@ -5,13 +5,6 @@ using Xunit;
 
 public class PlayTests
 {
-	/// <summary>Grabs the critter under the target, pulls the mouse up and a little right, lets go: a lob into the elevator.</summary>
-	internal static string Flick(int frame)
-	{
-		return frame + " press Mouse0\n" + string.Concat(Enumerable.Range(1, 10).Select(i => (frame + 1 + i) + " move " + (640 + 25 * i) + " " + (200 + 75 * i) + "\n"))
-			+ (frame + 14) + " release Mouse0\n";
-	}
-
 	static void Click(int frame, MenuButton button, int frames, string then = "")
 	{
 		Play.Frames(frames, FormattableString.Invariant($"{frame} click {button.Position.x + 10} {Screen.height - button.Position.y - 10}\n") + then);
@@ -84,7 +77,7 @@ public class PlayTests
 	{
 		OpenCustomLevel(Room("Lob"));
 
-		Play.Frames(200, Flick(0));
+		Play.Frames(200, Play.Flick(0, 640, 25, 75));
 		Ruleset rules = CTIngame.LevelCurrent.Ruleset;
 		Assert.Equal(1, rules.Tracker_CrittersSaved);
 
@@ -147,7 +140,7 @@ public class PlayTests
 	{
 		OpenTrialLevel();
 
-		Play.Frames(500, Flick(0));
+		Play.Frames(500, Play.Flick(0, 640, 25, 75));
 		Assert.True(CTMain.CTIngame.btnNext.Visible);
 		Click(0, CTMain.CTIngame.btnNext, 400);
 
@@ -163,7 +156,7 @@ public class PlayTests
 	{
 		OpenTrialLevel();
 		Level before = CTIngame.LevelCurrent;
-		Play.Frames(40, Flick(0) + "30 tap Escape");
+		Play.Frames(40, Play.Flick(0, 640, 25, 75) + "30 tap Escape");
 		Assert.True(CTMain.CTIngame.mboxPause.Visible);
 
 		Click(0, CTHUD.RestartButton, 300);
@@ -199,10 +192,10 @@ public class PlayTests
 		Assert.False(CTMain.CTMainMenu.SPCampaignMenu.MenuEntryList[9].Enabled);
 
 		// Beaten, then Next Level into the stage's last level, beaten too, and back to the menu.
-		Play.Frames(500, Flick(0));
+		Play.Frames(500, Play.Flick(0, 640, 25, 75));
 		Click(0, CTMain.CTIngame.btnNext, 400, "2 move 640 200");
 		Assert.Equal("Perfect Ten", CTIngame.LevelCurrent.Name);
-		Play.Frames(500, Flick(0));
+		Play.Frames(500, Play.Flick(0, 640, 25, 75));
 		GoToMenu(300);
 
 		Assert.True(CTMain.CTMainMenu.SPCampaignMenu.Active);
@@ -224,7 +217,7 @@ public class PlayTests
 		Play.Frames(320, "10 tap KeypadEnter\n100 tap UpArrow\n120 tap KeypadEnter\n150 move 640 200");
 		Assert.Equal("The F$@! Stops Here", CTIngame.LevelCurrent.Name);
 
-		Play.Frames(800, Flick(0));
+		Play.Frames(800, Play.Flick(0, 640, 25, 75));
 		Assert.Equal(GameState.Credits, CTMain.GameState);
 		Play.Frames(200, "0 tap Escape");
 		Assert.Equal(GameState.MainMenu, CTMain.GameState);

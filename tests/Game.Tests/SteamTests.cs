@@ -80,7 +80,7 @@ public class SteamTests
 		// Hang Time: its critter saved without ever leaving the screen.
 		PlayTests.OpenCampaignLevel(11, 11);
 		Assert.Equal("Hang Time", CTIngame.LevelCurrent.Name);
-		Play.Frames(500, PlayTests.Flick(0));
+		Play.Frames(500, Play.Flick(0, 640, 25, 75));
 
 		// Go to Menu, back to the main menu, then the achievements.
 		PlayTests.GoToMenu(400, "300 tap Escape");
