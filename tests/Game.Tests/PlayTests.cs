@@ -60,7 +60,7 @@ public class PlayTests
 		Play.Write("progress.xml", profile);
 		Play.Start(Play.ToMainMenu);
 		AssetStreamer.Instance.Assets = AssetBundle.LoadFromFile(Application.streamingAssetsPath);
-		Play.Frames(400, "10 tap KeypadEnter\n" + string.Concat(Enumerable.Range(0, row).Select(i => (60 + 4 * i) + " tap DownArrow\n")) + "120 tap KeypadEnter\n170 move 640 200");
+		Play.Frames(400, "10 tap KeypadEnter\n" + string.Concat(Enumerable.Range(0, row).Select(i => (60 + 3 * i) + " tap DownArrow\n")) + "120 tap KeypadEnter\n170 move 640 200");
 	}
 
 	/// <summary>Clicks low on Go to Menu, clear of Next Level just above it.</summary>
@@ -200,6 +200,24 @@ public class PlayTests
 
 		Assert.True(CTMain.CTMainMenu.SPCampaignMenu.Active);
 		Assert.True(CTMain.CTMainMenu.SPCampaignMenu.MenuEntryList[9].Enabled);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ABossesSawChopsACritterItMeets() { Isolated.Run(BossSawChops); }
+
+	static void BossSawChops()
+	{
+		GuideLink.IsTrialMode = false;
+		OpenCampaignLevel(19, 19);
+		Assert.Equal("Fighty Fighty Boss Pwns", CTIngame.LevelCurrent.Name);
+		LevelObject saw = CTIngame.LevelCurrent.ListAllObjects.First(o => o.Type == typeof(Buzzsaw));
+		Critter critter = (Critter)CTIngame.LevelCurrent.ListAllObjects.First(o => o.Type == typeof(Critter));
+
+		critter.Position = saw.Position;
+		Play.Frames(10);
+		Assert.True(critter.Dead);
+		Assert.True(((Buzzsaw)saw).Bloodied);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
