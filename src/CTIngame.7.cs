@@ -95,7 +95,8 @@ public partial class CTIngame
             }
         }
 
-        if (msgSpecialComplete.Visible && !HasCheckedSpecialScores)
+        // The best is stored only once the ruleset has compared the result with it and written its verdict.
+        if (msgSpecialComplete.Visible && msgSpecialComplete.Text != string.Empty && !HasCheckedSpecialScores)
         {
             CheckSpecialLevelScores();
         }

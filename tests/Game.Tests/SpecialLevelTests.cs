@@ -54,4 +54,21 @@ public class SpecialLevelTests
 		Assert.Equal("2", CTMain.PlayerInfo.SpecialScores[3]);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void AFirstRecordInALevelEndedByADeathReadsAsANewBestAndIsKept() { Isolated.Run(RainOfTerror); }
+
+	static void RainOfTerror()
+	{
+		GuideLink.IsTrialMode = false;
+		OpenSpecialLevel(4);
+		Assert.Equal("specialArena", CTIngame.LevelCurrent.Name);
+
+		// The critter is thrown off the side of the level before the first saw falls; its fall ends the run.
+		Play.Frames(200, Play.Flick(60, 640, 60, 20));
+		Ruleset rules = CTIngame.LevelCurrent.Ruleset;
+		Assert.Equal("Woooo, a new personal best!", CTMain.CTIngame.msgSpecialComplete.Text);
+		Assert.Equal(rules.Special_strMinutes + ":" + rules.Special_strSeconds, Play.Read<PlayerStoredInfo>("progress.xml").SpecialScores[4]);
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
