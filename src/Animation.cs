@@ -85,8 +85,8 @@ public class Animation
         animationFrame.x = ((int)(frameTimer / (1.0f / (float)Framerate)) * animationFrame.width);
 
 
-        // Wraps at the last frame or the texture's right edge, whichever comes first. PlayCount
-        // cycles are tallied and cleared once exceeded.
+        // Wraps at the last frame or the texture's right edge, whichever comes first. Once PlayCount
+        // cycles are exceeded the animation stops and the revert animation, if any, plays.
         if (animationFrame.x >= (animationFrame.width * FramesNumber) || animationFrame.x >= texture.width)
         {
             cycles += 1;
@@ -96,6 +96,9 @@ public class Animation
                 {
                     cycles = 0;
                     PlayCount = 0;
+                    Stop();
+                    if (revertAnim != null)
+                        revertAnim.Play();
                 }
             }
 
@@ -141,6 +144,7 @@ public class Animation
     {
         revertAnim = RevertAnimation;
         PlayCount = Playcount;
+        cycles = 0;
         frameTimer = 0;
         Active = true;
     }
