@@ -630,8 +630,9 @@ public class AudioManager
         {
             r = UnityEngine.Random.Range(0, vocOnFire.Length);
 
-            // The on-fire line reuses the critter's existing source at pitch 1.5 and returns
-            // early. It is not added to the spoken-vocal timers.
+            // The on-fire line reuses the critter's source, creating one if needed, at pitch 1.5
+            // and returns early. It is not added to the spoken-vocal timers.
+            if (critter.Vocalization == null) critter.Vocalization = Content.AudioContainer.AddComponent<AudioSource>();
             critter.Vocalization.volume = (float)VolumeVoice;
             critter.Vocalization.pitch = 1.5f;
             critter.Vocalization.clip = vocOnFire[r];
@@ -1012,6 +1013,9 @@ public class AudioManager
                     SongCurrent = null;
                     MonoBehaviour.print("Song stopped because of MusicType.Stopped");
                 }
+                sngQueuedTrack = null;
+                bFadeOutMusic = false;
+                fFadeOutTimer = 0;
             }
 
             Transitioning = false;
