@@ -64,7 +64,10 @@ public class Buzzsaw : LevelSolidObject
 
     public override LevelObject Clone()
     {
-        return new Buzzsaw(BoundingRect, TextureID) {Scale = Scale};
+        var saw = new Buzzsaw(BoundingRect, TextureID) {Scale = Scale};
+        saw.Radius *= Scale;
+        saw.Origin = new Vector2(64, 64) * Scale;
+        return saw;
     }
 
     public override void Clone(Level level)
