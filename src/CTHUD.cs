@@ -1411,6 +1411,7 @@ public class CTHUD : MonoBehaviour
                                     CTMain.CTIngame.mboxPause.Visible = false;
                                 }
                             }
+                            break;
 
                         }
                     }
