@@ -150,9 +150,10 @@ public partial class CTIngame
 			}
 			else if (item.Type == typeof(Elevator))
 			{
-				// Any elevator overwrites Elevator1, so it ends as the last elevator in the list
-				// unless a later non-matching one follows. Elevator2 is only set on an ID match.
-				LevelCurrent.Elevator1 = (Elevator)item;
+				// Any elevator overwrites Elevator1 unless it already holds the ID match, so without
+				// a match it ends as the last elevator in the list. Elevator2 is only set on an ID match.
+				if (LevelCurrent.Elevator1 == null || LevelCurrent.Elevator1.UniqueID != LevelCurrent.MP_Elevator1)
+					LevelCurrent.Elevator1 = (Elevator)item;
 				if (LevelCurrent.MP_Elevator1 == item.UniqueID)
 				{
 					LevelCurrent.Elevator1 = (Elevator)item;
