@@ -227,7 +227,7 @@ public partial class CTIngame
 
                             if (LevelCurrent.Name == "specialSaws")
                                 if (LevelCurrent.Ruleset.Special_TimerSeconds < CTMain.PlayerInfo.Special_SawsSeconds
-                                    || ((LevelCurrent.Ruleset.Special_TimerSeconds == CTMain.PlayerInfo.Special_SawsSeconds) && LevelCurrent.Ruleset.Special_Timer < CTMain.PlayerInfo.Special_SawsTenths))
+                                    || ((LevelCurrent.Ruleset.Special_TimerSeconds == CTMain.PlayerInfo.Special_SawsSeconds) && (int)(LevelCurrent.Ruleset.Special_Timer * 1000) < CTMain.PlayerInfo.Special_SawsTenths))
                                 {
                                     // A 0:0 time is not accepted as a record.
                                     if (!(LevelCurrent.Ruleset.Special_TimerSeconds == 0f && LevelCurrent.Ruleset.Special_TimerTenths == 0f))
