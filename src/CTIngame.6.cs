@@ -481,7 +481,7 @@ public partial class CTIngame
             flag = true;
         }
 
-        if (CTIngame.LevelCurrent.Name == "specialSaws" && ((float)CTIngame.LevelCurrent.Ruleset.Special_TimerSeconds < (float)CTMain.PlayerInfo.Special_SawsSeconds || ((double)CTIngame.LevelCurrent.Ruleset.Special_TimerSeconds == (double)CTMain.PlayerInfo.Special_SawsSeconds && (float)CTIngame.LevelCurrent.Ruleset.Special_Timer < (float)CTMain.PlayerInfo.Special_SawsTenths)))
+        if (CTIngame.LevelCurrent.Name == "specialSaws" && ((float)CTIngame.LevelCurrent.Ruleset.Special_TimerSeconds < (float)CTMain.PlayerInfo.Special_SawsSeconds || ((double)CTIngame.LevelCurrent.Ruleset.Special_TimerSeconds == (double)CTMain.PlayerInfo.Special_SawsSeconds && (float)(int)(CTIngame.LevelCurrent.Ruleset.Special_Timer * 1000f) < (float)CTMain.PlayerInfo.Special_SawsTenths)))
         {
             // A zero saws time is never stored as a record.
             if ((double)CTIngame.LevelCurrent.Ruleset.Special_TimerSeconds != 0.0 || (double)CTIngame.LevelCurrent.Ruleset.Special_TimerTenths != 0.0)

@@ -769,7 +769,7 @@ public class Ruleset {
                 // There is no Tied result here, so an equal time reads as not best.
                 if (level.Ruleset.Special_TimerSeconds < CTMain.PlayerInfo.Special_SawsSeconds ||
                     (level.Ruleset.Special_TimerSeconds == CTMain.PlayerInfo.Special_SawsSeconds &&
-                    level.Ruleset.Special_TimerTenths < CTMain.PlayerInfo.Special_SawsTenths))
+                    (int)(level.Ruleset.Special_Timer * 1000) < CTMain.PlayerInfo.Special_SawsTenths))
                     beforeResult = SpecialResult.BestScore;
             }
             else if (level.Name == "specialMassacre") {

@@ -39,6 +39,22 @@ public class SpecialLevelTests
 	}
 
 	[Fact]
+	public void ASlowerRunInTheSameSecondKeepsTheBestTime() { Isolated.Run(PaintThemRedSlower, Isolated.Run(PaintThemRed)); }
+
+	static void PaintThemRedSlower()
+	{
+		PlayerStoredInfo best = Play.Read<PlayerStoredInfo>("progress.xml");
+		OpenSpecialLevel(1);
+
+		// The second critter goes in 6 frames later than in the first run.
+		Play.Frames(400, Play.Flick(0, 640, 25, 75) + Play.Flick(156, 890, -25, 75));
+		Assert.Equal(best.Special_SawsSeconds, CTIngame.LevelCurrent.Ruleset.Special_TimerSeconds);
+		Assert.Equal("Not bad, but also not your best.", CTMain.CTIngame.msgSpecialComplete.Text);
+		Assert.Equal(best.SpecialScores[1], Play.Read<PlayerStoredInfo>("progress.xml").SpecialScores[1]);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void AClickOverNothingFiresTheHeldPowerupTheWayTheTargetAims() { Isolated.Run(FireTheLaser); }
 
 	static void FireTheLaser()
