@@ -1393,6 +1393,8 @@ public class CTLevelEditor
 					}
 				}
 			}
+			else
+				retval = testval;
 
 			if(b && retval.Length > 36)
 			{
