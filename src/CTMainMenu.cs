@@ -51,6 +51,7 @@ public class CTMainMenu
 		dictBlurb.Add(strGreenlight, msgBlurb[5]);
 		dictBlurb.Add(strUpdates, msgBlurb[6]);
 		dictBlurb.Add(strUnlock, msgBlurb[7]);
+		dictBlurb.Add("Unlock Full Game", msgBlurb[7]);
 		dictBlurb.Add(strExit, msgBlurb[8]);
 		dictBlurb.Add(strWorkshop, msgBlurb[9]);
 		// msgBlurb[10] is the only blurb built from data, which is why it is added last, after the
@@ -1072,10 +1073,10 @@ public class CTMainMenu
 			}
 		}
 		
-		// Because && binds tighter than ||, Page Down acts even when the main menu is active or a
-		// transition runs. A click on a hint needs neither. The order goes campaign → special →
-		// custom → campaign, and trial mode goes trial → special → trial.
-		if (!MainMenu.Active && !CTMain.MenuTransitioning && (msgCampaignRT.WasClicked || msgCustomRT.WasClicked || msgSpecialRT.WasClicked) || Input.GetKeyDown(KeyCode.PageDown))
+		// Page Down and a click on a hint act only when the main menu is not active and no
+		// transition runs. The order goes campaign → special → custom → campaign, and trial mode
+		// goes trial → special → trial.
+		if (!MainMenu.Active && !CTMain.MenuTransitioning && (msgCampaignRT.WasClicked || msgCustomRT.WasClicked || msgSpecialRT.WasClicked || Input.GetKeyDown(KeyCode.PageDown)))
 		{
 			if (CTMainMenu.menuLastActive == 0)
 			{
@@ -1104,9 +1105,9 @@ public class CTMainMenu
 			}
 		}
 		
-		// Same precedence as Page Down. This walks the cycle backwards: campaign → custom →
+		// Same conditions as Page Down. This walks the cycle backwards: campaign → custom →
 		// special → campaign, and trial goes to special and back.
-		if (!MainMenu.Active && !CTMain.MenuTransitioning && (msgCampaignLT.WasClicked || msgCustomLT.WasClicked || msgSpecialLT.WasClicked) || Input.GetKeyDown(KeyCode.PageUp))
+		if (!MainMenu.Active && !CTMain.MenuTransitioning && (msgCampaignLT.WasClicked || msgCustomLT.WasClicked || msgSpecialLT.WasClicked || Input.GetKeyDown(KeyCode.PageUp)))
 		{
 			if (CTMainMenu.menuLastActive == 0)
 			{	if (!GuideLink.IsTrialMode)

@@ -38,6 +38,19 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void PageDownOnTheMainMenuLeavesTheLevelListsShut() { Isolated.Run(PageDownOnTheMainMenu); }
+
+	static void PageDownOnTheMainMenu()
+	{
+		Play.Start(Play.ToMainMenu);
+		Play.Frames(100, "0 tap PageDown");
+
+		Assert.True(CTMain.CTMainMenu.MainMenu.Active);
+		Assert.False(CTMain.CTMainMenu.menuSpecialLevels.Active);
+		Assert.False(CTMain.CTMainMenu.SPCampaignMenu.Active);
+	}
+
+	[Fact]
 	public void TheDevConsoleRunsATypedCommand() { Isolated.Run(DevConsole); }
 
 	static void DevConsole()
