@@ -201,9 +201,9 @@ public class CTMultiplayerMenu
 			// Both flags are cleared on every pass, so a left or right press counts only on the
 			// frame its key goes down.
 			bLeftPressed = bRightPressed = false;
-			if(Input.GetKeyDown(KeyCode.LeftCommand))
+			if(Input.GetKeyDown(KeyCode.LeftArrow))
 			bLeftPressed = true;
-			if(Input.GetKeyDown(KeyCode.RightCommand))
+			if(Input.GetKeyDown(KeyCode.RightArrow))
 			bRightPressed = true;
 			
 			if(bLeftPressed || bRightPressed)
