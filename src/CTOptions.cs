@@ -134,7 +134,7 @@ public class CTOptions
             InputManager.StoreInputStates();
             CTMain.StartMenuTransition(ref menuOptions, ref CTMain.CTMainMenu.MainMenu, GameState.MainMenu);
         }
-        if (Input.GetKeyDown(KeyCode.RightApple))
+        if (Input.GetKeyDown(KeyCode.RightArrow))
         {
             switch (menuOptions.CurrentSelection)
             {
@@ -190,7 +190,7 @@ public class CTOptions
             // such as Change Storage Device.
             CTMain.Audio.PlaySound(AudioManager.sndMenuClick);
         }
-        if (Input.GetKeyDown(KeyCode.LeftApple))
+        if (Input.GetKeyDown(KeyCode.LeftArrow))
         {
             switch (menuOptions.CurrentSelection)
             {
