@@ -16,6 +16,9 @@ public class CamMobile : MonoBehaviour
 {
   public static CamMobile Instance;
   public static float Width = 1280;
+  private static bool gravityCaptured;
+  private static Vector3 baseGravity;
+  private static Vector2 baseGravity2D;
   public float TargetWidthLarge = 1280;
   public float TargetWidthSmall = 960;
   private float TargetWidth = 1280;
@@ -121,10 +124,16 @@ public class CamMobile : MonoBehaviour
     print( "Chosen width is " + Width );
 
     //Compensated for resolution
-    Physics.gravity /= SizeMultiplier;
+    if( !gravityCaptured )
+    {
+      baseGravity = Physics.gravity;
+      baseGravity2D = Physics2D.gravity;
+      gravityCaptured = true;
+    }
+    Physics.gravity = baseGravity / SizeMultiplier;
     // Both gravities are divided by SizeMultiplier, so the small width (0.75) raises gravity by a
     // third.
-    Physics2D.gravity /= SizeMultiplier;
+    Physics2D.gravity = baseGravity2D / SizeMultiplier;
 
     // The orthographic size is half the view height. For example, 1280 wide at 16:9 is 720 high,
     // so the size is 360.
