@@ -43,6 +43,7 @@ public class CamShake2 : MonoBehaviour {
 			
 			if (timer <= 0) {
 				timer = 0;
+				CurrentJitter = 0;
 				transform.position = vecRef;
 			}
 		}
