@@ -245,6 +245,9 @@ public class Campaign : MonoBehaviour
                 break;
         }
 
+        if (i >= LevelList.Length)
+            return;
+
         // With 8 per stage and current index 7, i is 8, giving stage 1 and level 0 of that stage.
         int stage = i / LevelsPerStage;
         Stage = stage;
