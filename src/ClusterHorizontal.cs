@@ -93,7 +93,7 @@ public class ClusterHorizontal : MonoBehaviour {
 					// row width exactly.
 					scaleValue = myRectTransform.rect.width/totalWidth;
 				}
-				else {
+				else if(RTs.Length > 0) {
 					// Fits at row height: scale by the first child's height ratio, so the row
 					// height is assumed equal for all children.
 					scaleValue = (1/(RTs[0].rect.height / myRectTransform.rect.height));
