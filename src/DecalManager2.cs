@@ -260,6 +260,7 @@ public class BloodSpackle : MonoBehaviour
     public void StartUp()
     {
         transform = base.transform;
+        timer = 0f;
         // The starting speed is carried in the position's z: the droplet moves along its facing at
         // that speed, then rotation is cleared and z is reset to 1.
         Velocity = transform.rotation * Vector3.forward * transform.position.z;
