@@ -76,8 +76,12 @@ public class DialogBox : MonoBehaviour, IDontPause
 		{
 			if (c.enabled && c != Canvas)
 			{
-				OtherCanvases.Add(c);
-				c.GetComponent<GraphicRaycaster>().enabled = false;
+				var raycaster = c.GetComponent<GraphicRaycaster>();
+				if (raycaster != null)
+				{
+					OtherCanvases.Add(c);
+					raycaster.enabled = false;
+				}
 			}
 		}
 
