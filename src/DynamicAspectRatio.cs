@@ -20,12 +20,12 @@ public class DynamicAspectRatio : MonoBehaviour {
         if (!Fitter)
             Fitter = GetComponent<AspectRatioFitter>();
 
-        Transform[] allChildren = this.GetComponentsInChildren<Transform>();
+        Transform[] allChildren = this.GetComponentsInChildren<Transform>(true);
         List<GameObject> actualChildren = new List<GameObject>();
 
         foreach (Transform child in allChildren)
         {
-            if (child.parent == this.transform && child.gameObject.activeInHierarchy)
+            if (child.parent == this.transform)
                 actualChildren.Add(child.gameObject);
         }
 
