@@ -109,6 +109,10 @@ public class DynamicTexter : MonoBehaviour
 		{
 			TextGameObjs[AvailableText].layer = iNextLayer;
 		}
+		else
+		{
+			TextGameObjs[AvailableText].layer = 0;
+		}
 		if (bResetLayer)
 		{
 			bResetLayer = false;
