@@ -17,6 +17,7 @@ public class Elevator2 : LevelObject2 {
 	public BoxCollider2D LevelEditorCollider;
 
 	private Vector3 vecLastPos = new Vector3(-9999,-9999,0); // so we trigger an update on the first frame
+	private Matrix4x4 matLastCam;
 	private string strSortingLayerName = "Elevator";
 
 	/// <summary>
@@ -68,13 +69,15 @@ public class Elevator2 : LevelObject2 {
 	}
 
 	/// <summary>
-	/// Mask coordinates are recomputed only when the elevator moved since the last frame; the
+	/// Mask coordinates are recomputed only when the elevator or the camera view changed since the last frame; the
 	/// sentinel start position forces the first pass.
 	/// </summary>
 	void Update() {
 
 		// update mask coordinates
-		if(vecLastPos != transform.position) {
+		Matrix4x4 matCam = CamMobile.Instance.Camera.projectionMatrix * CamMobile.Instance.Camera.worldToCameraMatrix;
+		if(vecLastPos != transform.position || matCam != matLastCam) {
+			matLastCam = matCam;
 			Shader.SetGlobalFloat("_ScreenWidth", (float)Screen.width);
 			Shader.SetGlobalFloat("_ScreenHeight", (float)Screen.height);
 

@@ -68,6 +68,16 @@ namespace UnityEngine
 			return new Vector3(v.x * p.x, v.y * p.y, v.z);
 		}
 
+		/// <summary>The orthographic projection in OpenGL's convention: the view box maps to -1..1 on each axis.</summary>
+		public Matrix4x4 projectionMatrix
+		{
+			get
+			{
+				float halfHeight = orthographicSize, halfWidth = orthographicSize * aspect, depthRange = farClipPlane - nearClipPlane;
+				return new Matrix4x4 { m00 = 1f / halfWidth, m11 = 1f / halfHeight, m22 = -2f / depthRange, m23 = -(farClipPlane + nearClipPlane) / depthRange, m33 = 1f };
+			}
+		}
+
 		/// <summary>Camera space looks down -z, so the camera's transform is inverted and z negated.</summary>
 		public Matrix4x4 worldToCameraMatrix
 		{
