@@ -44,9 +44,9 @@ public static class FluidManager
         // The grid is indexed [x, y], sized by how many whole cells fit the screen; a partial cell
         // at the edge is dropped.
         FluidGrid = new FluidCell[(int)(CTMain.SCREENAREA.width / GridSize), (int)(CTMain.SCREENAREA.height / GridSize)];
-        for (int i = 0; i < (CTMain.SCREENAREA.height / GridSize); i++)
+        for (int i = 0; i < Ysize; i++)
         {
-            for (int j = 0; j < (CTMain.SCREENAREA.width / GridSize); j++)
+            for (int j = 0; j < Xsize; j++)
             {
                 // Every cell is also kept in FluidCellList so that it can be re-sorted by amount
                 // each update.
@@ -60,9 +60,9 @@ public static class FluidManager
             }
         }
 
-        for (int i = 0; i < (CTMain.SCREENAREA.height / GridSize); i++)
+        for (int i = 0; i < Ysize; i++)
         {
-            for (int j = 0; j < (CTMain.SCREENAREA.width / GridSize); j++)
+            for (int j = 0; j < Xsize; j++)
             {
                 if (CTIngame.LevelCurrent != null)
                 {
@@ -89,9 +89,9 @@ public static class FluidManager
 
     public static void UpdatePermissibleFluidCells()
     {
-        for (int i = 0; i < (CTMain.SCREENAREA.height / GridSize); i++)
+        for (int i = 0; i < Ysize; i++)
         {
-            for (int j = 0; j < (CTMain.SCREENAREA.width / GridSize); j++)
+            for (int j = 0; j < Xsize; j++)
             {
                 if (CTIngame.LevelCurrent != null)
                 {
