@@ -156,7 +156,7 @@ public class HateBot2 : PhysObject2 {
         Animator.Play("stunned" + Attack.AnimSuffix);
         if (HP > 0f) {
             // Rampaging bosses keep moving while stunned.
-            if (Type != BossBotType.Rampaging) {
+            if (Type != BossBotType.Rampaging && !IsDescending) {
                 Rigidbody.velocity = Vector2.zero;
             }
             stunnedTimer = StunnedTime;
