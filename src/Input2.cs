@@ -312,6 +312,7 @@ public class Input2 : MonoBehaviour
 			{
 				Target2.Instance.DragObject.SelectionEnd();
 				Target2.Instance.DragObject = null;
+				Target2.Instance.IsFlicking = false;
 			}
 		}
 		else if (Target2.Instance.DragObject && TouchGrab.Delta.x == 0f)
@@ -454,6 +455,7 @@ public class Input2 : MonoBehaviour
 			{
 				Target2.Instance.DragObject.SelectionEnd();
 				Target2.Instance.DragObject = null;
+				Target2.Instance.IsFlicking = false;
 			}
 		}
 		if (Target2.Instance.DragObject && TouchGrab.IsDown && !TouchAim.IsDown)
