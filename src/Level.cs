@@ -312,9 +312,9 @@ public class LevelObject
     {
         get
         {
-            color3.x = Color.r / 255.0f;
-            color3.y = Color.g / 255.0f;
-            color3.z = Color.b / 255.0f;
+            color3.x = Color.r;
+            color3.y = Color.g;
+            color3.z = Color.b;
             return color3;
         }
     }
