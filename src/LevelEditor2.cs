@@ -69,6 +69,7 @@ public class LevelEditor2 : MonoBehaviour
 	private bool bResolveDrag;
 	private bool bResolveButtonPress;
 	bool isLinking;
+	private bool bLinkSetup;
 	GameObject[] linkIndicators;
 	private List<SpriteRenderer> transparencies = new List<SpriteRenderer>();
 	private List<Color> colors = new List<Color>();
@@ -534,8 +535,8 @@ public class LevelEditor2 : MonoBehaviour
 							// The top sprite is chosen by sort layer depth and then by
 							// sortingOrder, so a click always grabs what is drawn on top, not what
 							// the raycast hit first.
-							if ((srComp && Input2.SortLayerDepth(srComp) > Input2.SortLayerDepth(srTemp))  
-							    		  || (Input2.SortLayerDepth(srComp) == Input2.SortLayerDepth(srTemp) && srComp.sortingOrder > srTemp.sortingOrder))
+							if (srComp && ((Input2.SortLayerDepth(srComp) > Input2.SortLayerDepth(srTemp))  
+							    		  || (Input2.SortLayerDepth(srComp) == Input2.SortLayerDepth(srTemp) && srComp.sortingOrder > srTemp.sortingOrder)))
 							{ srTemp = srComp; }
 						}
 					}
@@ -1163,8 +1164,9 @@ public class LevelEditor2 : MonoBehaviour
 	public void UpdateLinkMode()
 	{
 		// Just in case we already have this above, for this frame
-		if (!Tooltips[0].enabled)
+		if (!bLinkSetup)
 		{
+			bLinkSetup = true;
 			StopCoroutine("clearTooltip");
 			SetTooltips(true, "Touch a button to complete the link, or anywhere else to cancel/clear.");
 			ToolbarPanel.gameObject.SetActive(false);
@@ -1223,19 +1225,19 @@ public class LevelEditor2 : MonoBehaviour
 			Vector3 vecMousePosTemp = CamMobile.Instance.Camera.ScreenToWorldPoint(Input.mousePosition);
 			RaycastHit2D[] hits = Physics2D.LinecastAll(vecMousePosTemp, vecMousePosTemp + Vector3.forward * 2000);
 			// Buttons are clicked through the link overlay, so a tap normally hits two or more
-			// colliders; the top sprite is then picked by comparing sortingLayerID and
+			// colliders; the top sprite is then picked by comparing sort layer depth and
 			// sortingOrder, and only children parented directly to Container count as candidates.
 			if (hits.Length > 1)
 			{ // Normally you will still hit the button itself at least once, which means that we need to compare min(2) 
 				Button2 srTemp = null;
-				SpriteRenderer srComp = hits[0].collider.gameObject.GetComponent<SpriteRenderer>();
-				for (int i = 1; i < hits.Length; i++)
+				SpriteRenderer srComp = null;
+				for (int i = 0; i < hits.Length; i++)
 				{ // For object placement, must be a LO that's not in the toolbox (most important), then find the top layer one, use that to determine button hit
 					SpriteRenderer srObs = hits[i].collider.gameObject.GetComponent<SpriteRenderer>();
 					if (srObs && srObs.gameObject.transform.parent == Container.transform)
 					{
-						if (srObs.sortingLayerID > srComp.sortingLayerID 
-						    || (srObs.sortingLayerID == srComp.sortingLayerID && srObs.sortingOrder > srComp.sortingOrder))
+						if (!srComp || Input2.SortLayerDepth(srObs) > Input2.SortLayerDepth(srComp)
+						    || (Input2.SortLayerDepth(srObs) == Input2.SortLayerDepth(srComp) && srObs.sortingOrder > srComp.sortingOrder))
 						{
 							srComp = srObs;
 							if ((srObs).GetComponent<Button2>())
@@ -1286,6 +1288,7 @@ public class LevelEditor2 : MonoBehaviour
 	private void EndLinking()
 	{
 		isLinking = false;
+		bLinkSetup = false;
 		
 		ToolbarPanel.gameObject.SetActive(true);
 		EditPanel.gameObject.SetActive(true);
