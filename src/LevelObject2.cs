@@ -133,7 +133,7 @@ public class LevelObject2 : MonoBehaviour
         type.Color = this.Color;
         type.SpriteEffects = this.SpriteEffects;
         type.CollisionRules = this.CollisionRules;
-        type.Position = (Vector2)this.transform.position;
+        type.Position = (Vector2)this.transform.position - (this.InitSubtractOrigin ? new Vector2(this.Origin.x, -this.Origin.y) : Vector2.zero);
         type.PositionOffsetLE = this.PositionOffsetLE;
         type.BoundingRectOffset = this.BoundingRectOffset;
         type.Rotation = this.Rotation;
@@ -263,11 +263,10 @@ public class LevelObject2 : MonoBehaviour
     {
         get
         {
-            // Divides by 255, so with Unity's 0..1 colour channels white gives about (0.0039,
-            // 0.0039, 0.0039).
-            this.color3.x = (float) this.Color.r / (float) byte.MaxValue;
-            this.color3.y = (float) this.Color.g / (float) byte.MaxValue;
-            this.color3.z = (float) this.Color.b / (float) byte.MaxValue;
+            // Unity's colour channels are already 0..1, so white gives (1, 1, 1).
+            this.color3.x = (float) this.Color.r;
+            this.color3.y = (float) this.Color.g;
+            this.color3.z = (float) this.Color.b;
             return this.color3;
         }
     }
@@ -491,7 +490,7 @@ public class LevelObject2 : MonoBehaviour
                 // Reverse90DegreeRotation flips the sign for prefabs drawn the other way round.
                 gameObject.transform.Rotate(Vector3.forward, (levelObject2.Reverse90DegreeRotation ? -lo.Rotation : lo.Rotation) * 57.29578f);
                 // This also overwrites lo.Rotation with degrees. The rotation in the origin offset
-                // below then multiplies by 57.29578 a second time, and GetPropertiesFrom later
+                // below uses that degree value directly, and GetPropertiesFrom later
                 // copies the degree value over Rotation.
                 levelObject2.Rotation = lo.Rotation = (levelObject2.Reverse90DegreeRotation ? -lo.Rotation : lo.Rotation) * 57.29578f;
                 if (levelObject2.InitAdjustOrigin)
@@ -499,7 +498,7 @@ public class LevelObject2 : MonoBehaviour
                     // Shifts the object from its stored top-left anchor to its pivot. Origin y is
                     // negated for the flipped axis and scaled with the object.
                     Vector3 vector3 = new Vector3(lo.Origin.x, -lo.Origin.y, 0.0f) * lo.Scale;
-                    Vector3 offset = Quaternion.Euler(0.0f, 0.0f, (levelObject2.Reverse90DegreeRotation ? -lo.Rotation : lo.Rotation) * 57.29578f) * vector3;
+                    Vector3 offset = Quaternion.Euler(0.0f, 0.0f, lo.Rotation) * vector3;
                     gameObject.transform.position -= offset;
                 }
             }
