@@ -36,6 +36,12 @@ public class MenuTransition : MonoBehaviour, IDontPause
 
     public void SnapNew(float delay)
     {
+        if (flingRoutine != null)
+        {
+            StopCoroutine(flingRoutine);
+            flingRoutine = null;
+            IsTransitioning = false;
+        }
         // Only one postcard is kept; the previous one is destroyed before a new snapshot replaces
         // it.
         if (Postcard) Destroy(Postcard);
@@ -107,9 +113,11 @@ public class MenuTransition : MonoBehaviour, IDontPause
         return result;
     }
 
+    private Coroutine flingRoutine;
+
     public void FlingPostcard()
     {
-        StartCoroutine(flingPostcard());
+        flingRoutine = StartCoroutine(flingPostcard());
     }
 
     //lets us enable and disable canvases via animation. ugh

@@ -279,6 +279,7 @@ namespace UnityEngine
 			return EngineHost.StartCoroutine(this, routine, methodName);
 		}
 		public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, c => c.methodName == methodName); }
+		public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutines(this, c => c == routine); }
 
 		public void Invoke(string methodName, float time) { EngineHost.Invoke(this, methodName, time, -1f); }
 		public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }
