@@ -273,6 +273,8 @@ public class Message
                     // measure covers the full line and not just the last word.
                     if (Font.Measurestring(tempStr).x > Rect.width)
                     {
+                        // When no earlier space on this line fit, the line breaks at this space.
+                        if (pj < j || pj == 0) pj = i;
                         for (int k = j; k < pj; k++)
                         {
                             appendedString += text[k];
@@ -326,9 +328,8 @@ public class Message
         // characters in the message that have room above/below them, but not as wide on the left/right
         float buttonWidth = Font.Measurestring("_").x / 2.5f;
 
-        // The bound Length - 4 skips a token that ends exactly at the last character, and it also
-        // skips strings shorter than 5 characters.
-        for (int i = 0; i < Text.Length - 4; i++)
+        // The bound Length - 4 includes a token that ends exactly at the last character.
+        for (int i = 0; i <= Text.Length - 4; i++)
         {
             findstring = Text.Substring(i, 4);
             if (findstring == "[AB]")
@@ -482,6 +483,10 @@ public class Message
                     newString += " ";
                 }
 
+                string before = Text.Substring(0, i);
+                float tokenX = Font.Measurestring(before.Substring(before.LastIndexOf('\n') + 1) + "I").x - Font.Measurestring("I").x;
+                float tokenY = Font.Measurestring(before + "I").y - Font.Measurestring("I").y;
+
                 StringBuilder newText = new StringBuilder(Text);
                 // Replace swaps every copy of this token at once, but only one ButtonMsgInfo is
                 // added for all of them.
@@ -489,10 +494,9 @@ public class Message
 
                 Text = newText.ToString();
 
-                // Every icon gets the message's own x, so the icon's horizontal place is not taken
-                // from where the token sat. Its y is centred on half the height of an "I", then
-                // raised 4 px.
-                ButtonList.Add(new ButtonMsgInfo(buttonToAdd, new Vector2(Position.x, Position.y + Font.Measurestring("I").y / 2f - buttonToAdd.height / 2f - 4)));
+                // Each icon's x and line are taken from where the token sat. Its y is centred on
+                // half the height of an "I" on that line, then raised 4 px.
+                ButtonList.Add(new ButtonMsgInfo(buttonToAdd, new Vector2(Position.x + tokenX, Position.y + tokenY + Font.Measurestring("I").y / 2f - buttonToAdd.height / 2f - 4)));
             }
         }
     }
