@@ -74,7 +74,7 @@ public class CreateLevels : MonoBehaviour
     /// Whitelist for Strip: any character of a new level name that is not in this string is
     /// removed.
     /// </summary>
-    string test = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890-+=_`,.?!@#$%^&*()'~<> ";
+    string test = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890-+=_`,.!@#$%^&()'~ ";
 
     private void Start()
     {
@@ -467,6 +467,8 @@ public class CreateLevels : MonoBehaviour
 
             if (t != null && t.Length > 0)
                 i += t.Length;
+            while (File.Exists(Application.persistentDataPath + "/levels/" + str + " (" + i + ").xml"))
+                i++;
             str += " (" + i + ")";
         }
         return str;
@@ -494,6 +496,7 @@ public class CustomLevels : MonoBehaviour
 
     private List<GameObject> LevelEntries = new List<GameObject>();
     private string strDeleteLevelName;
+    private Coroutine refreshRoutine;
 
     #endregion
 
@@ -580,17 +583,28 @@ public class CustomLevels : MonoBehaviour
         string subpath = isWorkshop ? "/subscribed/" : "/levels/";
         string fullpath = Application.persistentDataPath + subpath + levelName + ".xml";
         print("Attempting to load custom level: " + fullpath);
-        stream = File.OpenRead(fullpath);
+        try
+        {
+            stream = File.OpenRead(fullpath);
 
-        XmlReaderSettings settings = new XmlReaderSettings();
-        // A null XmlResolver stops the reader from fetching external resources referenced by the
-        // level file.
-        settings.XmlResolver = null;
-        XmlSerializer serializer = new XmlSerializer(typeof(Level));
-        // A missing file or bad XML throws here and ends the coroutine, so FailToLoad is reached
-        // only when deserialization returns null.
-        level = serializer.Deserialize(XmlReader.Create(stream, settings)) as Level;
-        stream.Close();
+            XmlReaderSettings settings = new XmlReaderSettings();
+            // A null XmlResolver stops the reader from fetching external resources referenced by the
+            // level file.
+            settings.XmlResolver = null;
+            XmlSerializer serializer = new XmlSerializer(typeof(Level));
+            // A missing file or bad XML throws here and leaves level null, so FailToLoad is reached.
+            level = serializer.Deserialize(XmlReader.Create(stream, settings)) as Level;
+        }
+        catch (Exception e)
+        {
+            print("Failed to load custom level: " + e.Message);
+            level = null;
+        }
+        finally
+        {
+            if (stream != null)
+                stream.Close();
+        }
 
         print("Wait, what?");
 
@@ -610,7 +624,9 @@ public class CustomLevels : MonoBehaviour
 
     public void Refresh()
     {
-        StartCoroutine(refresh());
+        if (refreshRoutine != null)
+            StopCoroutine(refreshRoutine);
+        refreshRoutine = StartCoroutine(refresh());
     }
 
     private IEnumerator refresh()
