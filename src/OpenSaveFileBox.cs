@@ -123,7 +123,8 @@ public class OpenSaveFileBox : MonoBehaviour
 
         // Only a new navigation step grows the history. Back and forward set iCurrentNav below
         // Count, so nothing is added for them.
-        if( iCurrentNav == NavigationList.Count ) {
+        bool addedNav = iCurrentNav == NavigationList.Count;
+        if( addedNav ) {
             NavigationList.Add(path);
         }
 
@@ -160,17 +161,33 @@ public class OpenSaveFileBox : MonoBehaviour
         }
         #endregion
 
-        Path = path;
-        // This throws if the folder can't be read. OpenSaveObj catches that only for drive rows.
-        string[] dirs = System.IO.Directory.GetDirectories(Path);
+        // If the folder can't be read, the dialog stays on the folder it was showing and the error
+        // goes on to the caller; OpenSaveObj reports an unavailable drive from it.
+        string[] dirs;
         string[] files;
 
         System.Collections.ArrayList takefiles = new System.Collections.ArrayList();
 
-        // Each pattern is searched on its own. A file matching two patterns is listed twice.
-        foreach( string ext in Extensions ) {
-            takefiles.AddRange(System.IO.Directory.GetFiles(Path, ext));
+        try {
+            dirs = System.IO.Directory.GetDirectories(path);
+
+            // Each pattern is searched on its own. A file matching two patterns is listed twice.
+            foreach( string ext in Extensions ) {
+                takefiles.AddRange(System.IO.Directory.GetFiles(path, ext));
+            }
+        } catch {
+            if( addedNav ) {
+                NavigationList.RemoveAt(NavigationList.Count - 1);
+                if( iCurrentNav > 0 ) {
+                    iCurrentNav--;
+                }
+            }
+            Inputs[0].text = (Path ?? string.Empty).Replace("/", "\\");
+            FileTemplate.SetActive(false);
+            throw;
         }
+
+        Path = path;
 
         files = (string[])takefiles.ToArray(typeof(string));
 
@@ -182,6 +199,9 @@ public class OpenSaveFileBox : MonoBehaviour
             FilesScrollRect.enabled = false;
             FilesScrollRect.verticalScrollbar.gameObject.SetActive(false);
             ((RectTransform)FilesVertLayout.transform).SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, 0, ((RectTransform)FilesVertLayout.transform.parent).rect.width);
+        } else {
+            FilesScrollRect.enabled = true;
+            FilesScrollRect.verticalScrollbar.gameObject.SetActive(true);
         }
 
         for( int i = 0; i < FilesVertLayout.transform.childCount; i++ ) {
