@@ -381,7 +381,13 @@ public class ParticleEmitter
 		pOrigin.y = 0;
 		pRotationSpeedSeconds = 0;
 		pRandomizeInitRotation = false;
+		pScaleInitStyle = ScaleStyle.Linear;
+		pScaleLastStyle = ScaleStyle.Linear;
+		pScaleInitTime = 0;
+		pScaleLastTime = 0;
+		pScaleInitial = 1f;
 		pScale = 1f;
+		pScaleLast = 1f;
 		pScaleVariance = 0;
 		pCustomBoundingRect = new Rect();
 		pBoundingRectScale = 1f;
@@ -397,8 +403,13 @@ public class ParticleEmitter
 		pTransparency = 1;
 		pTransparencyVariance = 0;
 		pLifespanSeconds = 2;
+		pFadeInTimeSeconds = 0;
 		pFadeOutTimeSeconds = 0;
+		pFadeInStyle = FadeStyle.Linear;
+		pFadeOutStyle = FadeStyle.Linear;
 		pImpactType = ParticleImpactType.None;
+		pBounceSound = null;
+		BounceSoundPitchOffset = 0;
 		pIgnoreOutOfBounds = false;
 		Level = null;
 		Texture = CTIngame.texHeat;
