@@ -169,7 +169,7 @@ public class ParticleWorldCreator : MonoBehaviour
 				ParticleSystem em = particle.EmitterAssigned.GetComponent<ParticleSystem>();
 				// The trail size follows the creator's x scale, applied once when the pieces are
 				// built.
-				em.startSize = em.startSize * this.transform.localScale.x;
+				if (i == 0) em.startSize = em.startSize * this.transform.localScale.x;
 
 				particle.EmitterAssigned.parent = childObj.transform;
 			}
