@@ -280,19 +280,21 @@ public class PauseIngame : MonoBehaviour, IDontPause
                     RigidbodyRotations.Add(rb.angularVelocity);
                     RigidbodyVelocities.Add(rb.velocity);
                     rb.velocity = Vector2.zero;
+                    rb.angularVelocity = 0f;
                     rb.isKinematic = true;
                 }
             }
         } else {
-            // The velocity lists are parallel to Rigidbodies. The index only advances for bodies
-            // that still exist, so entries shift after a destroyed body.
+            // The velocity lists are parallel to Rigidbodies. The index advances for every entry,
+            // so a destroyed body keeps its slot and later entries stay aligned.
             int i = 0;
             foreach( Rigidbody2D rb in Rigidbodies ) {
                 if( rb ) {
                     rb.velocity = RigidbodyVelocities[i];
-                    rb.angularVelocity = RigidbodyRotations[i++];
+                    rb.angularVelocity = RigidbodyRotations[i];
                     rb.isKinematic = false;
                 }
+                i++;
             }
         }
 
