@@ -71,6 +71,8 @@ public class PhysGround : MonoBehaviour
 			Parent.IsGrounded = false;
 			confirmTimer = 0f;
 		}
+		else if(CollidingWith.Count == 0)
+			confirmTimer = 0f;
 		#endregion
 	}
 
