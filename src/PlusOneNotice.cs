@@ -15,9 +15,9 @@ public class PlusOneNotice
         set
         {
             alpha = value;
-            // Alpha uses the 0–255 scale, and the color channels are set from it by a byte cast.
-            ColorFront.a = (byte)alpha;
-            ColorBack.a = (byte)alpha;
+            // Alpha uses the 0–255 scale, and the color channels are set from it scaled to 0–1.
+            ColorFront.a = alpha / 255f;
+            ColorBack.a = alpha / 255f;
         }
     }
     public float AlphaFloat
