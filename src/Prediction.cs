@@ -340,14 +340,14 @@ public class Prediction : MonoBehaviour
 	
 	static bool CheckCircleCollision(CircleCollider2D circle, Bounds bounds)
 	{
-		float yMax = Mathf.Max(Mathf.Abs(bounds.center.y - bounds.extents.y - circle.offset.y),
-		                       Mathf.Abs(bounds.center.y + bounds.extents.y - circle.offset.y));
-		float xMax = Mathf.Max(Mathf.Abs(bounds.center.x - bounds.extents.x - circle.offset.x),
-		                       Mathf.Abs(bounds.center.x + bounds.extents.x - circle.offset.x));
+		Vector3 c = circle.bounds.center;
+		float r = circle.bounds.extents.x;
+		float yMax = c.y - Mathf.Clamp(c.y, bounds.min.y, bounds.max.y);
+		float xMax = c.x - Mathf.Clamp(c.x, bounds.min.x, bounds.max.x);
 		
-		if ((bounds.size.x + circle.radius) <= Mathf.Abs(xMax - circle.offset.x))
+		if ((xMax * xMax + yMax * yMax) <= r * r)
 		{
-			if ((bounds.size.y + circle.radius) <= Mathf.Abs(yMax - circle.offset.y)) return true;
+			return true;
 		}
 		
 		return false;
