@@ -38,11 +38,11 @@ public class ProgressManager : MonoBehaviour
 		string perfect = "";
 			
 		// Only progressSP is checked. If perfectSP is missing, or either string is shorter than
-		// the level list (for example after levels are added), Substring throws.
+		// the level list (for example after levels are added), the missing levels are padded with zeros.
 		if (PlayerPrefs.HasKey("progressSP"))
 		{
-			scores = PlayerPrefs.GetString("progressSP");
-			perfect = PlayerPrefs.GetString("perfectSP");
+			scores = PlayerPrefs.GetString("progressSP").PadRight(Campaign.Instance.LevelList.Length * 2, '0');
+			perfect = PlayerPrefs.GetString("perfectSP").PadRight(Campaign.Instance.LevelList.Length, '0');
 		}
 		else
 		{
@@ -68,9 +68,9 @@ public class ProgressManager : MonoBehaviour
 	{
 		print("Saving progress for campaign level " + iLevel + ": scored " + iScore + ", is perfect = " + wasPerfect.ToString());
 			
-		// The new score overwrites the old one even if it is lower. A perfect flag is never
+		// The new score overwrites the old one only if it is higher. A perfect flag is never
 		// cleared once set.
-		iBestScore[iLevel] = iScore;
+		if (iScore > iBestScore[iLevel]) iBestScore[iLevel] = iScore;
 		EncodeScores();
 
 		if (wasPerfect)
