@@ -480,6 +480,7 @@ public class Ruleset {
                     // Scale grows from 0 to 1 and the radius shrinks from 1024 to 0 over
                     // flayTimerLength. For example, with a length of 5 s, at 2.5 s the scale is
                     // 0.5 and the radius is 512 px.
+                    flayLights[i].Visible = true;
                     flayLights[i].Scale = flayTimer / flayTimerLength;
 
                     flayVector.x = Mathf.Cos(flayAngle + flayOffset[i]);
@@ -879,8 +880,6 @@ public class Ruleset {
         mp_FillContainers(level);
 
         // MP icons will always fade unless pressed
-        mp_P1IconFadeTimer = 5f;
-        mp_P2IconFadeTimer = 5f;
         if (mp_P1IconFade > 32) mp_P1IconFade -= (128f * Time.deltaTime *  CTMain.GT);
         if (mp_P1IconFade < 32) mp_P1IconFade = 32f;
         if (mp_P2IconFade > 32) mp_P2IconFade -= (128f * Time.deltaTime *  CTMain.GT);

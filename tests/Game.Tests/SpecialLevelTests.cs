@@ -21,6 +21,22 @@ public class SpecialLevelTests
 	}
 
 	[Fact]
+	public void FlayPigeonsShowsItsLightsClosingInOnTheTarget() { Isolated.Run(FlayPigeons); }
+
+	static void FlayPigeons()
+	{
+		OpenSpecialLevel(0);
+		Assert.Equal("specialPigeons", CTIngame.LevelCurrent.Name);
+
+		// The lights have met over the first target and hid; by now they close in on the next one.
+		Play.Frames(460);
+		LevelObject[] lights = CTIngame.LevelCurrent.ListAllObjects.Where(lo => lo.Type == typeof(ButtonLight) && lo.ColorIndex % 2 == 1).ToArray();
+		Assert.Equal(3, lights.Length);
+		Assert.All(lights, light => Assert.True(light.Visible && light.Scale > 0f));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void TheTrialPlaysAnUnlockedSpecialLevelAndKeepsItsTime() { Isolated.Run(PaintThemRed); }
 
 	static void PaintThemRed()
