@@ -21,12 +21,12 @@ public class SetParentActive : MonoBehaviour
 
   void OnDisable()
   {
-    StartCoroutine( setActive( false ) );
+    transform.parent.gameObject.SetActive( false );
   }
 
 
   /// <summary>
-  /// The parent follows this object's active state, one frame later.
+  /// The parent follows this object's active state; activation happens one frame later.
   /// </summary>
   IEnumerator setActive( bool active )
   {
