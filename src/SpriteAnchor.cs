@@ -8,12 +8,19 @@ public class SpriteAnchor : MonoBehaviour, IDontPause {
 	public Vector2 ImageAnchor;
 	public Vector2 ImagePivot = new Vector2(.5f, .5f);
 	
+	private Vector3 baseScale;
+	private bool baseScaleStored;
+	
 	void Start(){
 		
 		float oldZ = transform.position.z;
 		
 		if (AdjustForScale){
-			transform.localScale *= CamMobile.SizeMultiplier;
+			if (!baseScaleStored){
+				baseScale = transform.localScale;
+				baseScaleStored = true;
+			}
+			transform.localScale = baseScale * CamMobile.SizeMultiplier;
 		}
 		
 		// Depth 100 only places the point in front of the camera; the original z is restored
