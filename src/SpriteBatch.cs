@@ -69,6 +69,7 @@ public class SpriteBatch
     private Vector3 vecFullScreen;
     private Vector3 vecCenterScreen;
     private Material matFSQuadDefault;
+    private Dictionary<int, Material> dictFSQuadMaterials = new Dictionary<int, Material>();
     private Material matDecal;
 
     /// <summary>
@@ -330,11 +331,11 @@ public class SpriteBatch
             float fDist = vec3Origin.magnitude;
 
 
-            // With rotation but a zero origin this returns before scale, UVs, Draw and the counter
-            // updates, so nothing is drawn and the pool slot is not used.
+            // With rotation but a zero origin any unit direction will do, since it is scaled by a
+            // distance of 0 and only the rotation is applied.
             if (fDist == 0)
             {
-                return;
+                vec3Origin = Vector3.up;
             }
             vec3Origin = (Vector3)Helper.NormVec2(vec3Origin);
 
@@ -388,8 +389,8 @@ public class SpriteBatch
                         tempRenderer.sprite.rect.xMax / tempRenderer.sprite.texture.width,
                         tempRenderer.sprite.rect.yMax / tempRenderer.sprite.texture.height));
                     
-                    tempFrame.x = tempRenderer.sprite.rect.x;
-                    tempFrame.y = tempRenderer.sprite.texture.height - tempRenderer.sprite.rect.y - tempRenderer.sprite.rect.height;
+                    tempFrame.x = 0f;
+                    tempFrame.y = 0f;
                     tempFrame.width = tempRenderer.sprite.rect.width;
                     tempFrame.height = tempRenderer.sprite.rect.height;
 
@@ -579,10 +580,16 @@ public class SpriteBatch
         SpriteBatch2.TexQuadRenderers[ClearSprites.Instance.AvailableQuad].enabled = true;
         SpriteBatch2.TexQuadTransforms[ClearSprites.Instance.AvailableQuad].localScale = vecFullScreen;
         SpriteBatch2.TexQuadTransforms[ClearSprites.Instance.AvailableQuad].position = vecCenterScreen;
-        SpriteBatch2.TexQuadRenderers[ClearSprites.Instance.AvailableQuad].material = matFSQuadDefault;
+        Material matQuad;
+        if (!dictFSQuadMaterials.TryGetValue(ClearSprites.Instance.AvailableQuad, out matQuad))
+        {
+            matQuad = Material.Instantiate(matFSQuadDefault);
+            dictFSQuadMaterials.Add(ClearSprites.Instance.AvailableQuad, matQuad);
+        }
+        SpriteBatch2.TexQuadRenderers[ClearSprites.Instance.AvailableQuad].material = matQuad;
 
-        // Going through materials[0] sets the texture on the renderer's instance of that material.
-        SpriteBatch2.TexQuadRenderers[ClearSprites.Instance.AvailableQuad].materials[0].SetTexture(strMainTex, tex);
+        // Each quad slot keeps its own copy of the material, so quads in one frame can hold different textures.
+        matQuad.SetTexture(strMainTex, tex);
 
         ClearSprites.Instance.fCurrentIncrement -= ClearSprites.Instance.IndividualIncrement;
         ClearSprites.Instance.AvailableQuad++;
