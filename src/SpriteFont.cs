@@ -388,9 +388,9 @@ public class ImageButton:IconButton{
 		// GetType returns the runtime type, so this stores ImageButton even though it is written
 		// as base.GetType().
 		Type=base.GetType();
- 		// The click area scales Width and Height by Scale again through RectClickArea.
- 		Width=(int)(this.TextureUp.width*scale);	
- 		Height=(int)(this.TextureUp.height*scale);	
+ 		// The click area scales Width and Height by Scale through RectClickArea.
+ 		Width=this.TextureUp.width;	
+ 		Height=this.TextureUp.height;	
 	}
 }
 public class IconButton:CommandButton{
@@ -458,11 +458,11 @@ public class ScrollBar{
 		set{ 
 			currentValue=value;
 			// Places the slider at a whole number of slider widths from the area start, counted
-			// from zero whatever MinValue is.
+			// from MinValue.
 			if(Type==ScrollBarType.Horizontal)
-				Slider.x=Area.x+Slider.width*value;
+				Slider.x=Area.x+Slider.width*(value-MinValue);
 			else
-				Slider.y=Area.y+Slider.height*value;
+				Slider.y=Area.y+Slider.height*(value-MinValue);
 		}
 	}
 	public int MaxValue=10,Increment=1;
@@ -573,12 +573,12 @@ public class ScrollBar{
 				currentValue=i;
 				break;
 			}
-			// Slots move by one slider size each step even when Increment is above 1, so the value
-			// and the position advance at different rates.
+			// Slots move by Increment slider sizes each step, so the value and the position
+			// advance together.
 			if(Type==ScrollBarType.Horizontal)
-				checkSnap.x+=Slider.width;
+				checkSnap.x+=Slider.width*Increment;
 			else
-				checkSnap.y+=Area.height/(MaxValue-MinValue+1);
+				checkSnap.y+=Area.height/(MaxValue-MinValue+1)*Increment;
 		}
 	}
 	public void Draw(){
@@ -650,10 +650,10 @@ public class Particle{
 	#region Accessors
 		public Vector3 Color3{
 			get{
-				// Divides the color channels by 255.
-				color3.x=Color.r/255;
-				color3.y=Color.g/255;
-				color3.z=Color.b/255;
+				// Copies the color channels.
+				color3.x=Color.r;
+				color3.y=Color.g;
+				color3.z=Color.b;
 				return color3;
 			}
 		}
