@@ -28,14 +28,14 @@ public class SpriteOutline : MonoBehaviour
 		this.Container.transform.SetParent(this.Parent.transform);
 
 		// Loops over -Offset, 0 and +Offset on each axis and skips the centre, giving eight
-		// copies. With Offset 0 the steps never advance and the loop never ends.
-		for (float i = -this.Offset; i <= this.Offset; i += this.Offset)
+		// copies. The steps are counted in whole units, so Offset 0 still ends the loop.
+		for (int i = -1; i <= 1; i++)
 		{
-			for (float j = -this.Offset; j <= this.Offset; j += this.Offset)
+			for (int j = -1; j <= 1; j++)
 			{
-				if (i != 0.0f || j != 0.0f)
+				if (i != 0 || j != 0)
 				{
-					this.CreateSprite(new Vector3(j, i, 0.0f));
+					this.CreateSprite(new Vector3(j * this.Offset, i * this.Offset, 0.0f));
 				}
 			}
 		}
@@ -51,7 +51,7 @@ public class SpriteOutline : MonoBehaviour
 		// Offsets are in world units and set only once, so they are not rotated with the object.
 		outline.transform.position = this.transform.position + position;
 		outline.transform.rotation = this.transform.rotation;
-		outline.transform.localScale = this.transform.localScale;
+		outline.transform.localScale = Vector3.one;
 
 		SpriteRenderer sRenderer = outline.AddComponent<SpriteRenderer>();
 		sRenderer.material = LevelPrefabs.Instance.SelectionMaterial;
