@@ -45,7 +45,10 @@ public class Touch
     public void Update()
     {
         if (Index == -1)
+        {
+            JustDown = JustUp = false;
             return;
+        }
         // When a second finger's partner lifts, the remaining touch moves to slot 0, so the index
         // follows it.
         if (Index == 1 && Input.touchCount == 1)
