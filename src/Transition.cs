@@ -476,18 +476,24 @@ public class Transition : MonoBehaviour
 		        
 		    }
 		    
-		    TextAsset asset = new TextAsset();
-		    asset = (TextAsset)req.asset;
+		    try
+		    {
+		        TextAsset asset = new TextAsset();
+		        asset = (TextAsset)req.asset;
 		    
-		    if(asset != null)
+		        if(asset != null)
+		        {
+		            XmlSerializer serializer = new XmlSerializer(typeof(Level));
+		            StringReader reader = new StringReader(asset.text);
+		            level = (Level)serializer.Deserialize(reader);
+		            print("Load complete.");
+		        } else
+		        {
+		            print("Load failed.");
+		            level = null;
+		        }
+		    } catch
 		    {
-		        XmlSerializer serializer = new XmlSerializer(typeof(Level));
-		        StringReader reader = new StringReader(asset.text);
-		        level = (Level)serializer.Deserialize(reader);
-		        print("Load complete.");
-		    } else
-		    {
-		        print("Load failed.");
 		        level = null;
 		    }
 		}
