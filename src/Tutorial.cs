@@ -298,7 +298,7 @@ public class Tutorial : MonoBehaviour {
 			Nudge ();
         }
         if (iTut2 == 3 && CTIngame.LevelCurrent.Ruleset.Tracker_FirstCritterSaved && vecXOffset.x == 0) {
-            ResetTimers();
+            timer = timer2 = 0;
             Nudge();
         }
         // When the elevator rises above the height recorded at preview time, one extra critter is
