@@ -36,7 +36,7 @@ public class WorldMapClouds : MonoBehaviour
 		this.ubound = CamMobile.Instance.Camera.ViewportToWorldPoint(new Vector3(0.0f, this.SpawnHeightRange.y, 0.0f)).y;
 		// The planes are taken once from the start camera, so later camera moves do not update the
 		// off-screen test.
-		this.camPlanes = GeometryUtility.CalculateFrustumPlanes(CamMobile.Instance.Camera.worldToCameraMatrix);
+		this.camPlanes = GeometryUtility.CalculateFrustumPlanes(CamMobile.Instance.Camera.projectionMatrix * CamMobile.Instance.Camera.worldToCameraMatrix);
 
 		this.Instances = new GameObject[this.Density];
 
