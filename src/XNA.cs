@@ -63,7 +63,7 @@ public class LevelObjectXNA{
     [XmlIgnore]
     Vector3 color3 = new Vector3();
     [XmlIgnore]
-    public Vector3 Color3 { get { color3.x = Color.r / 255.0f; color3.y = Color.g / 255.0f; color3.z = Color.b / 255.0f; return color3; } }
+    public Vector3 Color3 { get { color3.x = Color.r; color3.y = Color.g; color3.z = Color.b; return color3; } }
     [XmlIgnore]public float Alpha=1;
 	[XmlIgnore]public bool Captured = false;
 	public bool Permanent;
