@@ -60,7 +60,7 @@ public class Zapper : LevelObject
 
     public override LevelObject Clone()
     {
-        return new Zapper(BoundingRect, TextureID);
+        return new Zapper(BoundingRect, TextureID, Rotation);
     }
 
     public override void Clone(Level level)
