@@ -82,6 +82,8 @@ public class LightGlobal
     public LightGlobal(Vector3 direction, Color ambient, Color diffuse)
     {
         Direction = direction;
+        Ambient = ambient;
+        Diffuse = diffuse;
     }
 
     public LightGlobal()
