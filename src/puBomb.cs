@@ -52,8 +52,8 @@ public class puBomb : PhysObject // Powerup
         // second.
         this.Rotation += MathHelper.ToRadians(1.4666667f * this.Velocity.x * Time.deltaTime);
 
-        if (this.Rotation < 0) { this.Rotation += 360; }
-        if (this.Rotation > 360) { this.Rotation -= 360; }
+        if (this.Rotation < 0) { this.Rotation += Mathf.PI * 2f; }
+        if (this.Rotation > Mathf.PI * 2f) { this.Rotation -= Mathf.PI * 2f; }
 
         // Unit vector pointing 90 degrees behind the rotation; times 24 it places the fuse sparks
         // at the bomb's top.
