@@ -91,9 +91,9 @@ public class puShockwave : LevelObject // Powerup
                     if (o.Type == typeof(Critter))
                     {
                         Critter c = (Critter)o;
-                        // A dead critter ends this whole update, so objects later in the list are
-                        // skipped this frame.
-                        if (c.Dead) { return; }
+                        // A dead critter is skipped; objects later in the list are still
+                        // checked this frame.
+                        if (c.Dead) { continue; }
                         if (c.isGrounded) { c.Velocity.y = -32; }
                     }
                         // Any physical object that reaches here is treated as a PhysObject.
