@@ -21,6 +21,22 @@ public class SpecialLevelTests
 	}
 
 	[Fact]
+	public void FlayPigeonsShowsItsLightsClosingInOnTheTarget() { Isolated.Run(FlayPigeons); }
+
+	static void FlayPigeons()
+	{
+		OpenSpecialLevel(0);
+		Assert.Equal("specialPigeons", CTIngame.LevelCurrent.Name);
+
+		// The lights have met over the first target and hid; by now they close in on the next one.
+		Play.Frames(460);
+		LevelObject[] lights = CTIngame.LevelCurrent.ListAllObjects.Where(lo => lo.Type == typeof(ButtonLight) && lo.ColorIndex % 2 == 1).ToArray();
+		Assert.Equal(3, lights.Length);
+		Assert.All(lights, light => Assert.True(light.Visible && light.Scale > 0f));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void TheTrialPlaysAnUnlockedSpecialLevelAndKeepsItsTime() { Isolated.Run(PaintThemRed); }
 
 	static void PaintThemRed()
@@ -35,6 +51,22 @@ public class SpecialLevelTests
 		Assert.True(CTMain.CTIngame.msgSpecialComplete.Visible);
 		Assert.True(rules.Special_TimerSeconds >= 1);
 		Assert.Equal(rules.Special_strSeconds + ":" + rules.Special_strTenths, Play.Read<PlayerStoredInfo>("progress.xml").SpecialScores[1]);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ASlowerRunInTheSameSecondKeepsTheBestTime() { Isolated.Run(PaintThemRedSlower, Isolated.Run(PaintThemRed)); }
+
+	static void PaintThemRedSlower()
+	{
+		PlayerStoredInfo best = Play.Read<PlayerStoredInfo>("progress.xml");
+		OpenSpecialLevel(1);
+
+		// The second critter goes in 6 frames later than in the first run.
+		Play.Frames(400, Play.Flick(0, 640, 25, 75) + Play.Flick(156, 890, -25, 75));
+		Assert.Equal(best.Special_SawsSeconds, CTIngame.LevelCurrent.Ruleset.Special_TimerSeconds);
+		Assert.Equal("Not bad, but also not your best.", CTMain.CTIngame.msgSpecialComplete.Text);
+		Assert.Equal(best.SpecialScores[1], Play.Read<PlayerStoredInfo>("progress.xml").SpecialScores[1]);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
