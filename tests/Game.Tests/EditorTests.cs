@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The level editor from the main menu, behind the trial check (issue 9), and its custom level files (issue 4).</summary>
+/// <summary>The level editor from the main menu, behind the trial check, and its custom level files.</summary>
 public class EditorTests
 {
 	static string At(int frame, float x, float y)
