@@ -61,7 +61,7 @@ public partial class CTIngame
                     Zapper zapper = (Zapper)levelObject;
                     // Converts radians to degrees and folds negative angles into 0..360. After
                     // that, Abs has no further effect.
-                    float num = zapper.Rotation * 57.29578f;
+                    float num = zapper.Rotation * Mathf.Rad2Deg;
                     if (num < 0f)
                     {
                         num += 360f;
@@ -571,7 +571,7 @@ public partial class CTIngame
                         return;
                     }
                     vector3 = Helper.NormVec2(vector3);
-                    float f = 57.29578f * -levelObject.Rotation;
+                    float f = Mathf.Rad2Deg * -levelObject.Rotation;
                     Quaternion quaternion = Quaternion.Euler(0, 0, f);
                     // The origin offset is rotated by the object's rotation, with its sign flipped
                     // for the y-up world, so the pivot correction follows the rotated sprite.

@@ -486,8 +486,7 @@ public class LevelEditor2 : MonoBehaviour
 				
 				// Update rotation
 				Vector3 diff = Vector3.Normalize(Links[i].transform.parent.position - liTemp.Activator.transform.position);
-				// 57.29578 is 180 divided by pi, which converts radians to degrees.
-				Links[i].transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(diff.y, diff.x) * 57.29578f); // Radians to degrees
+				Links[i].transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg);
 				
 				// Update positions - one last time in order to properly adjust for rotate
 				lrTemp.SetPosition(0, Links[i].transform.parent.position - Vector3.forward * 5);

@@ -486,13 +486,13 @@ public class LevelObject2 : MonoBehaviour
             if ((bool) (UnityEngine.Object) levelObject2 && !lo.IsModern)
             {
                 gameObject.transform.localScale = Vector3.one * lo.Scale;
-                // Stored rotation is in radians; 57.29578 converts to degrees.
+                // Stored rotation is in radians, converted to degrees.
                 // Reverse90DegreeRotation flips the sign for prefabs drawn the other way round.
-                gameObject.transform.Rotate(Vector3.forward, (levelObject2.Reverse90DegreeRotation ? -lo.Rotation : lo.Rotation) * 57.29578f);
+                gameObject.transform.Rotate(Vector3.forward, (levelObject2.Reverse90DegreeRotation ? -lo.Rotation : lo.Rotation) * Mathf.Rad2Deg);
                 // This also overwrites lo.Rotation with degrees. The rotation in the origin offset
                 // below uses that degree value directly, and GetPropertiesFrom later
                 // copies the degree value over Rotation.
-                levelObject2.Rotation = lo.Rotation = (levelObject2.Reverse90DegreeRotation ? -lo.Rotation : lo.Rotation) * 57.29578f;
+                levelObject2.Rotation = lo.Rotation = (levelObject2.Reverse90DegreeRotation ? -lo.Rotation : lo.Rotation) * Mathf.Rad2Deg;
                 if (levelObject2.InitAdjustOrigin)
                 {
                     // Shifts the object from its stored top-left anchor to its pivot. Origin y is

@@ -341,7 +341,7 @@ public class SpriteBatch
 
             // Converts radians to degrees and negates them, since clockwise angles come in
             // negative. For example, rot 1.5708 gives an angle of about -90.
-            float angle = 57.29578f * -rot;
+            float angle = Mathf.Rad2Deg * -rot;
             Quaternion q = Quaternion.Euler(0f, 0f, angle);
             vec3Origin = (Vector3)Helper.NormVec2(q * vec3Origin);
 

@@ -230,8 +230,7 @@ public class Target2 : MonoBehaviour
 				diff				*= -1;
 			}
 			
-			// 57.29578 converts radians to degrees for the Euler rotation.
-			ArrowTransform.rotation	= Quaternion.Euler (0, 0, Mathf.Atan2(diff.y, diff.x) * 57.29578f);
+			ArrowTransform.rotation	= Quaternion.Euler (0, 0, Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg);
 			
 			FlickVector				= diff;
 			
