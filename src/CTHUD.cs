@@ -335,7 +335,7 @@ public class CTHUD : MonoBehaviour
         CreditsText.LeftIndent = 320f;
         // The right indent leaves room for the width of one measured right-column name, measured
         // from the right screen edge.
-        CreditsText.RightIndent = CTMain.SCREENAREA.xMax - CreditsText.LeftIndent - CTMain.Font24.Measurestring("Sam Rivers").x;
+        CreditsText.RightIndent = CTMain.SCREENAREA.xMax - CreditsText.LeftIndent - CTMain.Font24.MeasureString("Sam Rivers").x;
         new CreditsText("Cute Things Dying Violently", HorizontalPosition.Center, CTMain.Font24);
         new CreditsText("Copyright 2014 Samuel Rivers", HorizontalPosition.Center, CTMain.Font24);
         new CreditsText("www.studio.example", HorizontalPosition.Center, CTMain.Font24);
@@ -513,7 +513,7 @@ public class CTHUD : MonoBehaviour
 
         float x = vecUpperLeft.x + vecMPIcon1.x + 96f;
         float y = vecUpperLeft.y + vecMPIcon1.y + 32;
-        Vector2 vec = CTMain.Font36.Measurestring("0");
+        Vector2 vec = CTMain.Font36.MeasureString("0");
         // The score is drawn 96 px right of the icon and centred vertically on a line 32 px below
         // the icon offset, using half the height of one digit.
         vecSPScore = new Vector2(x,  y- vec.y / 2);
@@ -876,7 +876,7 @@ public class CTHUD : MonoBehaviour
             if(CTMain.GameState == GameState.Preview || CTMain.GameState == GameState.Ingame)
             {
                 vecMPScore1.x = vecUpperLeft.x + vecMPIcon1.x + 96f;
-                vecCheckSize = CTMain.Font36.Measurestring(CTIngame.LevelCurrent.Ruleset.Tracker_P2Saves.ToString());
+                vecCheckSize = CTMain.Font36.MeasureString(CTIngame.LevelCurrent.Ruleset.Tracker_P2Saves.ToString());
                 // Both scores share the same row. P2's score is right-aligned by subtracting its
                 // measured width, so it ends 32 px left of the P2 icon.
                 vecMPScore1.y = vecMPScore2.y = vecUpperLeft.y + vecMPIcon1.y + 32 - vecCheckSize.y / 2;
@@ -1262,10 +1262,10 @@ public class CTHUD : MonoBehaviour
             // begins with zero width and is 32 px tall.
             rectReset.x = (int)CTMain.CTIngame.msgResetLevel.Position.x;
             rectReset.y = (int)(CTMain.CTIngame.msgResetLevel.Position.y +
-                    CTMain.CTIngame.msgResetLevel.Font.Measurestring(CTMain.CTIngame.msgResetLevel.Text).y);
+                    CTMain.CTIngame.msgResetLevel.Font.MeasureString(CTMain.CTIngame.msgResetLevel.Text).y);
             rectReset.height = 32f;
             rectReset.width = 0;
-                ResetWidth = (int)CTMain.CTIngame.msgResetLevel.Font.Measurestring(CTMain.CTIngame.msgResetLevel.Text).x;
+                ResetWidth = (int)CTMain.CTIngame.msgResetLevel.Font.MeasureString(CTMain.CTIngame.msgResetLevel.Text).x;
 
             CTMain.CTIngame.msgResetLevel.Visible = true;
             CTMain.CTIngame.mboxPause.Visible = false;
@@ -1783,12 +1783,12 @@ public class CTHUD : MonoBehaviour
                 // sets alpha to fade/255. A fade of 128 gives about 0.5.
                 CTMain.SpriteBatch.Draw(texIconSP, vecUpperLeft + vecMPIcon1, cWhiteA0 + (cOnlyAlpha * (Ruleset.sp_IconFade / 255f)));
                 DrawOutline(CTMain.Font36, CTIngame.LevelCurrent.Ruleset.Tracker_strCrittersSaved, vecSPScore, cBlackA0 + (cOnlyAlpha * (Ruleset.sp_IconFade / 255f)), 1f);
-                CTMain.SpriteBatch.Drawstring(CTMain.Font36, CTIngame.LevelCurrent.Ruleset.Tracker_strCrittersSaved, vecSPScore, cWhiteA0 + (cOnlyAlpha * (Ruleset.sp_IconFade / 255f)));
+                CTMain.SpriteBatch.DrawString(CTMain.Font36, CTIngame.LevelCurrent.Ruleset.Tracker_strCrittersSaved, vecSPScore, cWhiteA0 + (cOnlyAlpha * (Ruleset.sp_IconFade / 255f)));
 
                 if (CTMain.CTIngame.UsedAimingTools)
                 {
                     DrawOutline(CTMain.Font36, CTIngame.LevelCurrent.Ruleset.Tracker_strToolUsePenalty, vecSPScore + CTIngame.LevelCurrent.Ruleset.vecToolUsePenalty, cBlackA0 + (cOnlyAlpha * (Ruleset.sp_IconFade / 255f)), 1f);
-                    CTMain.SpriteBatch.Drawstring(CTMain.Font36, CTIngame.LevelCurrent.Ruleset.Tracker_strToolUsePenalty, vecSPScore + CTIngame.LevelCurrent.Ruleset.vecToolUsePenalty, cMaroonA0 + (cOnlyAlpha * (Ruleset.sp_IconFade / 255f)));
+                    CTMain.SpriteBatch.DrawString(CTMain.Font36, CTIngame.LevelCurrent.Ruleset.Tracker_strToolUsePenalty, vecSPScore + CTIngame.LevelCurrent.Ruleset.vecToolUsePenalty, cMaroonA0 + (cOnlyAlpha * (Ruleset.sp_IconFade / 255f)));
                 }
             }
         }
@@ -1801,14 +1801,14 @@ public class CTHUD : MonoBehaviour
                 CTMain.SpriteBatch.Draw(texIconP2, vecUpperRight + vecMPIcon2, cWhite * (Ruleset.mp_P2IconFade / 255f));
 
                 DrawOutline(CTMain.Font36, CTIngame.LevelCurrent.Ruleset.Tracker_strP1Saves, vecMPScore1, cBlack * (Ruleset.mp_P1IconFade / 255f), 1f);
-                CTMain.SpriteBatch.Drawstring(CTMain.Font36, CTIngame.LevelCurrent.Ruleset.Tracker_strP1Saves, vecMPScore1, cWhite * (Ruleset.mp_P1IconFade / 255f));
+                CTMain.SpriteBatch.DrawString(CTMain.Font36, CTIngame.LevelCurrent.Ruleset.Tracker_strP1Saves, vecMPScore1, cWhite * (Ruleset.mp_P1IconFade / 255f));
                 DrawOutline(CTMain.Font36, CTIngame.LevelCurrent.Ruleset.Tracker_strP2Saves, vecMPScore2, cBlack * (Ruleset.mp_P2IconFade / 255f), 1f);
-                CTMain.SpriteBatch.Drawstring(CTMain.Font36, CTIngame.LevelCurrent.Ruleset.Tracker_strP2Saves, vecMPScore2, cWhite * (Ruleset.mp_P2IconFade / 255f));
+                CTMain.SpriteBatch.DrawString(CTMain.Font36, CTIngame.LevelCurrent.Ruleset.Tracker_strP2Saves, vecMPScore2, cWhite * (Ruleset.mp_P2IconFade / 255f));
 
                 if (CTIngame.LevelCurrent.Ruleset.mp_TimerNotScore)
                 {
                     DrawOutline(CTMain.Font48, CTIngame.LevelCurrent.Ruleset.mp_strTotalTime, CTIngame.LevelCurrent.Ruleset.mp_TimerPosition, cBlack, 1f);
-                    CTMain.SpriteBatch.Drawstring(CTMain.Font48, CTIngame.LevelCurrent.Ruleset.mp_strTotalTime, CTIngame.LevelCurrent.Ruleset.mp_TimerPosition, cWhite);
+                    CTMain.SpriteBatch.DrawString(CTMain.Font48, CTIngame.LevelCurrent.Ruleset.mp_strTotalTime, CTIngame.LevelCurrent.Ruleset.mp_TimerPosition, cWhite);
                 }
             }
         }
@@ -1818,17 +1818,17 @@ public class CTHUD : MonoBehaviour
             if (CTIngame.LevelCurrent.Ruleset.Special_ScoreEnable)
             {
                 DrawOutline(CTMain.Font48, CTIngame.LevelCurrent.Ruleset.Special_strScore, CTIngame.LevelCurrent.Ruleset.Special_vecScore, cBlack, 1f);
-                CTMain.SpriteBatch.Drawstring(CTMain.Font48, CTIngame.LevelCurrent.Ruleset.Special_strScore, CTIngame.LevelCurrent.Ruleset.Special_vecScore, cWhite);
+                CTMain.SpriteBatch.DrawString(CTMain.Font48, CTIngame.LevelCurrent.Ruleset.Special_strScore, CTIngame.LevelCurrent.Ruleset.Special_vecScore, cWhite);
             }
             if (CTIngame.LevelCurrent.Ruleset.Special_TimerLongEnabled)
             {
                 DrawOutline(CTMain.Font48, CTIngame.LevelCurrent.Ruleset.Special_strMinutes + CTIngame.LevelCurrent.Ruleset.mp_strColon + CTIngame.LevelCurrent.Ruleset.Special_strSeconds, CTIngame.LevelCurrent.Ruleset.Special_vecTimer, cBlack, 1f);
-                CTMain.SpriteBatch.Drawstring(CTMain.Font48, CTIngame.LevelCurrent.Ruleset.Special_strMinutes + CTIngame.LevelCurrent.Ruleset.mp_strColon + CTIngame.LevelCurrent.Ruleset.Special_strSeconds, CTIngame.LevelCurrent.Ruleset.Special_vecTimer, cWhite);
+                CTMain.SpriteBatch.DrawString(CTMain.Font48, CTIngame.LevelCurrent.Ruleset.Special_strMinutes + CTIngame.LevelCurrent.Ruleset.mp_strColon + CTIngame.LevelCurrent.Ruleset.Special_strSeconds, CTIngame.LevelCurrent.Ruleset.Special_vecTimer, cWhite);
             }
             if (CTMain.CTIngame != null && CTIngame.LevelCurrent.Ruleset.Special_TimerShortEnabled)
             {
                 DrawOutline(CTMain.Font48, CTIngame.LevelCurrent.Ruleset.Special_strSeconds + CTIngame.LevelCurrent.Ruleset.mp_strColon + CTIngame.LevelCurrent.Ruleset.Special_strTenths, CTIngame.LevelCurrent.Ruleset.Special_vecTimer, cBlack, 1f);
-                CTMain.SpriteBatch.Drawstring(CTMain.Font48, CTIngame.LevelCurrent.Ruleset.Special_strSeconds + CTIngame.LevelCurrent.Ruleset.mp_strColon + CTIngame.LevelCurrent.Ruleset.Special_strTenths, CTIngame.LevelCurrent.Ruleset.Special_vecTimer, cWhite);
+                CTMain.SpriteBatch.DrawString(CTMain.Font48, CTIngame.LevelCurrent.Ruleset.Special_strSeconds + CTIngame.LevelCurrent.Ruleset.mp_strColon + CTIngame.LevelCurrent.Ruleset.Special_strTenths, CTIngame.LevelCurrent.Ruleset.Special_vecTimer, cWhite);
             }
         }
 
@@ -1839,7 +1839,7 @@ public class CTHUD : MonoBehaviour
                 foreach (PlusOneNotice plus in PlusOneList)
                 {
                     DrawOutline(CTMain.Font48b, strPlusOne, plus.Position, cBlack * (plus.AlphaFloat / 255f), 2f);
-                    CTMain.SpriteBatch.Drawstring(CTMain.Font48b, strPlusOne, plus.Position, cWhite * (plus.AlphaFloat / 255f));
+                    CTMain.SpriteBatch.DrawString(CTMain.Font48b, strPlusOne, plus.Position, cWhite * (plus.AlphaFloat / 255f));
                 }
             }
         }
@@ -2005,7 +2005,7 @@ public class CTHUD : MonoBehaviour
                             if (MessageDropShadowsEnabled
                                 && !msg.OutlineEnabled && !CTMainMenu.DrawOutlines)
                             {
-                                CTMain.SpriteBatch.Drawstring(msg.Font, msg.Text, msg.Position + vec2, 
+                                CTMain.SpriteBatch.DrawString(msg.Font, msg.Text, msg.Position + vec2, 
                                     CTMain.GameState == GameState.Ingame || CTMain.GameState == GameState.Preview
                                     || (CTMain.GameState == GameState.LevelEditor &&
                                     CTLevelEditor.LevelEditorStatus == LevelEditorStatus.Editing)
@@ -2023,7 +2023,7 @@ public class CTHUD : MonoBehaviour
                                 }
                                 DrawOutline(msg);
                             }
-                            CTMain.SpriteBatch.Drawstring(msg.Font, msg.Text, msg.Position, msg.Color);
+                            CTMain.SpriteBatch.DrawString(msg.Font, msg.Text, msg.Position, msg.Color);
 
                             foreach (ButtonMsgInfo msginfo in msg.ButtonList)
                             {
@@ -2042,11 +2042,11 @@ public class CTHUD : MonoBehaviour
                     {
                         if (MessageDropShadowsEnabled)
                         {
-                            CTMain.SpriteBatch.Drawstring(currentMessageBox.Messages[i].Font,
+                            CTMain.SpriteBatch.DrawString(currentMessageBox.Messages[i].Font,
                                 currentMessageBox.Messages[i].Text,
                                 currentMessageBox.Messages[i].Position + vec2, cBlack);
                         }
-                        CTMain.SpriteBatch.Drawstring(currentMessageBox.Messages[i].Font,
+                        CTMain.SpriteBatch.DrawString(currentMessageBox.Messages[i].Font,
                                 currentMessageBox.Messages[i].Text,
                                 currentMessageBox.Messages[i].Position, currentMessageBox.Messages[i].Color);
 
@@ -2060,11 +2060,11 @@ public class CTHUD : MonoBehaviour
                 {
                     if (MessageDropShadowsEnabled)
                     {
-                        CTMain.SpriteBatch.Drawstring(currentMessageBox.Message.Font, currentMessageBox.Message.Text,
+                        CTMain.SpriteBatch.DrawString(currentMessageBox.Message.Font, currentMessageBox.Message.Text,
                             currentMessageBox.Message.Position + vec2, cBlack);
                     }
 
-                    CTMain.SpriteBatch.Drawstring(currentMessageBox.Message.Font, currentMessageBox.Message.Text,
+                    CTMain.SpriteBatch.DrawString(currentMessageBox.Message.Font, currentMessageBox.Message.Text,
                         currentMessageBox.Message.Position, currentMessageBox.Message.Color);
 
                     foreach (ButtonMsgInfo msginfo in currentMessageBox.Message.ButtonList)
@@ -2077,9 +2077,9 @@ public class CTHUD : MonoBehaviour
                 {
                     for (int i = 0; i < currentMessageBox.Input.Length; i++)
                     {
-                        CTMain.SpriteBatch.Drawstring(currentMessageBox.Input[i].Font, currentMessageBox.Input[i].Text,
+                        CTMain.SpriteBatch.DrawString(currentMessageBox.Input[i].Font, currentMessageBox.Input[i].Text,
                         currentMessageBox.Input[i].Position + vec2, cBlack);
-                        CTMain.SpriteBatch.Drawstring(currentMessageBox.Input[i].Font, currentMessageBox.Input[i].Text,
+                        CTMain.SpriteBatch.DrawString(currentMessageBox.Input[i].Font, currentMessageBox.Input[i].Text,
                             currentMessageBox.Input[i].Position, currentMessageBox.Input[i].Color);
 
                         if (!currentMessageBox.Input[i].ButtonsAdded)
@@ -2142,7 +2142,7 @@ public class CTHUD : MonoBehaviour
         {
             for (int i = 0; i < CreditsText.CreditsList.Count; i++)
             {
-                CTMain.SpriteBatch.Drawstring(CTMain.Font24, 
+                CTMain.SpriteBatch.DrawString(CTMain.Font24, 
                     CreditsText.CreditsList[i].Text,
                     CreditsPos + CreditsText.CreditsList[i].Position + (CreditsOffset * (i + CreditsText.CreditsList[i].PosMod)),
                     cWhite);
@@ -2184,12 +2184,12 @@ public class CTHUD : MonoBehaviour
                 ShowFPSframesstring = ParticleManager.Watch.ElapsedMilliseconds.ToString();
                 strParticlesActive = ParticleManager.TotalParticlesActive.ToString();
             }
-            CTMain.SpriteBatch.Drawstring(CTMain.Font36, strFPS + ShowFPSframesstring + strParticlesMsg + strParticlesActive, CTIngame.vec64, cWhite);
+            CTMain.SpriteBatch.DrawString(CTMain.Font36, strFPS + ShowFPSframesstring + strParticlesMsg + strParticlesActive, CTIngame.vec64, cWhite);
         }
 
         if (strDebugText != strEmpty)
         {
-            CTMain.SpriteBatch.Drawstring(CTMain.Font18, strDebugText, Vector2.zero, cWhite);
+            CTMain.SpriteBatch.DrawString(CTMain.Font18, strDebugText, Vector2.zero, cWhite);
             // Debug text is cleared after each draw, so DebugLine must be called every frame to
             // keep a line on screen.
             strDebugText = strEmpty;
@@ -2244,7 +2244,7 @@ public class CTHUD : MonoBehaviour
             {
                 CTMain.BeginSpritebatch();
                 DrawOutline(msgSaving.Font, msgSaving.Text, msgSaving.Position, cWhite, 1f);
-                CTMain.SpriteBatch.Drawstring(msgSaving.Font, msgSaving.Text, msgSaving.Position, msgSaving.Color);
+                CTMain.SpriteBatch.DrawString(msgSaving.Font, msgSaving.Text, msgSaving.Position, msgSaving.Color);
                 CTMain.SpriteBatch.End();
             }
 
@@ -2256,7 +2256,7 @@ public class CTHUD : MonoBehaviour
             {
                 CTMain.BeginSpritebatch();
                 DrawOutline(msgLoading.Font, msgLoading.Text, msgLoading.Position, cWhite, 1f);
-                CTMain.SpriteBatch.Drawstring(msgLoading.Font, msgLoading.Text, msgLoading.Position, msgLoading.Color);
+                CTMain.SpriteBatch.DrawString(msgLoading.Font, msgLoading.Text, msgLoading.Position, msgLoading.Color);
                 CTMain.SpriteBatch.End();
             }
         }
@@ -2265,7 +2265,7 @@ public class CTHUD : MonoBehaviour
         {
             CTMain.BeginSpritebatch();
             DrawOutline(CTMain.Font18, "Web demo does not save achievements, options, or custom levels.", new Vector2(32, 32), cBlack, 1f);
-            CTMain.SpriteBatch.Drawstring(CTMain.Font18, "Web demo does not save achievements, options, or custom levels.", new Vector2(32, 32), cWhite);
+            CTMain.SpriteBatch.DrawString(CTMain.Font18, "Web demo does not save achievements, options, or custom levels.", new Vector2(32, 32), cWhite);
             CTMain.SpriteBatch.End();
         }
 
@@ -2365,7 +2365,7 @@ public class CTHUD : MonoBehaviour
         {
             DrawOutline(msg);
         }
-        CTMain.SpriteBatch.Drawstring(msg.Font, msg.Text, msg.Position, msg.Color);
+        CTMain.SpriteBatch.DrawString(msg.Font, msg.Text, msg.Position, msg.Color);
 
         CTMain.SpriteBatch.End();
         DynamicTexter.Instance.SetTextLayer(0, DrawPersistence.Once);
@@ -2402,7 +2402,7 @@ public class CTHUD : MonoBehaviour
                 {
                     tempVec.x = msg.Position.x + y;
                     tempVec.y = msg.Position.y + x;
-                    CTMain.SpriteBatch.Drawstring(msg.Font, msg.Text, tempVec, msg.OutlineColor);
+                    CTMain.SpriteBatch.DrawString(msg.Font, msg.Text, tempVec, msg.OutlineColor);
                 }
             }
         }
@@ -2421,7 +2421,7 @@ public class CTHUD : MonoBehaviour
                 {
                     tempVec.x = position.x + y;
                     tempVec.y = position.y + x;
-                    CTMain.SpriteBatch.Drawstring(font, str, tempVec, color);
+                    CTMain.SpriteBatch.DrawString(font, str, tempVec, color);
                 }
             }
         }

@@ -469,8 +469,8 @@ public partial class CTIngame
 	{
 		// Score and timer positions are centred on sample strings measured in Font48, so the
 		// readout stays centred for values up to that width.
-		LevelCurrent.Ruleset.Special_vecScore = new Vector2(CTMain.TITLESAFEAREA.center.x - CTMain.Font48.Measurestring("55").x / 2, CTMain.TITLESAFEAREA.y + 32);
-		LevelCurrent.Ruleset.Special_vecTimer = new Vector2(CTMain.TITLESAFEAREA.center.x - CTMain.Font48.Measurestring("5:55").x / 2, CTMain.TITLESAFEAREA.y + 32);
+		LevelCurrent.Ruleset.Special_vecScore = new Vector2(CTMain.TITLESAFEAREA.center.x - CTMain.Font48.MeasureString("55").x / 2, CTMain.TITLESAFEAREA.y + 32);
+		LevelCurrent.Ruleset.Special_vecTimer = new Vector2(CTMain.TITLESAFEAREA.center.x - CTMain.Font48.MeasureString("5:55").x / 2, CTMain.TITLESAFEAREA.y + 32);
 		CTMain.CTIngame.msgSpecialComplete.Text = string.Empty;
 
 		if (LevelCurrent.Name == "specialPigeons")
@@ -505,8 +505,8 @@ public partial class CTIngame
 			LevelCurrent.Ruleset.Special_strTenths = "00";
 			// Massacre shows both score and timer, so the score is pushed below the timer by one
 			// line height plus 16.
-			LevelCurrent.Ruleset.Special_vecScore.y += CTMain.Font48.Measurestring("55").y + 16;
-			LevelCurrent.Ruleset.Special_vecTimer = new Vector2(CTMain.TITLESAFEAREA.center.x - CTMain.Font48.Measurestring("10:00").x / 2, CTMain.TITLESAFEAREA.y + 32);
+			LevelCurrent.Ruleset.Special_vecScore.y += CTMain.Font48.MeasureString("55").y + 16;
+			LevelCurrent.Ruleset.Special_vecTimer = new Vector2(CTMain.TITLESAFEAREA.center.x - CTMain.Font48.MeasureString("10:00").x / 2, CTMain.TITLESAFEAREA.y + 32);
 		}
 
 		if (LevelCurrent.Name == "specialLaser")

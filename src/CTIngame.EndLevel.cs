@@ -608,16 +608,16 @@ public partial class CTIngame
             CTMain.SpriteBatch.SetTextLayer(9, DrawPersistence.Continuous);
             // An empty string is drawn first, seemingly to bind the text layer settings before the
             // outlined text.
-            CTMain.SpriteBatch.Drawstring(CTMain.Font48, string.Empty, Vector2.zero, CTHUD.cBlackA0, 0, Vector2.zero,
+            CTMain.SpriteBatch.DrawString(CTMain.Font48, string.Empty, Vector2.zero, CTHUD.cBlackA0, 0, Vector2.zero,
                 1f, SpriteEffects.None, 660);
             CTMain.CTHUD.DrawOutline(CTMain.Font36, CTMain.strComingUpNext, CTMain.vecComingUpNext, CTHUD.cWhite, 2f);
-            CTMain.SpriteBatch.Drawstring(CTMain.Font36, CTMain.strComingUpNext, CTMain.vecComingUpNext, CTHUD.cDarkGray);
+            CTMain.SpriteBatch.DrawString(CTMain.Font36, CTMain.strComingUpNext, CTMain.vecComingUpNext, CTHUD.cDarkGray);
 
             for (int i = 0; i < CTMain.strLevelNameTransition.Length; i++)
             {
                 CTMain.CTHUD.DrawOutline(CTMain.Font48, CTMain.strLevelNameTransition[i],
                     CTMain.vecLevelNameTransition[i], CTHUD.cWhite, 2f);
-                CTMain.SpriteBatch.Drawstring(CTMain.Font48, CTMain.strLevelNameTransition[i],
+                CTMain.SpriteBatch.DrawString(CTMain.Font48, CTMain.strLevelNameTransition[i],
                     CTMain.vecLevelNameTransition[i], CTHUD.cMaroon);
             }
             CTMain.SpriteBatch.End();

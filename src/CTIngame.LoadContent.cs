@@ -146,17 +146,17 @@ public partial class CTIngame
 		// Layout is measured from the text as it stands here, before the console "[AB] "/"[BB] "
 		// prefixes are added further down, so the prefixed text is wider than the width used to
 		// centre it.
-		msgFailureRestart.Position.y = msgEverythingDied.Position.y + msgEverythingDied.Font.Measurestring(msgEverythingDied.Text).y + (CTMain.IsOnPC ? 64f : 24f);
-		msgFailureQuit.Position.y = msgFailureRestart.Position.y + msgFailureRestart.Font.Measurestring(msgFailureRestart.Text).y + 16f;
+		msgFailureRestart.Position.y = msgEverythingDied.Position.y + msgEverythingDied.Font.MeasureString(msgEverythingDied.Text).y + (CTMain.IsOnPC ? 64f : 24f);
+		msgFailureQuit.Position.y = msgFailureRestart.Position.y + msgFailureRestart.Font.MeasureString(msgFailureRestart.Text).y + 16f;
 		// Centres the quit line within the title-safe area and shifts it 16 left; the retry line
 		// then copies this x so both options share one left edge, set by the quit text's width
 		// rather than its own.
-		msgFailureQuit.Position.x = CTMain.TITLESAFEAREA.center.x - msgFailureQuit.Font.Measurestring(msgFailureQuit.Text).x / 2f - 16f;
+		msgFailureQuit.Position.x = CTMain.TITLESAFEAREA.center.x - msgFailureQuit.Font.MeasureString(msgFailureQuit.Text).x / 2f - 16f;
 		msgFailureRestart.Position.x = msgFailureQuit.Position.x;
 		// The victory options are stacked under the "everything died" message, not under a victory
 		// heading, so they sit at the same height as the failure options.
-		msgVictoryNext.Position.y = msgEverythingDied.Position.y + msgEverythingDied.Font.Measurestring(msgEverythingDied.Text).y + (CTMain.IsOnPC ? 64f : 24f);
-		msgVictoryMenu.Position.y = msgVictoryNext.Position.y + msgVictoryNext.Font.Measurestring(msgVictoryNext.Text).y + 16f;
+		msgVictoryNext.Position.y = msgEverythingDied.Position.y + msgEverythingDied.Font.MeasureString(msgEverythingDied.Text).y + (CTMain.IsOnPC ? 64f : 24f);
+		msgVictoryMenu.Position.y = msgVictoryNext.Position.y + msgVictoryNext.Font.MeasureString(msgVictoryNext.Text).y + 16f;
 		// Copies the menu line's x, which comes from its centred placement, so the next and menu
 		// options line up on one left edge.
 		msgVictoryNext.Position.x = msgVictoryMenu.Position.x;
@@ -180,11 +180,11 @@ public partial class CTIngame
 		msgSpecialQuit = new Message("I must quit, to avoid the dreaded onset of ennui.", CTMain.Font24, CTHUD.cWhite, 0f, Vector2.zero);
 		// Gap under the heading is 64 on PC and 24 on console; the gap between the two option rows
 		// is always 16.
-		msgSpecialRetry.Position.y = msgSpecialComplete.Position.y + msgSpecialComplete.Font.Measurestring(msgSpecialComplete.Text).y + (CTMain.IsOnPC ? 64f : 24f);
-		msgSpecialQuit.Position.y = msgSpecialRetry.Position.y + msgSpecialRetry.Font.Measurestring(msgSpecialRetry.Text).y + 16f;
+		msgSpecialRetry.Position.y = msgSpecialComplete.Position.y + msgSpecialComplete.Font.MeasureString(msgSpecialComplete.Text).y + (CTMain.IsOnPC ? 64f : 24f);
+		msgSpecialQuit.Position.y = msgSpecialRetry.Position.y + msgSpecialRetry.Font.MeasureString(msgSpecialRetry.Text).y + 16f;
 		// Same centring rule as the failure prompts: centre on the quit text, move 16 left, and
 		// share that x with retry.
-		msgSpecialQuit.Position.x = CTMain.TITLESAFEAREA.center.x - msgSpecialQuit.Font.Measurestring(msgSpecialQuit.Text).x / 2f - 16f;
+		msgSpecialQuit.Position.x = CTMain.TITLESAFEAREA.center.x - msgSpecialQuit.Font.MeasureString(msgSpecialQuit.Text).x / 2f - 16f;
 		msgSpecialRetry.Position.x = msgSpecialQuit.Position.x;
 		msgSpecialComplete.AddOutline(2f, CTHUD.cBlack);
 		msgSpecialQuit.AddOutline(1f, CTHUD.cBlack);

@@ -523,7 +523,7 @@ public partial class CTIngame
 				// Centres the red flash on the penalty text. It starts at the HUD score position,
 				// moves by the ruleset's penalty offset, then moves by half the measured size of "
 				// - 1".
-				ExplosionFlash penaltyFlash = new ExplosionFlash(CTHUD.vecSPScore + LevelCurrent.Ruleset.vecToolUsePenalty + CTMain.Font36.Measurestring(" - 1") / 2f, 0.2f);
+				ExplosionFlash penaltyFlash = new ExplosionFlash(CTHUD.vecSPScore + LevelCurrent.Ruleset.vecToolUsePenalty + CTMain.Font36.MeasureString(" - 1") / 2f, 0.2f);
 				penaltyFlash.Color = Color.red;
 				CTMain.Audio.PlaySound(AudioManager.sndPowerupAcquired);
 			}

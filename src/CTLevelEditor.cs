@@ -318,7 +318,7 @@ public class CTLevelEditor
         
 		menuLevelEditor = new MenuSystem(1);
         menuLevelEditor.SpriteFont = CTMain.IsOnPC ? CTMain.Font24b : CTMain.Font36b;
-		menuLevelEditor.TextHeight = menuLevelEditor.SpriteFont.Measurestring("Ig").y;
+		menuLevelEditor.TextHeight = menuLevelEditor.SpriteFont.MeasureString("Ig").y;
 		menuLevelEditor.TextSpacing = 16;
         menuLevelEditor.OffsetX = CTMain.TITLESAFEAREA.x + 32;
         menuLevelEditor.UpdateEntryPositions();
@@ -453,7 +453,7 @@ public class CTLevelEditor
                 if (CTMain.Font24 != null && menuLevelEditor != null)
                 {
                     float LevelSelectYOffset = menuLevelEditor.BottomFloat + (msgBack.Position.y - menuLevelEditor.BottomFloat) * 0.5f;
-                    Vector2 offset = CTMain.Font24.Measurestring(strNumSharedLevels);
+                    Vector2 offset = CTMain.Font24.MeasureString(strNumSharedLevels);
                     LevelSelectYOffset -= offset.y * 0.5f;
 
                     vecSharedLevels = new Vector2(CTMain.SCREENAREA.center.x - offset.x * 0.5f, msgBack.Position.y);
@@ -1522,7 +1522,7 @@ public class CTLevelEditor
                 if (SteamMgr.IsRunning)
                 {
                     CTMain.CTHUD.DrawOutline(CTMain.Font24, strNumSharedLevels, vecSharedLevels + vecSharedAlert, CTHUD.cWhite, 1f);
-                    CTMain.SpriteBatch.Drawstring(CTMain.Font24, strNumSharedLevels, vecSharedLevels + vecSharedAlert, CTHUD.cMaroon);
+                    CTMain.SpriteBatch.DrawString(CTMain.Font24, strNumSharedLevels, vecSharedLevels + vecSharedAlert, CTHUD.cMaroon);
                 }
                 
                 for (int i = 0; i < IconButtonDelete.Length; ++i)
@@ -1531,10 +1531,10 @@ public class CTLevelEditor
                     // Tooltip positions are worked out once and cached. A zero vector means the
                     // position has not been set yet.
                     if (vecButtonTooltip[0].sqrMagnitude == 0f)
-                        vecButtonTooltip[0] = new Vector2(CTMain.SCREENAREA.center.x - CTMain.Font24.Measurestring("Delete this level.").x * 0.5f, msgBack.Position.y - 8f - CTMain.Font24.Measurestring("Hi.").y);
+                        vecButtonTooltip[0] = new Vector2(CTMain.SCREENAREA.center.x - CTMain.Font24.MeasureString("Delete this level.").x * 0.5f, msgBack.Position.y - 8f - CTMain.Font24.MeasureString("Hi.").y);
     
                     CTMain.CTHUD.DrawOutline(CTMain.Font24, "Delete this level.", vecButtonTooltip[0], CTHUD.cBlack, 1f);
-                    CTMain.SpriteBatch.Drawstring(CTMain.Font24, "Delete this level.", vecButtonTooltip[0], CTHUD.cRed);
+                    CTMain.SpriteBatch.DrawString(CTMain.Font24, "Delete this level.", vecButtonTooltip[0], CTHUD.cRed);
                     break;
                 }
                 
@@ -1542,10 +1542,10 @@ public class CTLevelEditor
                 if (IconButtonShare[i] != null && IconButtonShare[i].Visible && IconButtonShare[i].IsHighlighted)
                 {
                     if (vecButtonTooltip[1].sqrMagnitude == 0f)
-                        vecButtonTooltip[1] = new Vector2(CTMain.SCREENAREA.center.x - CTMain.Font24.Measurestring("Publish or Update level on Steam Workshop.").x * 0.5f, msgBack.Position.y - 8f - CTMain.Font24.Measurestring("Hi.").y);
+                        vecButtonTooltip[1] = new Vector2(CTMain.SCREENAREA.center.x - CTMain.Font24.MeasureString("Publish or Update level on Steam Workshop.").x * 0.5f, msgBack.Position.y - 8f - CTMain.Font24.MeasureString("Hi.").y);
     
                     CTMain.CTHUD.DrawOutline(CTMain.Font24, "Publish or Update level on Steam Workshop.", vecButtonTooltip[1], CTHUD.cBlack, 1f);
-                    CTMain.SpriteBatch.Drawstring(CTMain.Font24, "Publish or Update level on Steam Workshop.", vecButtonTooltip[1], CTHUD.cRed);
+                    CTMain.SpriteBatch.DrawString(CTMain.Font24, "Publish or Update level on Steam Workshop.", vecButtonTooltip[1], CTHUD.cRed);
                     break;
                 }
                 
@@ -1553,10 +1553,10 @@ public class CTLevelEditor
                 if (IconButtonWorkshop[i] != null && IconButtonWorkshop[i].Visible && IconButtonWorkshop[i].IsHighlighted)
                 {
                     if (vecButtonTooltip[2].sqrMagnitude == 0f)
-                        vecButtonTooltip[2] = new Vector2(CTMain.SCREENAREA.center.x - CTMain.Font24.Measurestring("Remove level from Steam Workshop.").x * 0.5f, msgBack.Position.y - 8f - CTMain.Font24.Measurestring("Hi.").y);
+                        vecButtonTooltip[2] = new Vector2(CTMain.SCREENAREA.center.x - CTMain.Font24.MeasureString("Remove level from Steam Workshop.").x * 0.5f, msgBack.Position.y - 8f - CTMain.Font24.MeasureString("Hi.").y);
 
                     CTMain.CTHUD.DrawOutline(CTMain.Font24, "Remove level from Steam Workshop.", vecButtonTooltip[2], CTHUD.cBlack, 1f);
-                    CTMain.SpriteBatch.Drawstring(CTMain.Font24, "Remove level from Steam Workshop.", vecButtonTooltip[2], CTHUD.cRed);
+                    CTMain.SpriteBatch.DrawString(CTMain.Font24, "Remove level from Steam Workshop.", vecButtonTooltip[2], CTHUD.cRed);
                     break;
                 }
                 
@@ -1768,10 +1768,10 @@ public class CTLevelEditor
 						{
 							TooltipList[i].Visible = true;
 							
-							if(TooltipList[i].Font.Measurestring(TooltipList[i].Text).x > TooltipWidth)
-								TooltipWidth = TooltipList[i].Font.Measurestring(TooltipList[i].Text).x;
+							if(TooltipList[i].Font.MeasureString(TooltipList[i].Text).x > TooltipWidth)
+								TooltipWidth = TooltipList[i].Font.MeasureString(TooltipList[i].Text).x;
 							
-							TooltipHeight += TooltipList[i].Font.Measurestring(TooltipList[i].Text).y + 20f;
+							TooltipHeight += TooltipList[i].Font.MeasureString(TooltipList[i].Text).y + 20f;
 						}
 						else
 						{

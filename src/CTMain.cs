@@ -1253,9 +1253,9 @@ public class CTMain : MonoBehaviour
 		Font48b = Content.Load<SpriteFont>("Fonts/bigtruck48b");
 		FontListB.Add(Font48b);
 		
-		vecStart = new Vector2(TITLESAFEAREA.center.x, TITLESAFEAREA.center.y) - Font36.Measurestring(strStart) / 2f;
+		vecStart = new Vector2(TITLESAFEAREA.center.x, TITLESAFEAREA.center.y) - Font36.MeasureString(strStart) / 2f;
 		vecLoading.x = TITLESAFEAREA.x;
-		vecLoading.y = TITLESAFEAREA.yMax - Font36.Measurestring(strLoading).y;
+		vecLoading.y = TITLESAFEAREA.yMax - Font36.MeasureString(strLoading).y;
 		
 		sndClick = Content.Load<AudioClip>("Audio/Sound/selectClick2");
 		
@@ -1335,10 +1335,10 @@ public class CTMain : MonoBehaviour
 		iCurrentDYK = UnityEngine.Random.Range(0, strDYKMsgs.Length);
 		strDYKMsgs[iCurrentDYK] = Formatstring(strDYKMsgs[iCurrentDYK], Font30, 640f);
 		
-		float drawHeight = (Font36.Measurestring(strDYK).y + 32 + (Font30.Measurestring(strDYKMsgs[iCurrentDYK]).y));
+		float drawHeight = (Font36.MeasureString(strDYK).y + 32 + (Font30.MeasureString(strDYKMsgs[iCurrentDYK]).y));
 		
 		vecDYK0 = new Vector2(TITLESAFEAREA.x + 32, TITLESAFEAREA.center.y - drawHeight / 2);
-		vecDYK1 = new Vector2(TITLESAFEAREA.center.x - Font30.Measurestring(strDYKMsgs[iCurrentDYK]).x / 2, TITLESAFEAREA.center.y + drawHeight / 2 - Font30.Measurestring(strDYKMsgs[iCurrentDYK]).y);
+		vecDYK1 = new Vector2(TITLESAFEAREA.center.x - Font30.MeasureString(strDYKMsgs[iCurrentDYK]).x / 2, TITLESAFEAREA.center.y + drawHeight / 2 - Font30.MeasureString(strDYKMsgs[iCurrentDYK]).y);
 		vecDYK0.x = vecDYK1.x;
 	}
 	
@@ -1389,7 +1389,7 @@ public class CTMain : MonoBehaviour
 			tempstr += str[i];
 			if(str[i] == c)
 			{
-				if(font.Measurestring(tempstr).x > width)
+				if(font.MeasureString(tempstr).x > width)
 				{
 					outstr += tempstr;
 					outstr += "\n";
@@ -1426,7 +1426,7 @@ public class CTMain : MonoBehaviour
 			outstr += str[i];
 			if(str[i] == c)
 			{
-				if(font.Measurestring(outstr).x > width || i == str.Length - 1)
+				if(font.MeasureString(outstr).x > width || i == str.Length - 1)
 				{
 					strLevelNameTransition[strLevelNameTransition.Length - 1] = outstr;
 					
@@ -1450,18 +1450,18 @@ public class CTMain : MonoBehaviour
 		
 		float drawHeight = 0f;
 		for(int i = 0; i < strLevelNameTransition.Length; i++)
-			drawHeight += font.Measurestring(strLevelNameTransition[i]).y;
+			drawHeight += font.MeasureString(strLevelNameTransition[i]).y;
 		drawHeight += 32f;
 		for(int i = 1; i < strLevelNameTransition.Length; i++)
 			drawHeight += 16f;
-		drawHeight += Font36.Measurestring(strComingUpNext).y;
+		drawHeight += Font36.MeasureString(strComingUpNext).y;
 		
-		vecComingUpNext = new Vector2(CTMain.SCREENAREA.center.x - Font36.Measurestring(strComingUpNext).x / 2f, CTMain.SCREENAREA.center.y - drawHeight / 2f);
+		vecComingUpNext = new Vector2(CTMain.SCREENAREA.center.x - Font36.MeasureString(strComingUpNext).x / 2f, CTMain.SCREENAREA.center.y - drawHeight / 2f);
 		vecLevelNameTransition = new Vector2[strLevelNameTransition.Length];
-		float levelY = vecComingUpNext.y + Font36.Measurestring(strComingUpNext).y + 16f + 16f;
+		float levelY = vecComingUpNext.y + Font36.MeasureString(strComingUpNext).y + 16f + 16f;
 		for(int i = 0; i < strLevelNameTransition.Length; i++)
 		{
-			vecLevelNameTransition[i] = new Vector2(CTMain.SCREENAREA.center.x - font.Measurestring(strLevelNameTransition[i]).x / 2f, levelY);
+			vecLevelNameTransition[i] = new Vector2(CTMain.SCREENAREA.center.x - font.MeasureString(strLevelNameTransition[i]).x / 2f, levelY);
 			levelY += 16f;
 		}
 	}
@@ -1976,51 +1976,51 @@ public class CTMain : MonoBehaviour
 			{
 				if(!DrawOutlines)
 				{
-					SpriteBatch.Drawstring(Font36, strStart, vecStart + vec2, CTHUD.ColorDropShadow);
+					SpriteBatch.DrawString(Font36, strStart, vecStart + vec2, CTHUD.ColorDropShadow);
 				}
 				else
 				{
 					CTHUD.DrawOutline(Font36, strStart, vecStart, CTHUD.cWhite, 2f);
 				}
 				
-				SpriteBatch.Drawstring(Font36, strStart, vecStart, CTHUD.cMaroon);
+				SpriteBatch.DrawString(Font36, strStart, vecStart, CTHUD.cMaroon);
 			}
 			else if(LoadState == LoadState.InitialLoad || LoadState == LoadState.BriefPause)
 			{
 				if(!DrawOutlines)
 				{
-					SpriteBatch.Drawstring(Font36, strLoading, vecLoading + vec2, CTHUD.ColorDropShadow);
+					SpriteBatch.DrawString(Font36, strLoading, vecLoading + vec2, CTHUD.ColorDropShadow);
 				}
 				else
 				{
 					CTHUD.DrawOutline(Font36, strLoading, vecLoading, CTHUD.cWhite, 1f);
 				}
 				
-				SpriteBatch.Drawstring(Font36, strLoading, vecLoading, CTHUD.cMaroon);
+				SpriteBatch.DrawString(Font36, strLoading, vecLoading, CTHUD.cMaroon);
 				
 				// Draw Did You Know.
 				if(!DrawOutlines)
 				{
-					SpriteBatch.Drawstring(Font36, strDYK, vecDYK0 + vec2, CTHUD.ColorDropShadow);
+					SpriteBatch.DrawString(Font36, strDYK, vecDYK0 + vec2, CTHUD.ColorDropShadow);
 				}
 				else
 				{
 					CTHUD.DrawOutline(Font36, strDYK, vecDYK0, CTHUD.cWhite, 1f);
 				}
 				
-				SpriteBatch.Drawstring(Font36, strDYK, vecDYK0, CTHUD.cMaroon);
+				SpriteBatch.DrawString(Font36, strDYK, vecDYK0, CTHUD.cMaroon);
 				
 				// Draw Did You Know: String
 				if(!DrawOutlines)
 				{
-					SpriteBatch.Drawstring(Font30, strDYKMsgs[iCurrentDYK], vecDYK1 + vec2, CTHUD.ColorDropShadow);
+					SpriteBatch.DrawString(Font30, strDYKMsgs[iCurrentDYK], vecDYK1 + vec2, CTHUD.ColorDropShadow);
 				}
 				else
 				{
 					CTHUD.DrawOutline(Font30, strDYKMsgs[iCurrentDYK], vecDYK1, CTHUD.cWhite, 1f);
 				}
 				
-				SpriteBatch.Drawstring(Font30,
+				SpriteBatch.DrawString(Font30,
 
 				CTHUD.AddRichColor(
 				strDYKMsgs[iCurrentDYK],
@@ -2210,13 +2210,13 @@ public class CTMain : MonoBehaviour
 		if(GameType == GameType.PC_Regular)
 		{
 			CTLevelEditor.menuLevelEditor.SpriteFont = Font36b;
-			CTLevelEditor.menuLevelEditor.TextHeight = Font36b.Measurestring("Ig").y;
+			CTLevelEditor.menuLevelEditor.TextHeight = Font36b.MeasureString("Ig").y;
 			CTLevelEditor.menuLevelEditor.TextSpacing = 0f;
 		}
 		else
 		{
 			CTLevelEditor.menuLevelEditor.SpriteFont = Font24b;
-			CTLevelEditor.menuLevelEditor.TextHeight = Font24b.Measurestring("Ig").y;
+			CTLevelEditor.menuLevelEditor.TextHeight = Font24b.MeasureString("Ig").y;
 			CTLevelEditor.menuLevelEditor.TextSpacing = 4f;
 		}
 		
@@ -2283,7 +2283,7 @@ public class CTMain : MonoBehaviour
 		
 		CTMainMenu.menuCustomLevels.SpriteFont = (IsOnPC ? Font30b : Font36b);
 		CTMainMenu.menuCustomLevels.OffsetX = TITLESAFEAREA.x + 64;
-		CTMainMenu.menuCustomLevels.TextHeight = CTMainMenu.menuCustomLevels.SpriteFont.Measurestring("|").y;
+		CTMainMenu.menuCustomLevels.TextHeight = CTMainMenu.menuCustomLevels.SpriteFont.MeasureString("|").y;
 		CTMainMenu.menuCustomLevels.TextSpacing = 0f;
 		CTMainMenu.menuCustomLevels.FitToVerticalArea(TITLESAFEAREA.y + 128, TITLESAFEAREA.yMax - 96, true);
 		
@@ -2300,7 +2300,7 @@ public class CTMain : MonoBehaviour
 		
 		CTMultiplayerMenu.menuCustomLevels.OffsetX = TITLESAFEAREA.x + 64;
 		CTMultiplayerMenu.menuCustomLevels.SpriteFont = Font36b;
-		CTMultiplayerMenu.menuCustomLevels.TextHeight = Font36b.Measurestring("|").y;
+		CTMultiplayerMenu.menuCustomLevels.TextHeight = Font36b.MeasureString("|").y;
 		CTMultiplayerMenu.menuCustomLevels.TextSpacing = 0f;
 		
 		CTMultiplayerMenu.menuCustomLevels.FitToVerticalArea(TITLESAFEAREA.y + 128, TITLESAFEAREA.yMax - 96, true);
@@ -2334,13 +2334,13 @@ public class CTMain : MonoBehaviour
 		if(GameType == GameType.PC_Regular)
 		{
 			CTLevelEditor.menuLevelEditor.SpriteFont = Font36b;
-			CTLevelEditor.menuLevelEditor.TextHeight = Font36b.Measurestring("Ig").y;
+			CTLevelEditor.menuLevelEditor.TextHeight = Font36b.MeasureString("Ig").y;
 			CTLevelEditor.menuLevelEditor.TextSpacing = 0f;
 		}
 		else
 		{
 			CTLevelEditor.menuLevelEditor.SpriteFont = Font24b;
-			CTLevelEditor.menuLevelEditor.TextHeight = Font24b.Measurestring("Ig").y;
+			CTLevelEditor.menuLevelEditor.TextHeight = Font24b.MeasureString("Ig").y;
 			CTLevelEditor.menuLevelEditor.TextSpacing = 0f;
 		}
 		

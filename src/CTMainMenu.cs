@@ -82,7 +82,7 @@ public class CTMainMenu
 		msgFastR.Position.y += 40f;
 		// On PC both fast-scroll texts are empty, so the measured width is zero and the two
 		// messages overlap harmlessly.
-		msgFastR.Position.x = msgFastL.Position.x + msgFastL.Font.Measurestring(msgFastL.Text).x;
+		msgFastR.Position.x = msgFastL.Position.x + msgFastL.Font.MeasureString(msgFastL.Text).x;
 		
 		msgCampaignLT.MakeClickable(CTHUD.cPink);
 		msgCampaignRT.MakeClickable(CTHUD.cPink);
@@ -379,7 +379,7 @@ public class CTMainMenu
 				MainMenu.MenuEntryList.Add(new MenuEntry(strExit));
 
 			MainMenu.SpriteFont = GuideLink.IsTrialMode ? CTMain.Font30 : CTMain.Font36;
-			MainMenu.TextHeight = MainMenu.SpriteFont.Measurestring("I").y;
+			MainMenu.TextHeight = MainMenu.SpriteFont.MeasureString("I").y;
 			if (CTMain.IsOnPC)
 				MainMenu.TextSpacing = GuideLink.IsTrialMode ? 0f : -3f;
 			else
@@ -387,7 +387,7 @@ public class CTMainMenu
 			MainMenu.UpdateEntryPositions();
 			// Centres the column on the width of the "Updates and Info" text, used as a reference
 			// width.
-			MainMenu.OffsetX = CTMain.TITLESAFEAREA.center.x - MainMenu.SpriteFont.Measurestring(strUpdates).x / 2f;
+			MainMenu.OffsetX = CTMain.TITLESAFEAREA.center.x - MainMenu.SpriteFont.MeasureString(strUpdates).x / 2f;
 			// Places the list so its last row ends just above the first blurb: one row height plus
 			// spacing per entry above it.
 			MainMenu.OffsetY = msgBlurb[0].Position.y - (MainMenu.TextHeight + MainMenu.TextSpacing) * (MainMenu.MenuEntryList.Count + (GuideLink.IsTrialMode ? 0f : 0f));
@@ -408,7 +408,7 @@ public class CTMainMenu
 			if (Tweet.Exists)
 			{	MainMenu.OffsetX *= 0.65f;
 				MainMenu.UpdateEntryPositions();
-				Vector2 screenPoint = new Vector2(MainMenu.OffsetX + MainMenu.SpriteFont.Measurestring(strUpdates).x * 0.5f, MainMenu.OffsetY + MainMenu.VerticalHeightFloat * 0.5f);
+				Vector2 screenPoint = new Vector2(MainMenu.OffsetX + MainMenu.SpriteFont.MeasureString(strUpdates).x * 0.5f, MainMenu.OffsetY + MainMenu.VerticalHeightFloat * 0.5f);
 				// Menu coordinates are in layout units, so they are scaled to real screen pixels
 				// before the camera conversion. The z of 100 is the depth at which the panel is
 				// placed.
@@ -472,7 +472,7 @@ public class CTMainMenu
 			SPCampaignMenu.SpriteFont = CTMain.IsOnPC ? CTMain.Font30 : CTMain.Font36;
 			// Row height for level lists comes from measuring "|", which covers the full glyph
 			// height.
-			SPCampaignMenu.TextHeight = SPCampaignMenu.SpriteFont.Measurestring("|").y;
+			SPCampaignMenu.TextHeight = SPCampaignMenu.SpriteFont.MeasureString("|").y;
 			SPCampaignMenu.TextSpacing = 6f;
 			SPCampaignMenu.OffsetX = CTMain.TITLESAFEAREA.x + 96f;
 			SPCampaignMenu.UpdateEntryPositions();
@@ -498,7 +498,7 @@ public class CTMainMenu
 				SPTrialFetchList.Add(Campaign.Instance.TrialHandoffList[i]);
 			}
 			SPTrialMenu.SpriteFont = CTMain.IsOnPC ? CTMain.Font30 : CTMain.Font36;
-			SPTrialMenu.TextHeight = SPTrialMenu.SpriteFont.Measurestring("|").y;
+			SPTrialMenu.TextHeight = SPTrialMenu.SpriteFont.MeasureString("|").y;
 			SPTrialMenu.TextSpacing = 6f;
 			SPTrialMenu.OffsetX = CTMain.TITLESAFEAREA.x + 96f;
 			SPTrialMenu.UpdateEntryPositions();
@@ -522,7 +522,7 @@ public class CTMainMenu
 			menuSpecialLevels.MenuEntryList.Add(new MenuEntry("Boss Rush!"));
 			menuSpecialLevels.OffsetX = CTMain.TITLESAFEAREA.x + 96f;
 			menuSpecialLevels.SpriteFont = CTMain.Font30;
-			menuSpecialLevels.TextHeight = menuSpecialLevels.SpriteFont.Measurestring("|").y;
+			menuSpecialLevels.TextHeight = menuSpecialLevels.SpriteFont.MeasureString("|").y;
 			menuSpecialLevels.TextSpacing = CTMain.IsOnPC ? 6f : -3f;
 			menuSpecialLevels.UpdateEntryPositions();
 			menuSpecialLevels.FitToVerticalArea(CTMain.TITLESAFEAREA.y + 80f, CTMain.TITLESAFEAREA.yMax - 144f, false);
@@ -572,7 +572,7 @@ public class CTMainMenu
 				MainMenu.MenuEntryList.Add(new MenuEntry(strExit));
 
 				MainMenu.SpriteFont = GuideLink.IsTrialMode ? CTMain.Font30 : CTMain.Font36;
-				MainMenu.TextHeight = MainMenu.SpriteFont.Measurestring("I").y;
+				MainMenu.TextHeight = MainMenu.SpriteFont.MeasureString("I").y;
 				if (CTMain.IsOnPC)
 					MainMenu.TextSpacing = GuideLink.IsTrialMode ? 0f : -3f;
 				else
@@ -580,7 +580,7 @@ public class CTMainMenu
 				MainMenu.UpdateEntryPositions();
 				// Entry 5 is "Updates and Info" in this layout, so the same reference width as the
 				// first build is used for centring.
-				MainMenu.OffsetX = CTMain.TITLESAFEAREA.center.x - MainMenu.SpriteFont.Measurestring(MainMenu.MenuEntryList[5].Text).x / 2f;
+				MainMenu.OffsetX = CTMain.TITLESAFEAREA.center.x - MainMenu.SpriteFont.MeasureString(MainMenu.MenuEntryList[5].Text).x / 2f;
 				// In trial mode the list is raised by half a row more to make room for the extra
 				// unlock entry.
 				MainMenu.OffsetY = msgBlurb[0].Position.y - (MainMenu.TextHeight + MainMenu.TextSpacing) * (MainMenu.MenuEntryList.Count + (GuideLink.IsTrialMode ? 0.5f : 0f));
@@ -1260,7 +1260,7 @@ public class CTMainMenu
 				{
 					if (DrawOutlines)
 						CTMain.CTHUD.DrawOutline(CTMain.Font24, CTMain.PlayerInfo.SpecialScores[i], new Vector2(CTMain.TITLESAFEAREA.xMax - 64f, menuSpecialLevels.MenuEntryList[i].Position.y), CTHUD.cWhite);
-					CTMain.SpriteBatch.Drawstring(CTMain.Font24, CTMain.PlayerInfo.SpecialScores[i], new Vector2(CTMain.TITLESAFEAREA.xMax - 64f, menuSpecialLevels.MenuEntryList[i].Position.y), CTHUD.cBlack);
+					CTMain.SpriteBatch.DrawString(CTMain.Font24, CTMain.PlayerInfo.SpecialScores[i], new Vector2(CTMain.TITLESAFEAREA.xMax - 64f, menuSpecialLevels.MenuEntryList[i].Position.y), CTHUD.cBlack);
 
 					if (!CTMain.PlayerInfo.SpecialUnlocked[i])
 					{
@@ -1327,7 +1327,7 @@ public class CTMainMenu
 				{
 					// Half a line of Font24 is measured once and kept for every later frame.
 					if (tempHeight == 0f)
-						tempHeight = CTMain.Font24.Measurestring(str0).y / 2f;
+						tempHeight = CTMain.Font24.MeasureString(str0).y / 2f;
 					
 					tempVec.x = CTMain.TITLESAFEAREA.x + 64f;
 					tempVec.y = SPTrialMenu.MenuEntryList[t].Position.y + SPTrialMenu.TextHeight / 2f;
@@ -1347,24 +1347,24 @@ public class CTMainMenu
 					tempVec.x = CTMain.TITLESAFEAREA.xMax - 64f;
 					tempVec.y = SPTrialMenu.MenuEntryList[t].Position.y + tempHeight;
 					
-					tempVec.y -= CTMain.Font24.Measurestring(tempstring).y / 4f;
+					tempVec.y -= CTMain.Font24.MeasureString(tempstring).y / 4f;
 					
 					if (DrawOutlines)
 						CTMain.CTHUD.DrawOutline(CTMain.Font24, tempstring, tempVec, CTHUD.cWhite);
-					CTMain.SpriteBatch.Drawstring(CTMain.Font24, tempstring, tempVec, CTHUD.cBlack);
+					CTMain.SpriteBatch.DrawString(CTMain.Font24, tempstring, tempVec, CTHUD.cBlack);
 					
 					t++;
 					
 					// Partial results get the good icon, and reaching the maximum gets the perfect
 					// icon. A zero result shows neither.
 					if (CTMain.PlayerBestResults[helper] > 0 && CTMain.PlayerBestResults[helper] < CTMain.PlayerBestPossible[helper])
-					{	tempVec.x = CTMain.TITLESAFEAREA.xMax - CTMain.Font24.Measurestring(str10Slash).x - 32f;
+					{	tempVec.x = CTMain.TITLESAFEAREA.xMax - CTMain.Font24.MeasureString(str10Slash).x - 32f;
 						tempVec.y += tempHeight;
 						CTMain.SpriteBatch.Draw(CTHUD.texGood, tempVec, null, CTHUD.cWhite, 0f, vec32, 0.75f, SpriteEffects.None, 1f);
 					}
 					else
 					if (CTMain.PlayerBestResults[helper] > 0 && CTMain.PlayerBestResults[helper] >= CTMain.PlayerBestPossible[helper])
-					{	tempVec.x = CTMain.TITLESAFEAREA.xMax - CTMain.Font24.Measurestring(str10Slash).x - 32f;
+					{	tempVec.x = CTMain.TITLESAFEAREA.xMax - CTMain.Font24.MeasureString(str10Slash).x - 32f;
 						tempVec.y += tempHeight;
 						CTMain.SpriteBatch.Draw(CTHUD.texPerfect, tempVec, null, CTHUD.cWhite, 0f, vec32, 0.75f, SpriteEffects.None, 1f);
 					}
@@ -1374,14 +1374,14 @@ public class CTMainMenu
 			// The counter position is worked out once, centring the Font48 text on a line 64 units
 			// down.
 			if (vecCritterCount.x == 0f && vecCritterCount.y == 0f)
-				vecCritterCount = new Vector2(CTMain.TITLESAFEAREA.x + 128f, CTMain.TITLESAFEAREA.y + 64f - CTMain.Font48.Measurestring(CTMain.strPlayerCrittersSaved).y / 2f);
+				vecCritterCount = new Vector2(CTMain.TITLESAFEAREA.x + 128f, CTMain.TITLESAFEAREA.y + 64f - CTMain.Font48.MeasureString(CTMain.strPlayerCrittersSaved).y / 2f);
 
 			// Either a 2-unit drop shadow or an outline is drawn under the counter, never both.
 			if (!DrawOutlines)
-				CTMain.SpriteBatch.Drawstring(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount + vec2, CTHUD.ColorDropShadow);
+				CTMain.SpriteBatch.DrawString(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount + vec2, CTHUD.ColorDropShadow);
 			else
 				CTMain.CTHUD.DrawOutline(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount, CTHUD.cBlack);
-			CTMain.SpriteBatch.Drawstring(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount, CTHUD.cMaroon);
+			CTMain.SpriteBatch.DrawString(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount, CTHUD.cMaroon);
 			
 			tempVec.x = CTMain.TITLESAFEAREA.x + 32f;
 			tempVec.y = CTMain.TITLESAFEAREA.y + 32f;
@@ -1450,7 +1450,7 @@ public class CTMainMenu
 				if (i < SPCampaignMenu.MenuEntryList.Count)
 				{
 					if (tempHeight == 0f)
-						tempHeight = CTMain.Font24.Measurestring(str0).y / 2f;
+						tempHeight = CTMain.Font24.MeasureString(str0).y / 2f;
 					
 					tempVec.x = CTMain.TITLESAFEAREA.x + 64f;
 					tempVec.y = SPCampaignMenu.MenuEntryList[t].Position.y + SPCampaignMenu.TextHeight / 2f;
@@ -1467,23 +1467,23 @@ public class CTMainMenu
 					tempVec.x = CTMain.TITLESAFEAREA.xMax - 64f;
 					tempVec.y = SPCampaignMenu.MenuEntryList[t].Position.y + tempHeight;
 					
-					tempVec.y -= CTMain.Font24.Measurestring(tempstring).y / 4f;
+					tempVec.y -= CTMain.Font24.MeasureString(tempstring).y / 4f;
 
 					if (DrawOutlines)
 						CTMain.CTHUD.DrawOutline(CTMain.Font24, tempstring, tempVec, CTHUD.cWhite);
-					CTMain.SpriteBatch.Drawstring(CTMain.Font24, tempstring, tempVec, CTHUD.cBlack);
+					CTMain.SpriteBatch.DrawString(CTMain.Font24, tempstring, tempVec, CTHUD.cBlack);
 					
 					
 					t++;
 					
 					if (CTMain.PlayerBestResults[i] > 0 && CTMain.PlayerBestResults[i] < CTMain.PlayerBestPossible[i])
-					{	tempVec.x = CTMain.TITLESAFEAREA.xMax - CTMain.Font24.Measurestring(str10Slash).x - 48f;
+					{	tempVec.x = CTMain.TITLESAFEAREA.xMax - CTMain.Font24.MeasureString(str10Slash).x - 48f;
 						tempVec.y += tempHeight;
 						CTMain.SpriteBatch.Draw(CTHUD.texGood, tempVec, null, CTHUD.cWhite, 0f, vec32, 0.75f, SpriteEffects.None, 1f);
 					}
 					else
 					if (CTMain.PlayerBestResults[i] > 0 && CTMain.PlayerBestResults[i] >= CTMain.PlayerBestPossible[i])
-					{	tempVec.x = CTMain.TITLESAFEAREA.xMax - CTMain.Font24.Measurestring(str10Slash).x - 48f;
+					{	tempVec.x = CTMain.TITLESAFEAREA.xMax - CTMain.Font24.MeasureString(str10Slash).x - 48f;
 						tempVec.y += tempHeight;
 						CTMain.SpriteBatch.Draw(CTHUD.texPerfect, tempVec, null, CTHUD.cWhite, 0f, vec32, 0.75f, SpriteEffects.None, 1f);
 					}
@@ -1495,13 +1495,13 @@ public class CTMainMenu
 			CTMain.SpriteBatch.Draw(CTHUD.texIconSP, tempVec, CTHUD.cWhite);
 			
 			if (vecCritterCount.x == 0f && vecCritterCount.y == 0f)
-				vecCritterCount = new Vector2(CTMain.TITLESAFEAREA.x + 128f, CTMain.TITLESAFEAREA.y + 64f - CTMain.Font48.Measurestring(CTMain.strPlayerCrittersSaved).y / 2f);
+				vecCritterCount = new Vector2(CTMain.TITLESAFEAREA.x + 128f, CTMain.TITLESAFEAREA.y + 64f - CTMain.Font48.MeasureString(CTMain.strPlayerCrittersSaved).y / 2f);
 
 			if (!DrawOutlines)
-				CTMain.SpriteBatch.Drawstring(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount + vec2, CTHUD.ColorDropShadow);
+				CTMain.SpriteBatch.DrawString(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount + vec2, CTHUD.ColorDropShadow);
 			else
 				CTMain.CTHUD.DrawOutline(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount, CTHUD.cBlack);
-			CTMain.SpriteBatch.Drawstring(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount, CTHUD.cMaroon);
+			CTMain.SpriteBatch.DrawString(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount, CTHUD.cMaroon);
 			
 			if (CTMain.PlayerBestResults[SPCampaignMenu.CurrentSelection] == 0 && SPCampaignMenu.MenuEntryList[SPCampaignMenu.CurrentSelection].Enabled)
 				msgNotBeaten.Visible = true;
@@ -1589,7 +1589,7 @@ public class CTMainMenu
 				if (i < menu.MenuEntryList.Count)
 				{
 					if (tempHeight == 0f)
-						tempHeight = CTMain.Font24.Measurestring(str0).y / 2f;
+						tempHeight = CTMain.Font24.MeasureString(str0).y / 2f;
 					
 					tempVec.x = CTMain.TITLESAFEAREA.x + 64f;
 					tempVec.y = menu.MenuEntryList[t].Position.y + menu.TextHeight / 2f;
@@ -1600,7 +1600,7 @@ public class CTMainMenu
 						{	CTMain.SpriteBatch.Draw(CTHUD.texLock, tempVec, null, CTHUD.cWhite, 0f, CTIngame.vec32, CTMain.IsOnPC ? 0.75f : 1f, SpriteEffects.None, 1f);
 							// The cost is centred on the lock icon itself, so the lift is added
 							// back before centring by the text size.
-							CTMain.SpriteBatch.Drawstring(CTMain.IsOnPC ? CTMain.Font18 : CTMain.Font24, strCampaignCostList[i], tempVec + vecUnlockOffset - (CTMain.IsOnPC ? CTMain.Font18 : CTMain.Font24).Measurestring(strCampaignCostList[i]) / 2f, CTHUD.cWhite);
+							CTMain.SpriteBatch.DrawString(CTMain.IsOnPC ? CTMain.Font18 : CTMain.Font24, strCampaignCostList[i], tempVec + vecUnlockOffset - (CTMain.IsOnPC ? CTMain.Font18 : CTMain.Font24).MeasureString(strCampaignCostList[i]) / 2f, CTHUD.cWhite);
 						}
 						else
 							CTMain.SpriteBatch.Draw(CTHUD.texLock, tempVec, null, CTHUD.cGold, 0f, CTIngame.vec32, CTMain.IsOnPC ? 0.75f : 1f, SpriteEffects.None, 1f);
@@ -1610,21 +1610,21 @@ public class CTMainMenu
 					tempVec.x = CTMain.TITLESAFEAREA.xMax - 64f;
 					tempVec.y = menu.MenuEntryList[t].Position.y + tempHeight;
 					
-					tempVec.y -= CTMain.Font24.Measurestring(tempstring).y / 4f;
+					tempVec.y -= CTMain.Font24.MeasureString(tempstring).y / 4f;
 					
-					CTMain.SpriteBatch.Drawstring(CTMain.Font24, tempstring, tempVec, CTHUD.cBlack);
+					CTMain.SpriteBatch.DrawString(CTMain.Font24, tempstring, tempVec, CTHUD.cBlack);
 					
 					
 					t++;
 					
 					if (CTMain.PlayerBestResults[i] > 0 && CTMain.PlayerBestResults[i] < CTMain.PlayerBestPossible[i])
-					{	tempVec.x = CTMain.TITLESAFEAREA.xMax - CTMain.Font24.Measurestring(str10Slash).x - 32f;
+					{	tempVec.x = CTMain.TITLESAFEAREA.xMax - CTMain.Font24.MeasureString(str10Slash).x - 32f;
 						tempVec.y += tempHeight;
 						CTMain.SpriteBatch.Draw(CTHUD.texGood, tempVec, null, CTHUD.cWhite, 0f, vec32, 0.75f, SpriteEffects.None, 1f);
 					}
 					else
 					if (CTMain.PlayerBestResults[i] > 0 && CTMain.PlayerBestResults[i] >= CTMain.PlayerBestPossible[i])
-					{	tempVec.x = CTMain.TITLESAFEAREA.xMax - CTMain.Font24.Measurestring(str10Slash).x - 32f;
+					{	tempVec.x = CTMain.TITLESAFEAREA.xMax - CTMain.Font24.MeasureString(str10Slash).x - 32f;
 						tempVec.y += tempHeight;
 						CTMain.SpriteBatch.Draw(CTHUD.texPerfect, tempVec, null, CTHUD.cWhite, 0f, vec32, 0.75f, SpriteEffects.None, 1f);
 					}
@@ -1636,10 +1636,10 @@ public class CTMainMenu
 			CTMain.SpriteBatch.Draw(CTHUD.texIconSP, tempVec, CTHUD.cWhite);
 			
 			if (vecCritterCount.x == 0f && vecCritterCount.y == 0f)
-				vecCritterCount = new Vector2(CTMain.TITLESAFEAREA.x + 128f, CTMain.TITLESAFEAREA.y + 64f - CTMain.Font48.Measurestring(CTMain.strPlayerCrittersSaved).y / 2f);
+				vecCritterCount = new Vector2(CTMain.TITLESAFEAREA.x + 128f, CTMain.TITLESAFEAREA.y + 64f - CTMain.Font48.MeasureString(CTMain.strPlayerCrittersSaved).y / 2f);
 
-			CTMain.SpriteBatch.Drawstring(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount + vec2, CTHUD.ColorDropShadow);
-			CTMain.SpriteBatch.Drawstring(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount, CTHUD.cMaroon);
+			CTMain.SpriteBatch.DrawString(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount + vec2, CTHUD.ColorDropShadow);
+			CTMain.SpriteBatch.DrawString(CTMain.Font48, CTMain.strPlayerCrittersSaved, vecCritterCount, CTHUD.cMaroon);
 			
 			if (CTMain.PlayerBestResults[SPCampaignMenu.CurrentSelection] == 0 && menu.MenuEntryList[menu.CurrentSelection].Enabled)
 				msgNotBeaten.Visible = true;

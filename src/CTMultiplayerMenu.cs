@@ -81,7 +81,7 @@ public class CTMultiplayerMenu
 		{
 			menu.OffsetX = CTMain.TITLESAFEAREA.x + 64;
 			menu.SpriteFont = CTMain.Font36b;
-			menu.TextHeight = CTMain.Font36b.Measurestring("|").y;
+			menu.TextHeight = CTMain.Font36b.MeasureString("|").y;
 			menu.TextSpacing = 0f;
 			menu.FitToVerticalArea(CTMain.TITLESAFEAREA.y + 128, CTMain.TITLESAFEAREA.yMax - 96, false);
 			menu.Active = false;
@@ -498,7 +498,7 @@ public class CTMultiplayerMenu
 					
 					tempVec.x = CTMain.TITLESAFEAREA.xMax - 272;
 					tempVec.y = menuPowerups.MenuEntryList[i].Position.y + 8;
-					CTMain.SpriteBatch.Drawstring(CTMain.Font24
+					CTMain.SpriteBatch.DrawString(CTMain.Font24
 						,(i == 0 ? strPUfrequency[CTMain.PlayerInfo.MP_Powerups[i]] : strPUrarity[CTMain.PlayerInfo.MP_Powerups[i]])
 						,tempVec,(i == menuPowerups.CurrentSelection ? CTHUD.cMaroon : CTHUD.cBlack));
 					// Entry 0 draws no icon, so rectPowerupFrame is only read for i above 0.

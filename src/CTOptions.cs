@@ -66,7 +66,7 @@ public class CTOptions
         // The left arrow is placed from the widest profanity label, "Low Sodium.", so every choice
         // string fits between the arrows; a longer label added to any of the three lists needs
         // this measure updated.
-        arrowL = CTMain.TITLESAFEAREA.xMax - 96f - CTMain.Font36.Measurestring("Low Sodium.").x;
+        arrowL = CTMain.TITLESAFEAREA.xMax - 96f - CTMain.Font36.MeasureString("Low Sodium.").x;
         // Midpoint between the left arrow and the right arrow at xMax - 64; each choice label is
         // centered on it by subtracting half its measured width.
         float centerX = arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - arrowL) / 2f;
@@ -76,9 +76,9 @@ public class CTOptions
         vecProfanity[2].y = profanityY;
         vecProfanity[1].y = profanityY;
         vecProfanity[0].y = profanityY;
-        vecProfanity[0].x = centerX - CTMain.Font36.Measurestring("No MSG.").x / 2f;
-        vecProfanity[1].x = centerX - CTMain.Font36.Measurestring("Low Sodium.").x / 2f;
-        vecProfanity[2].x = centerX - CTMain.Font36.Measurestring("Salty.").x / 2f;
+        vecProfanity[0].x = centerX - CTMain.Font36.MeasureString("No MSG.").x / 2f;
+        vecProfanity[1].x = centerX - CTMain.Font36.MeasureString("Low Sodium.").x / 2f;
+        vecProfanity[2].x = centerX - CTMain.Font36.MeasureString("Salty.").x / 2f;
 
         strInvert[0] = "Off";
         strInvert[1] = "Player 1 Only";
@@ -90,17 +90,17 @@ public class CTOptions
         vecInvert[2].y = invertY;
         vecInvert[1].y = invertY;
         vecInvert[0].y = invertY;
-        vecInvert[0].x = centerX - CTMain.Font36.Measurestring("Off").x / 2f;
-        vecInvert[1].x = centerX - CTMain.Font36.Measurestring("Player 1 Only").x / 2f;
-        vecInvert[2].x = centerX - CTMain.Font36.Measurestring("Player 2 Only").x / 2f;
-        vecInvert[3].x = centerX - CTMain.Font36.Measurestring("Both Players").x / 2f;
+        vecInvert[0].x = centerX - CTMain.Font36.MeasureString("Off").x / 2f;
+        vecInvert[1].x = centerX - CTMain.Font36.MeasureString("Player 1 Only").x / 2f;
+        vecInvert[2].x = centerX - CTMain.Font36.MeasureString("Player 2 Only").x / 2f;
+        vecInvert[3].x = centerX - CTMain.Font36.MeasureString("Both Players").x / 2f;
 
         MenuEntry vibrationEntry = menuOptions.MenuEntryList[5];
         float vibrationY = vibrationEntry.Position.y;
         vecVibration[1].y = vibrationY;
         vecVibration[0].y = vibrationY;
-        vecVibration[1].x = centerX - CTMain.Font36.Measurestring("On").x / 2f;
-        vecVibration[0].x = centerX - CTMain.Font36.Measurestring("Off").x / 2f;
+        vecVibration[1].x = centerX - CTMain.Font36.MeasureString("On").x / 2f;
+        vecVibration[0].x = centerX - CTMain.Font36.MeasureString("Off").x / 2f;
 
         CTHUD.AddMessage(msgBack);
         strProfanity[0] = "No MSG.";
@@ -274,7 +274,7 @@ public class CTOptions
             MenuEntry volumeEntry = menuOptions.MenuEntryList[i];
             vecVolumeNumber.y = volumeEntry.Position.y;
             CTMain.CTHUD.DrawOutline(CTMain.Font36, test, vecVolumeNumber, CTHUD.cWhite, 1f);
-            CTMain.SpriteBatch.Drawstring(CTMain.Font36, test, vecVolumeNumber, (i == menuOptions.CurrentSelection) ? CTHUD.cMaroon : CTHUD.cBlack);
+            CTMain.SpriteBatch.DrawString(CTMain.Font36, test, vecVolumeNumber, (i == menuOptions.CurrentSelection) ? CTHUD.cMaroon : CTHUD.cBlack);
             // The bar sits 8 pixels above the number's baseline row; vecVolumeNumber.y is
             // rewritten from the entry every pass, so this shift does not accumulate.
             vecVolumeNumber.y -= 8f;
@@ -308,11 +308,11 @@ public class CTOptions
         // ranges (0..2, 0..3, bool) must match the array sizes set in the fields.
         bProfanityEnabled[CTMain.PlayerInfo.Profanity] = true;
         CTMain.CTHUD.DrawOutline(CTMain.Font36, strProfanity[CTMain.PlayerInfo.Profanity], vecProfanity[CTMain.PlayerInfo.Profanity], CTHUD.cWhite, 1f);
-        CTMain.SpriteBatch.Drawstring(CTMain.Font36, strProfanity[CTMain.PlayerInfo.Profanity], vecProfanity[CTMain.PlayerInfo.Profanity], (menuOptions.CurrentSelection == 3) ? CTHUD.cMaroon : CTHUD.cBlack);
+        CTMain.SpriteBatch.DrawString(CTMain.Font36, strProfanity[CTMain.PlayerInfo.Profanity], vecProfanity[CTMain.PlayerInfo.Profanity], (menuOptions.CurrentSelection == 3) ? CTHUD.cMaroon : CTHUD.cBlack);
         CTMain.CTHUD.DrawOutline(CTMain.Font36, strInvert[CTMain.PlayerInfo.Invert], vecInvert[CTMain.PlayerInfo.Invert], CTHUD.cWhite, 1f);
-        CTMain.SpriteBatch.Drawstring(CTMain.Font36, strInvert[CTMain.PlayerInfo.Invert], vecInvert[CTMain.PlayerInfo.Invert], (menuOptions.CurrentSelection == 4) ? CTHUD.cMaroon : CTHUD.cBlack);
+        CTMain.SpriteBatch.DrawString(CTMain.Font36, strInvert[CTMain.PlayerInfo.Invert], vecInvert[CTMain.PlayerInfo.Invert], (menuOptions.CurrentSelection == 4) ? CTHUD.cMaroon : CTHUD.cBlack);
         CTMain.CTHUD.DrawOutline(CTMain.Font36, strVibration[CTMain.PlayerInfo.DeathRumble ? 1 : 0], vecVibration[CTMain.PlayerInfo.DeathRumble ? 1 : 0], CTHUD.cWhite, 1f);
-        CTMain.SpriteBatch.Drawstring(CTMain.Font36, strVibration[CTMain.PlayerInfo.DeathRumble ? 1 : 0], vecVibration[CTMain.PlayerInfo.DeathRumble ? 1 : 0], (menuOptions.CurrentSelection == 5) ? CTHUD.cMaroon : CTHUD.cBlack);
+        CTMain.SpriteBatch.DrawString(CTMain.Font36, strVibration[CTMain.PlayerInfo.DeathRumble ? 1 : 0], vecVibration[CTMain.PlayerInfo.DeathRumble ? 1 : 0], (menuOptions.CurrentSelection == 5) ? CTHUD.cMaroon : CTHUD.cBlack);
         CTMain.SpriteBatch.End();
     }
 }

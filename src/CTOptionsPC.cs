@@ -140,7 +140,7 @@ public class CTOptionsPC
 		MenuSystem remapMenu = this.decoyMenu;
 		// "Ig" measures from the top of a capital to the bottom of a descender, which gives a full
 		// line height for spacing.
-		Vector2 vector = this.decoyMenu.SpriteFont.Measurestring("Ig");
+		Vector2 vector = this.decoyMenu.SpriteFont.MeasureString("Ig");
 		remapMenu.TextHeight = vector.y;
 		this.decoyMenu.TextSpacing = 24f;
 		this.decoyMenu.FitToVerticalArea(CTMain.TITLESAFEAREA.y + 64f, CTMain.TITLESAFEAREA.yMax, false);
@@ -148,25 +148,25 @@ public class CTOptionsPC
 		this.decoyMenu.StaticList = true;
 		// The left edge of the value area is placed so the longest profanity label, plus 96 px of
 		// margin, fits before the safe-area right edge.
-		this.arrowL = CTMain.TITLESAFEAREA.xMax - 96f - CTMain.Font36.Measurestring("Low Sodium.").x;
+		this.arrowL = CTMain.TITLESAFEAREA.xMax - 96f - CTMain.Font36.MeasureString("Low Sodium.").x;
 		this.vecProfanity[0].y = (this.vecProfanity[1].y = (this.vecProfanity[2].y = this.menuOptions.MenuEntryList[3].Position.y));
 		// Each label is centred between arrowL and xMax - 64: the midpoint, minus half the label
 		// width.
-		this.vecProfanity[0].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.Measurestring("No MSG.").x / 2f;
-		this.vecProfanity[1].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.Measurestring("Low Sodium.").x / 2f;
-		this.vecProfanity[2].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.Measurestring("Salty.").x / 2f;
+		this.vecProfanity[0].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.MeasureString("No MSG.").x / 2f;
+		this.vecProfanity[1].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.MeasureString("Low Sodium.").x / 2f;
+		this.vecProfanity[2].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.MeasureString("Salty.").x / 2f;
 		this.strInvert[0] = "Off";
 		this.strInvert[1] = "Player 1 Only";
 		this.strInvert[2] = "Player 2 Only";
 		this.strInvert[3] = "Both Players";
 		this.vecInvert[0].y = (this.vecInvert[1].y = (this.vecInvert[2].y = (this.vecInvert[3].y = this.menuOptions.MenuEntryList[4].Position.y)));
-		this.vecInvert[0].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.Measurestring("Off").x / 2f;
-		this.vecInvert[1].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.Measurestring("Player 1 Only").x / 2f;
-		this.vecInvert[2].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.Measurestring("Player 2 Only").x / 2f;
-		this.vecInvert[3].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.Measurestring("Both Players").x / 2f;
+		this.vecInvert[0].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.MeasureString("Off").x / 2f;
+		this.vecInvert[1].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.MeasureString("Player 1 Only").x / 2f;
+		this.vecInvert[2].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.MeasureString("Player 2 Only").x / 2f;
+		this.vecInvert[3].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.MeasureString("Both Players").x / 2f;
 		this.vecVibration[0].y = (this.vecVibration[1].y = this.menuOptions.MenuEntryList[5].Position.y);
-		this.vecVibration[1].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.Measurestring("On").x / 2f;
-		this.vecVibration[0].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.Measurestring("Off").x / 2f;
+		this.vecVibration[1].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.MeasureString("On").x / 2f;
+		this.vecVibration[0].x = this.arrowL + (CTMain.TITLESAFEAREA.xMax - 64f - this.arrowL) / 2f - CTMain.Font36.MeasureString("Off").x / 2f;
 		this.msgBack.MakeClickable(CTHUD.cPink);
 		this.msgBack2.MakeClickable(CTHUD.cPink);
 		CTHUD.AddMessage(this.msgBack);
@@ -228,12 +228,12 @@ public class CTOptionsPC
 		this.dropProfanity.SetWidthToLongestEntry(48);
 		// The box is centred vertically on its row: the entry top, plus half the text height,
 		// minus half the box height.
-		this.dropProfanity.Position = new Vector2(CTMain.TITLESAFEAREA.xMax - (float)this.dropProfanity.Width - 32f, this.menuOptions.MenuEntryList[8].Position.y + this.menuOptions.SpriteFont.Measurestring(this.menuOptions.MenuEntryList[7].Text).y / 2f - (float)this.dropProfanity.Height / 2f);
+		this.dropProfanity.Position = new Vector2(CTMain.TITLESAFEAREA.xMax - (float)this.dropProfanity.Width - 32f, this.menuOptions.MenuEntryList[8].Position.y + this.menuOptions.SpriteFont.MeasureString(this.menuOptions.MenuEntryList[7].Text).y / 2f - (float)this.dropProfanity.Height / 2f);
 		this.dropFlick.AddEntry("No (Default)");
 		this.dropFlick.AddEntry("Yes");
 		this.dropFlick.Width = this.dropAspectRatio.Width;
 		this.dropFlick.Position.x = this.dropAspectRatio.Position.x;
-		this.dropFlick.Position.y = this.menuOptions.MenuEntryList[9].Position.y + this.menuOptions.SpriteFont.Measurestring(this.menuOptions.MenuEntryList[8].Text).y / 2f - (float)this.dropProfanity.Height / 2f;
+		this.dropFlick.Position.y = this.menuOptions.MenuEntryList[9].Position.y + this.menuOptions.SpriteFont.MeasureString(this.menuOptions.MenuEntryList[8].Text).y / 2f - (float)this.dropProfanity.Height / 2f;
 		this.cmdRemap.Position.y = this.menuOptions.MenuEntryList[this.menuOptions.MenuEntryList.Count - 1].Position.y;
 		// The Remap button is right-aligned with the flick drop-down on the last row.
 		this.cmdRemap.Position.x = this.dropFlick.Position.x + (float)this.dropFlick.Width - (float)this.cmdRemap.Width;
@@ -241,7 +241,7 @@ public class CTOptionsPC
 		{
 			CTOptionsPC.cmdKeys[j] = new MenuButton(CTMain.Font18, string.Empty, CTHUD.cWhite);
 			CTOptionsPC.cmdKeys[j].Position.x = CTMain.TITLESAFEAREA.xMax - (float)CTOptionsPC.cmdKeys[j].Width - 64f;
-			CTOptionsPC.cmdKeys[j].Position.y = this.decoyMenu.MenuEntryList[j].Position.y + this.decoyMenu.SpriteFont.Measurestring(this.decoyMenu.MenuEntryList[j].Text).y / 2f - (float)CTOptionsPC.cmdKeys[j].Height / 2f;
+			CTOptionsPC.cmdKeys[j].Position.y = this.decoyMenu.MenuEntryList[j].Position.y + this.decoyMenu.SpriteFont.MeasureString(this.decoyMenu.MenuEntryList[j].Text).y / 2f - (float)CTOptionsPC.cmdKeys[j].Height / 2f;
 			CTOptionsPC.cmdKeys[j].Visible = true;
 			// The button stays pressed after a click until Unstick is called, which marks the slot
 			// awaiting a key.
@@ -266,10 +266,10 @@ public class CTOptionsPC
 		// Mouse sensitivity runs 0 to 8 and the volume sliders run 0 to 10, in steps of 1. Each
 		// bar is inset 4 px on each side of the drop-down column, so it is 8 px narrower and
 		// shorter than a drop-down.
-		this.barMouse = new ScrollBar(ScrollBarType.Horizontal, 0, 8, 1, new Rect((float)((int)this.dropAspectRatio.Position.x + 4), (float)((int)(this.menuOptions.MenuEntryList[4].Position.y + this.menuOptions.SpriteFont.Measurestring(this.menuOptions.MenuEntryList[4].Text).y / 2f - ((float)this.dropAspectRatio.Height - 8f) / 2f)), (float)(this.dropAspectRatio.Width - 8), (float)(this.dropAspectRatio.Height - 8)));
-		this.barSFX = new ScrollBar(ScrollBarType.Horizontal, 0, 10, 1, new Rect((float)((int)this.dropAspectRatio.Position.x + 4), (float)((int)(this.menuOptions.MenuEntryList[5].Position.y + this.menuOptions.SpriteFont.Measurestring(this.menuOptions.MenuEntryList[5].Text).y / 2f - ((float)this.dropAspectRatio.Height - 8f) / 2f)), (float)(this.dropAspectRatio.Width - 8), (float)(this.dropAspectRatio.Height - 8)));
-		this.barMusic = new ScrollBar(ScrollBarType.Horizontal, 0, 10, 1, new Rect((float)((int)this.dropAspectRatio.Position.x + 4), (float)((int)(this.menuOptions.MenuEntryList[6].Position.y + this.menuOptions.SpriteFont.Measurestring(this.menuOptions.MenuEntryList[6].Text).y / 2f - ((float)this.dropAspectRatio.Height - 8f) / 2f)), (float)(this.dropAspectRatio.Width - 8), (float)(this.dropAspectRatio.Height - 8)));
-		this.barVoice = new ScrollBar(ScrollBarType.Horizontal, 0, 10, 1, new Rect((float)((int)this.dropAspectRatio.Position.x + 4), (float)((int)(this.menuOptions.MenuEntryList[7].Position.y + this.menuOptions.SpriteFont.Measurestring(this.menuOptions.MenuEntryList[7].Text).y / 2f - ((float)this.dropAspectRatio.Height - 8f) / 2f)), (float)(this.dropAspectRatio.Width - 8), (float)(this.dropAspectRatio.Height - 8)));
+		this.barMouse = new ScrollBar(ScrollBarType.Horizontal, 0, 8, 1, new Rect((float)((int)this.dropAspectRatio.Position.x + 4), (float)((int)(this.menuOptions.MenuEntryList[4].Position.y + this.menuOptions.SpriteFont.MeasureString(this.menuOptions.MenuEntryList[4].Text).y / 2f - ((float)this.dropAspectRatio.Height - 8f) / 2f)), (float)(this.dropAspectRatio.Width - 8), (float)(this.dropAspectRatio.Height - 8)));
+		this.barSFX = new ScrollBar(ScrollBarType.Horizontal, 0, 10, 1, new Rect((float)((int)this.dropAspectRatio.Position.x + 4), (float)((int)(this.menuOptions.MenuEntryList[5].Position.y + this.menuOptions.SpriteFont.MeasureString(this.menuOptions.MenuEntryList[5].Text).y / 2f - ((float)this.dropAspectRatio.Height - 8f) / 2f)), (float)(this.dropAspectRatio.Width - 8), (float)(this.dropAspectRatio.Height - 8)));
+		this.barMusic = new ScrollBar(ScrollBarType.Horizontal, 0, 10, 1, new Rect((float)((int)this.dropAspectRatio.Position.x + 4), (float)((int)(this.menuOptions.MenuEntryList[6].Position.y + this.menuOptions.SpriteFont.MeasureString(this.menuOptions.MenuEntryList[6].Text).y / 2f - ((float)this.dropAspectRatio.Height - 8f) / 2f)), (float)(this.dropAspectRatio.Width - 8), (float)(this.dropAspectRatio.Height - 8)));
+		this.barVoice = new ScrollBar(ScrollBarType.Horizontal, 0, 10, 1, new Rect((float)((int)this.dropAspectRatio.Position.x + 4), (float)((int)(this.menuOptions.MenuEntryList[7].Position.y + this.menuOptions.SpriteFont.MeasureString(this.menuOptions.MenuEntryList[7].Text).y / 2f - ((float)this.dropAspectRatio.Height - 8f) / 2f)), (float)(this.dropAspectRatio.Width - 8), (float)(this.dropAspectRatio.Height - 8)));
 	}
 
 	public void Update()

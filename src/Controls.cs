@@ -39,7 +39,7 @@ public class DropDownBox{
 	public DropDownBox(SpriteFont font){
 		Font=font;
 		// Row height is the measured height of "Ig", which covers a tall capital and a descender.
-		spacing=font.Measurestring("Ig").y;
+		spacing=font.MeasureString("Ig").y;
 		Height=(int)spacing;
 		if(Screen.width<1280)
 			BorderWidth=2;
@@ -112,8 +112,8 @@ public class DropDownBox{
 	public void SetWidthToLongestEntry(int buffer){
 		float longest=0;
 		foreach(string entry in Entries){
-			if(Font.Measurestring(entry).x>longest)
-				longest=Font.Measurestring(entry).x;
+			if(Font.MeasureString(entry).x>longest)
+				longest=Font.MeasureString(entry).x;
 		}
 		Width=(int)longest+buffer;
 	}
@@ -203,12 +203,12 @@ public class DropDownBox{
 		CTMain.SpriteBatch.Draw(CTLevelEditor.texWhite,rectBorder,ColorBorder);
 		
 		// --- Text
-		CTMain.SpriteBatch.Drawstring(Font,Currentstring,Position+textOffset,ColorText);
+		CTMain.SpriteBatch.DrawString(Font,Currentstring,Position+textOffset,ColorText);
 		if(IsOpen==true){
 			testVector=Position;
 			testVector.y+=spacing;
 			for(int i=0;i<Entries.Count;i++){
-				CTMain.SpriteBatch.Drawstring(Font,Entries[i],testVector+textOffset,i==CurrentSelection?ColorHighlightText:ColorText);
+				CTMain.SpriteBatch.DrawString(Font,Entries[i],testVector+textOffset,i==CurrentSelection?ColorHighlightText:ColorText);
 				testVector.y+=spacing;
 			}
 		}
@@ -260,8 +260,8 @@ public class CommandButton{
 	internal string Text{
 		set{
 			text=value;
-			vecstringPos.y=Height/2f-Font.Measurestring(text).y/2f;
-			vecstringPos.x=Width/2f-Font.Measurestring(text).x/2f;	
+			vecstringPos.y=Height/2f-Font.MeasureString(text).y/2f;
+			vecstringPos.x=Width/2f-Font.MeasureString(text).x/2f;	
 		}
 		get{return text;}
 	}
@@ -352,7 +352,7 @@ public class CommandButton{
 			// pressed.
 			if(Text!=strNull){
 				CTMain.CTHUD.DrawOutline(Font,Text,Position+vecstringPos+(IsDown==true?vec2:vecZero),CTHUD.cBlack,1);
-				CTMain.SpriteBatch.Drawstring(Font,Text,Position+vecstringPos+(IsDown==true?vec2:vecZero),ColorText);
+				CTMain.SpriteBatch.DrawString(Font,Text,Position+vecstringPos+(IsDown==true?vec2:vecZero),ColorText);
 			}
 		}
 		#endregion Type==Command
@@ -431,8 +431,8 @@ public class MenuButton:CommandButton{
 		// The pressed frame sits directly below the raised frame in the sheet; ExitButton places
 		// it to the right instead.
 		rectDrawFrameDown=new Rect(0,Height,Width,Height);	
-		vecstringPos.y=Height/2f-Font.Measurestring(Text).y/2f;
-		vecstringPos.x=Width/2f-Font.Measurestring(Text).x/2f;		
+		vecstringPos.y=Height/2f-Font.MeasureString(Text).y/2f;
+		vecstringPos.x=Width/2f-Font.MeasureString(Text).x/2f;		
 	}
 }
 public class ExitButton:CommandButton{

@@ -49,7 +49,7 @@ public struct CreditsText
         {
             // Centres on the title-safe area: half the measured width is subtracted from its
             // centre x.
-            Position.x = CTMain.TITLESAFEAREA.center.x - Font.Measurestring(Text).x / 2f;
+            Position.x = CTMain.TITLESAFEAREA.center.x - Font.MeasureString(Text).x / 2f;
         }
         else if (pos == HorizontalPosition.Left)
         {
@@ -78,7 +78,7 @@ public struct CreditsText
         PosMod = posMod;
         if (pos == HorizontalPosition.Center)
         {
-            Position.x = CTMain.TITLESAFEAREA.center.x - Font.Measurestring(Text).x / 2f;
+            Position.x = CTMain.TITLESAFEAREA.center.x - Font.MeasureString(Text).x / 2f;
         }
         else if (pos == HorizontalPosition.Left)
         {

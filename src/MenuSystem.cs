@@ -112,7 +112,7 @@ public class MenuSystem {
 			spriteFont = value;
 			// Half the height of one glyph line, measured each time the font is set, so it follows
 			// font changes.
-			HalfHeight = spriteFont.Measurestring("|").y / 2.0f;
+			HalfHeight = spriteFont.MeasureString("|").y / 2.0f;
 		}
 	}
 	
@@ -250,7 +250,7 @@ public class MenuSystem {
 		SpriteFont = CTMain.Font48;
 		OffsetX = 0.0f;
 		OffsetY = 0.0f;
-		TextHeight = SpriteFont.Measurestring("|||").y;
+		TextHeight = SpriteFont.MeasureString("|||").y;
 		TextSpacing = 8.0f;
 		textDrawPos = Vector2.zero;
 		Color = new Color(0.5f, 0.0f, 0.0f, 1.0f);
@@ -316,7 +316,7 @@ public class MenuSystem {
 				// rely on that mapping.
 				tempRect.y = (int)(OffsetY + (TextHeight + TextSpacing) * count);
 				count++;
-				Vector2 DrawStringSize = SpriteFont.Measurestring(MenuEntryList[i].Text);
+				Vector2 DrawStringSize = SpriteFont.MeasureString(MenuEntryList[i].Text);
 				tempRect.width = (int)DrawStringSize.x;
 				tempRect.height = (int)DrawStringSize.y - 6;
 // The 3-pixel nudge sits after width and height are measured, so it moves the hit box without
@@ -497,7 +497,7 @@ tempRect.x += 3;
 		}
 		// TextHeight is measured again after the positions are set, so a font change only affects
 		// spacing from the next call onward.
-		TextHeight = SpriteFont.Measurestring("Iy").y;
+		TextHeight = SpriteFont.MeasureString("Iy").y;
 	}
 	
 	public void MoveSelectionToTop() 
@@ -946,7 +946,7 @@ tempRect.x += 3;
 				
 				if(DropShadow) {
 					if(!CTMainMenu.DrawOutlines) {
-						CTMain.SpriteBatch.Drawstring(SpriteFont, MenuEntryList[i].Text, textDrawPos + offset2 + TransitionOffset, ColorDropShadow,
+						CTMain.SpriteBatch.DrawString(SpriteFont, MenuEntryList[i].Text, textDrawPos + offset2 + TransitionOffset, ColorDropShadow,
 			                0.0f, MenuEntryList[i].Origin, MenuEntryList[i].CurrentScale, SpriteEffects.None, 0.5f);
 					}
 					else {
@@ -955,15 +955,15 @@ tempRect.x += 3;
 				}
 				
 				if(MenuEntryList[i].Enabled) {
-					CTMain.SpriteBatch.Drawstring(SpriteFont, MenuEntryList[i].Text, textDrawPos + TransitionOffset, i == CurrentSelection && !StaticList ? Color : ColorDim,
+					CTMain.SpriteBatch.DrawString(SpriteFont, MenuEntryList[i].Text, textDrawPos + TransitionOffset, i == CurrentSelection && !StaticList ? Color : ColorDim,
 	                    0.0f, MenuEntryList[i].Origin, MenuEntryList[i].CurrentScale, SpriteEffects.None, 0.25f);
 				}
 				else {
-					CTMain.SpriteBatch.Drawstring(SpriteFont, MenuEntryList[i].Text, textDrawPos + TransitionOffset, ColorDisabled,
+					CTMain.SpriteBatch.DrawString(SpriteFont, MenuEntryList[i].Text, textDrawPos + TransitionOffset, ColorDisabled,
 	                    0.0f, MenuEntryList[i].Origin, MenuEntryList[i].CurrentScale, SpriteEffects.None, 0.25f);
 				}
 				if(MenuEntryList[i].WorkshopItem && !CTMain.MenuTransitioning) {
-					float imageScale = SpriteFont.Measurestring(MenuEntryList[i].Text).y;
+					float imageScale = SpriteFont.MeasureString(MenuEntryList[i].Text).y;
 					// The workshop icon is scaled so its 64-pixel source matches the text line
 					// height.
 					imageScale /= 64f;

@@ -53,7 +53,7 @@ public class Message
     /// </summary>
     public void MakeClickable(Color color)
     {
-        Vector2 xy = Font.Measurestring(Text);
+        Vector2 xy = Font.MeasureString(Text);
         clickXY.x = (int)xy.x;
         clickXY.y = (int)xy.y;
         isClickable = true;
@@ -67,7 +67,7 @@ public class Message
     }
     public void StoreDimensions()
     {
-        Dimensions = Font.Measurestring(Text);
+        Dimensions = Font.MeasureString(Text);
     }
 
     // Constructors ----------------------------------------
@@ -96,12 +96,12 @@ public class Message
                 {
                     // Right and Center alignment measure the raw text, so any tokens still in it
                     // are counted at their character width.
-                    Position.x = CTMain.TITLESAFEAREA.xMax - Font.Measurestring(Text).x;
+                    Position.x = CTMain.TITLESAFEAREA.xMax - Font.MeasureString(Text).x;
                     break;
                 }
             case (HorizontalPosition.Center):
                 {
-                    Position.x = CTMain.TITLESAFEAREA.center.x - Font.Measurestring(Text).x / 2;
+                    Position.x = CTMain.TITLESAFEAREA.center.x - Font.MeasureString(Text).x / 2;
                     break;
                 }
         }
@@ -119,12 +119,12 @@ public class Message
                 }
             case (VerticalPosition.Bottom):
                 {
-                    Position.y = CTMain.TITLESAFEAREA.yMax - Font.Measurestring(Text).y;
+                    Position.y = CTMain.TITLESAFEAREA.yMax - Font.MeasureString(Text).y;
                     break;
                 }
             case (VerticalPosition.Center):
                 {
-                    Position.y = CTMain.TITLESAFEAREA.center.y - Font.Measurestring(Text).y / 2;
+                    Position.y = CTMain.TITLESAFEAREA.center.y - Font.MeasureString(Text).y / 2;
                     break;
                 }
         }
@@ -210,7 +210,7 @@ public class Message
 
                     // Each word is measured with the smallest font in the list, so this only
                     // catches words that cannot fit even after full shrinking.
-                    if (myFontList[0].Measurestring(tempString).x > Rect.width)
+                    if (myFontList[0].MeasureString(tempString).x > Rect.width)
                     {
                         // Only the local copy of text is replaced; the loop keeps scanning the
                         // replacement with the old index, which then ends the loop because of the
@@ -271,7 +271,7 @@ public class Message
                 {
                     // tempStr holds the whole current line up to and including this space, so the
                     // measure covers the full line and not just the last word.
-                    if (Font.Measurestring(tempStr).x > Rect.width)
+                    if (Font.MeasureString(tempStr).x > Rect.width)
                     {
                         // When no earlier space on this line fit, the line breaks at this space.
                         if (pj < j || pj == 0) pj = i;
@@ -303,7 +303,7 @@ public class Message
             // Each input row below the text takes 56 px, and 16 px of overflow is allowed. For
             // example, a 300 px box with 2 inputs allows text up to 300 - 112 + 16 = 204 px tall
             // before the font shrinks.
-            if (Font.Measurestring(appendedString).y > (Rect.height - 56 * numInputs) + 16 && fontIndex > 0)
+            if (Font.MeasureString(appendedString).y > (Rect.height - 56 * numInputs) + 16 && fontIndex > 0)
             {
                 fontIndex--;
 
@@ -326,7 +326,7 @@ public class Message
 
         // The division by 2.5f is to help make sure that we can account for the portion of the
         // characters in the message that have room above/below them, but not as wide on the left/right
-        float buttonWidth = Font.Measurestring("_").x / 2.5f;
+        float buttonWidth = Font.MeasureString("_").x / 2.5f;
 
         // The bound Length - 4 includes a token that ends exactly at the last character.
         for (int i = 0; i <= Text.Length - 4; i++)
@@ -484,8 +484,8 @@ public class Message
                 }
 
                 string before = Text.Substring(0, i);
-                float tokenX = Font.Measurestring(before.Substring(before.LastIndexOf('\n') + 1) + "I").x - Font.Measurestring("I").x;
-                float tokenY = Font.Measurestring(before + "I").y - Font.Measurestring("I").y;
+                float tokenX = Font.MeasureString(before.Substring(before.LastIndexOf('\n') + 1) + "I").x - Font.MeasureString("I").x;
+                float tokenY = Font.MeasureString(before + "I").y - Font.MeasureString("I").y;
 
                 StringBuilder newText = new StringBuilder(Text);
                 // Replace swaps every copy of this token at once, but only one ButtonMsgInfo is
@@ -496,7 +496,7 @@ public class Message
 
                 // Each icon's x and line are taken from where the token sat. Its y is centred on
                 // half the height of an "I" on that line, then raised 4 px.
-                ButtonList.Add(new ButtonMsgInfo(buttonToAdd, new Vector2(Position.x + tokenX, Position.y + tokenY + Font.Measurestring("I").y / 2f - buttonToAdd.height / 2f - 4)));
+                ButtonList.Add(new ButtonMsgInfo(buttonToAdd, new Vector2(Position.x + tokenX, Position.y + tokenY + Font.MeasureString("I").y / 2f - buttonToAdd.height / 2f - 4)));
             }
         }
     }

@@ -197,7 +197,7 @@ public class MessageBox
             {
                 // The height is measured with the passed-in font, but the previous message may
                 // have been shrunk to a smaller Font.
-                float nextMsgY = font.Measurestring(Messages[i - 1].Text).y + 24;
+                float nextMsgY = font.MeasureString(Messages[i - 1].Text).y + 24;
 
                 Messages[i].Position.y = Messages[i - 1].Position.y + nextMsgY;
             }

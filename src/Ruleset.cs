@@ -44,7 +44,7 @@ public class Ruleset {
             // The x of the penalty vector holds the pixel width of the saved-count string in the
             // 36-point font. It is refreshed on every change so the penalty text can sit after the
             // count.
-            vecToolUsePenalty.x = CTMain.Font36.Measurestring(strCrittersSaved).x;
+            vecToolUsePenalty.x = CTMain.Font36.MeasureString(strCrittersSaved).x;
         }
     }
     /// <summary>Gets a string derived from Tracker_CrittersSaved.</summary>
@@ -269,7 +269,7 @@ public class Ruleset {
     /// <param name="type">The type of ruleset that will define this one.</param>
     public Ruleset(RulesetType type) {
         // Quick-get the ability to measure strings with any arbitrary font
-        Vector2 temp = CTMain.Font36.Measurestring("0");
+        Vector2 temp = CTMain.Font36.MeasureString("0");
         // Seeds the width with a single digit so the layout is valid before any critter is
         // counted.
         vecToolUsePenalty.x =
@@ -363,7 +363,7 @@ public class Ruleset {
                     mp_ScorePosition.y = CTMain.TITLESAFEAREA.y + 32f;
                     // Centres the goal text horizontally in the title-safe area, 32 px below its
                     // top edge. The timer uses the same y value.
-                    mp_ScorePosition.x = CTMain.TITLESAFEAREA.center.x - (CTMain.Font48.Measurestring(mp_strScoreGoal).x / 2f);
+                    mp_ScorePosition.x = CTMain.TITLESAFEAREA.center.x - (CTMain.Font48.MeasureString(mp_strScoreGoal).x / 2f);
                 }
                 // For example, a speed selection of 2 gives 1.5, which is then scaled to 0.0015.
                 CTMain.gtCustom = 1f + (0.25f * CTMultiplayerMenu.SpeedSelection);
@@ -705,7 +705,7 @@ public class Ruleset {
                         // The timer is re-centred each second because the width of the seconds
                         // text changes.
                         Special_vecTimer.x = CTMain.TITLESAFEAREA.center.x -
-                            (CTMain.Font48.Measurestring(Special_strSeconds + mp_strColon + Special_strTenths).x / 2f);
+                            (CTMain.Font48.MeasureString(Special_strSeconds + mp_strColon + Special_strTenths).x / 2f);
                     }
                 }
             }
@@ -810,7 +810,7 @@ public class Ruleset {
                 CTMain.CTIngame.msgSpecialComplete.Text = "You tied your own personal best!";
             else CTMain.CTIngame.msgSpecialComplete.Text = "Not bad, but also not your best.";
             CTMain.CTIngame.msgSpecialComplete.Position.x = CTMain.TITLESAFEAREA.center.x -
-                (CTMain.CTIngame.msgSpecialComplete.Font.Measurestring(CTMain.CTIngame.msgSpecialComplete.Text).x / 2f);
+                (CTMain.CTIngame.msgSpecialComplete.Font.MeasureString(CTMain.CTIngame.msgSpecialComplete.Text).x / 2f);
         }
 
         if (Special_TimerShortEnabled) {
@@ -957,7 +957,7 @@ public class Ruleset {
             // Set the timer's position once
             if ((mp_TimerPosition.x == 0f && mp_TimerPosition.y == 0f)) {
                 mp_TimerPosition.y = CTMain.TITLESAFEAREA.y + 32f;
-                mp_TimerPosition.x = CTMain.TITLESAFEAREA.center.x - (CTMain.Font48.Measurestring(mp_strTotalTime).x / 2f);
+                mp_TimerPosition.x = CTMain.TITLESAFEAREA.center.x - (CTMain.Font48.MeasureString(mp_strTotalTime).x / 2f);
             }
         }
 
@@ -1019,8 +1019,8 @@ public class Ruleset {
             mp_msgVictory.Visible = true;
             mp_msgDefeat.Visible = true;
 
-            Vector2 temp0 = mp_msgVictory.Font.Measurestring(mp_msgVictory.Text);
-            Vector2 temp3 = mp_msgDefeat.Font.Measurestring(mp_msgDefeat.Text);
+            Vector2 temp0 = mp_msgVictory.Font.MeasureString(mp_msgVictory.Text);
+            Vector2 temp3 = mp_msgDefeat.Font.MeasureString(mp_msgDefeat.Text);
 
             mp_msgVictory.Position.x = CTMain.TITLESAFEAREA.center.x - (temp0.x / 2);
             mp_msgDefeat.Position.x = CTMain.TITLESAFEAREA.center.x - (temp3.x / 2);
@@ -1034,8 +1034,8 @@ public class Ruleset {
             mp_msgTie1.Visible = true;
             mp_msgTie2.Visible = true;
 
-            Vector2 temp1 = mp_msgTie1.Font.Measurestring(mp_msgTie1.Text);
-            Vector2 temp2 = mp_msgTie2.Font.Measurestring(mp_msgTie2.Text);
+            Vector2 temp1 = mp_msgTie1.Font.MeasureString(mp_msgTie1.Text);
+            Vector2 temp2 = mp_msgTie2.Font.MeasureString(mp_msgTie2.Text);
 
             mp_msgTie1.Position.x = CTMain.TITLESAFEAREA.center.x - (temp1.x / 2);
             mp_msgTie2.Position.x = CTMain.TITLESAFEAREA.center.x - (temp2.x / 2);
@@ -1090,11 +1090,11 @@ public class Ruleset {
                 // Display a special message for 100% completions of a level
                 if (Tracker_CrittersSaved >= CTIngame.TotalSaveableCritters) {
                     spEndMessage.Text = "Perfect! All Critters saved!";
-                    spEndMessage.Position.x = CTMain.TITLESAFEAREA.center.x - spEndMessage.Font.Measurestring(spEndMessage.Text).x / 2;
+                    spEndMessage.Position.x = CTMain.TITLESAFEAREA.center.x - spEndMessage.Font.MeasureString(spEndMessage.Text).x / 2;
                 }
                 else {
                     spEndMessage.Text = "Yay! You beat the level!";
-                    spEndMessage.Position.x = CTMain.TITLESAFEAREA.center.x - spEndMessage.Font.Measurestring(spEndMessage.Text).x / 2;
+                    spEndMessage.Position.x = CTMain.TITLESAFEAREA.center.x - spEndMessage.Font.MeasureString(spEndMessage.Text).x / 2;
                 }
 
                 spEndMessage.Visible = true;
@@ -1274,7 +1274,7 @@ public class Ruleset {
             if (!Special_TimerPaused) {
                 if ((deathType == DeathType.Chopped || deathType == DeathType.Zapped)) {
                     Special_Score++;
-                    Special_vecScore.x = CTMain.TITLESAFEAREA.center.x - CTMain.Font48.Measurestring(Special_strScore).x / 2f;
+                    Special_vecScore.x = CTMain.TITLESAFEAREA.center.x - CTMain.Font48.MeasureString(Special_strScore).x / 2f;
                     CTMain.Audio.PlaySound(AudioManager.sndBeepGreat);
                 }
             }

@@ -524,12 +524,12 @@ public class SpriteBatch
         DynamicTexter.Instance.SetTextLayer(iLayer, persistence);
     }
 
-    public void Drawstring(SpriteFont font, string str, Vector2 pos, Color color)
+    public void DrawString(SpriteFont font, string str, Vector2 pos, Color color)
     {
         DynamicTexter.Instance.DrawText(font, str, pos, color, 0f, vec2Zero, 1f, SpriteEffects.None, 0f);
     }
 
-    public void Drawstring(SpriteFont font, string str, Vector2 pos, Color color,
+    public void DrawString(SpriteFont font, string str, Vector2 pos, Color color,
         float rotation, Vector2 origin, float scale, SpriteEffects effects, float layer)
     {
         DynamicTexter.Instance.DrawText(font, str, pos, color, rotation, origin, scale, effects, layer);

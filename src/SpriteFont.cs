@@ -19,7 +19,7 @@ public class SpriteFont
     /// Returns the size of the string at this font's Size. The height is padded by 20%, so a line
     /// measuring 20 high returns 24.
     /// </summary>
-    public Vector2 Measurestring(string str) 
+    public Vector2 MeasureString(string str) 
     {
         this.testContent.text = str;
 

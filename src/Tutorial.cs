@@ -262,7 +262,7 @@ public class Tutorial : MonoBehaviour {
         // offset. Once a step passes the last index the text array is indexed out of range.
         if (!CTIngame.LevelCurrent.Ruleset.Tracker_ElevatorDeparted) {
             CTMain.CTHUD.DrawOutline(CTMain.Font36, strTut1[iTut1], Tut1Pos + vecXOffset, CTHUD.cBlack, 1);
-            CTMain.SpriteBatch.Drawstring(CTMain.Font36,CTHUD.AddRichColor(strTut1[iTut1],strTut1Highlights[iTut1],strTut1Endlights[iTut1],Color.red), Tut1Pos + vecXOffset, CTHUD.cWhite);
+            CTMain.SpriteBatch.DrawString(CTMain.Font36,CTHUD.AddRichColor(strTut1[iTut1],strTut1Highlights[iTut1],strTut1Endlights[iTut1],Color.red), Tut1Pos + vecXOffset, CTHUD.cWhite);
         }
     }
     void UpdateTut2() {
@@ -344,7 +344,7 @@ public class Tutorial : MonoBehaviour {
         // Unlike the first tutorial, this draw is guarded against a step index past the last hint.
         if (!CTIngame.LevelCurrent.Ruleset.Tracker_ElevatorDeparted && !CTHUD.MessageBoxOpen && iTut2 < strTut2.Length) {
             CTMain.CTHUD.DrawOutline(CTMain.Font36, strTut2[iTut2], Tut2Pos + vecXOffset, CTHUD.cBlack, 1);
-            CTMain.SpriteBatch.Drawstring(CTMain.Font36, CTHUD.AddRichColor(strTut2[iTut2], strTut2Highlights[iTut2], strTut2Endlights[iTut2], Color.red), Tut2Pos + vecXOffset, CTHUD.cWhite);
+            CTMain.SpriteBatch.DrawString(CTMain.Font36, CTHUD.AddRichColor(strTut2[iTut2], strTut2Highlights[iTut2], strTut2Endlights[iTut2], Color.red), Tut2Pos + vecXOffset, CTHUD.cWhite);
         }
     }
 }
