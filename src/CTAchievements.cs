@@ -89,7 +89,7 @@ public class CTAchievements
 
 	public void Draw()
 	{
-		CTMain.BeginSpritebatch();
+		CTMain.BeginSpriteBatch();
 		CTMain.SpriteBatch.Draw(CTHUD.texTitleAchievements, CTHUD.vecTitlePos, null, CTHUD.cWhite, 0f, CTHUD.vecTitleOrigin, 1f, SpriteEffects.None, 1f);
 
 		Rect rect;

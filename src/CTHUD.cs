@@ -157,7 +157,7 @@ public class CTHUD : MonoBehaviour
     private int stage;
     public static CommandButton RefButton;
 
-    private string ShowFPSframesstring = string.Empty;
+    private string ShowFPSFramesString = string.Empty;
     private Vector2 vec2 = new Vector2(2f, 2f);
     private Vector2 vec4 = new Vector2(4f, 4f);
     private Vector2 vecMPIcon1 = new Vector2(32f, 32f);
@@ -1648,11 +1648,11 @@ public class CTHUD : MonoBehaviour
     {
         if (CTMain.bTransitioning || CTIngame.EndLevelCheck)
         {
-            CTMain.BeginSpritebatch(SpriteSortMode.Immediate);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Immediate);
         }
         else
         {
-            CTMain.BeginSpritebatch(SpriteSortMode.Immediate);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Immediate);
         }
 
         if (currentMessageBox != null
@@ -1849,11 +1849,11 @@ public class CTHUD : MonoBehaviour
 
         if (CTMain.bTransitioning)
         {
-            CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
         }
         else
         {
-            CTMain.BeginSpritebatch();
+            CTMain.BeginSpriteBatch();
         }
         if (currentMessageBox != null
             && currentMessageBox.Visible
@@ -2181,10 +2181,10 @@ public class CTHUD : MonoBehaviour
                 ShowFPSframesDisplay = ShowFPSframes;
                 ShowFPSframes = 0;
                 ShowFPStimer = 0;
-                ShowFPSframesstring = ParticleManager.Watch.ElapsedMilliseconds.ToString();
+                ShowFPSFramesString = ParticleManager.Watch.ElapsedMilliseconds.ToString();
                 strParticlesActive = ParticleManager.TotalParticlesActive.ToString();
             }
-            CTMain.SpriteBatch.DrawString(CTMain.Font36, strFPS + ShowFPSframesstring + strParticlesMsg + strParticlesActive, CTIngame.vec64, cWhite);
+            CTMain.SpriteBatch.DrawString(CTMain.Font36, strFPS + ShowFPSFramesString + strParticlesMsg + strParticlesActive, CTIngame.vec64, cWhite);
         }
 
         if (strDebugText != strEmpty)
@@ -2242,7 +2242,7 @@ public class CTHUD : MonoBehaviour
 
             if (StorageHandler.SaveMsgTimer > 0)
             {
-                CTMain.BeginSpritebatch();
+                CTMain.BeginSpriteBatch();
                 DrawOutline(msgSaving.Font, msgSaving.Text, msgSaving.Position, cWhite, 1f);
                 CTMain.SpriteBatch.DrawString(msgSaving.Font, msgSaving.Text, msgSaving.Position, msgSaving.Color);
                 CTMain.SpriteBatch.End();
@@ -2254,7 +2254,7 @@ public class CTHUD : MonoBehaviour
                 && StorageHandler.SaveMsgTimer == 0
                 && !CTMain.CTIngame.msgResetLevel.Visible)
             {
-                CTMain.BeginSpritebatch();
+                CTMain.BeginSpriteBatch();
                 DrawOutline(msgLoading.Font, msgLoading.Text, msgLoading.Position, cWhite, 1f);
                 CTMain.SpriteBatch.DrawString(msgLoading.Font, msgLoading.Text, msgLoading.Position, msgLoading.Color);
                 CTMain.SpriteBatch.End();
@@ -2263,7 +2263,7 @@ public class CTHUD : MonoBehaviour
 
         if (CTMain.isWebPlayer)
         {
-            CTMain.BeginSpritebatch();
+            CTMain.BeginSpriteBatch();
             DrawOutline(CTMain.Font18, "Web demo does not save achievements, options, or custom levels.", new Vector2(32, 32), cBlack, 1f);
             CTMain.SpriteBatch.DrawString(CTMain.Font18, "Web demo does not save achievements, options, or custom levels.", new Vector2(32, 32), cWhite);
             CTMain.SpriteBatch.End();
@@ -2273,7 +2273,7 @@ public class CTHUD : MonoBehaviour
         {
             if (AchievementQueue[0] != null)
             {
-                CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+                CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
                 CTMain.SpriteBatch.Draw(AchievementQueue[0], vecDisplayPos, null, cWhite, 0f, vecAchievementOrigin, AchieveScale, SpriteEffects.None, 0f);
                 CTMain.SpriteBatch.End();
             }

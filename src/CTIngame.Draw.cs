@@ -159,7 +159,7 @@ public partial class CTIngame
         CTMain.IgnoreResizeMatrix = false;
         // The on-screen menu buttons are drawn last in their own batch so they sit above every
         // scene layer.
-        CTMain.BeginSpritebatch();
+        CTMain.BeginSpriteBatch();
         if (CTMain.IsOnPC)
         {
             btnQuit.Draw();
@@ -182,11 +182,11 @@ public partial class CTIngame
         // change how splashes draw.
         if (CTMain.bTransitioning || EndLevelCheck)
         {
-            CTMain.BeginSpritebatch(SpriteSortMode.Immediate);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Immediate);
         }
         else
         {
-            CTMain.BeginSpritebatch(SpriteSortMode.Immediate);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Immediate);
         }
 
         // The normal-map pass covers every splash before any colour pass, so all colour layers are
@@ -202,11 +202,11 @@ public partial class CTIngame
 
         if (CTMain.bTransitioning || EndLevelCheck)
         {
-            CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
         }
         else
         {
-            CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
         }
         foreach (Splash s in ExplosionManager.Splashes)
         {
@@ -227,7 +227,7 @@ public partial class CTIngame
             // The background is skipped when only solid objects are drawn and during the light
             // pass.
             CTMain.SpriteBatch.SetMaterial(MaterialType.Opaque, DrawPersistence.Once);
-            CTMain.BeginSpritebatch(SpriteSortMode.BackToFront);
+            CTMain.BeginSpriteBatch(SpriteSortMode.BackToFront);
 
             CTMain.SpriteBatch.Draw(CTMain.GetTexture(LevelCurrent.LevelStyle, (int)LevelTexture.Background), vecBackgroundPos, null,
                 CTHUD.cWhite, 0f, vecBackgroundOrigin, 1f, SpriteEffects.None, sortBackgroundDeep);
@@ -295,7 +295,7 @@ public partial class CTIngame
 
 
         CTMain.SpriteBatch.SetMaterial(MaterialType.AlphaBlend, DrawPersistence.Continuous);
-        CTMain.BeginSpritebatch();
+        CTMain.BeginSpriteBatch();
         foreach (LevelObject lo in LevelCurrent.ListAllObjects)
         {
             if (lo.Type == typeof(ButtonLight))
@@ -345,7 +345,7 @@ public partial class CTIngame
 
         // Buttons use the inverted-mask material, whose mask texture was set in Draw.
         CTMain.SpriteBatch.SetMaterial(SpriteBatch2.Instance.DecalMaterialInvert);
-        CTMain.BeginSpritebatch(SpriteSortMode.BackToFront);
+        CTMain.BeginSpriteBatch(SpriteSortMode.BackToFront);
 
         foreach (LevelObject lo in LevelCurrent.ListAllObjects)
         {
@@ -368,7 +368,7 @@ public partial class CTIngame
 
 
 
-        CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+        CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
         foreach (LevelObject lo in LevelCurrent.ListAllObjects)
         {
             if (lo.Type == typeof(Elevator))
@@ -388,7 +388,7 @@ public partial class CTIngame
             CTMain.SpriteBatch.SetMaterial(MaterialType.Mask, DrawPersistence.Continuous);
         }
 
-        CTMain.BeginSpritebatch(SpriteSortMode.Immediate);
+        CTMain.BeginSpriteBatch(SpriteSortMode.Immediate);
         foreach (LevelObject lo in LevelCurrent.ListAllObjects)
         {
             // Captured objects are drawn in a separate pass here, which is why the regular-items
@@ -418,7 +418,7 @@ public partial class CTIngame
 
                 // Each elevator gets its own Immediate batch so its two doors are drawn together
                 // under the mask material.
-                CTMain.BeginSpritebatch(SpriteSortMode.Immediate);
+                CTMain.BeginSpriteBatch(SpriteSortMode.Immediate);
 
                 CTMain.SpriteBatch.Draw(CTMain.GetTexture(LevelCurrent.LevelStyle, e.DoorL.TextureID),
                       e.DoorL.Position + e.DoorL.InitOffsetDir * e.DoorL.InitOffsetAmount,
@@ -435,7 +435,7 @@ public partial class CTIngame
 
         // draw particle fx that are not drawn with the particle fx sorting
         CTMain.SpriteBatch.SetMaterial(MaterialType.AlphaBlend, DrawPersistence.Once);
-        CTMain.BeginSpritebatch(SpriteSortMode.BackToFront);
+        CTMain.BeginSpriteBatch(SpriteSortMode.BackToFront);
         // This pass draws every emitter whose pDrawSorting differs from sortParticleFX; the
         // effects pass below draws the rest, so each emitter is drawn exactly once.
         for (a = 0; a < CTMain.ParticleManager.ActiveEmitters; a++)
@@ -485,7 +485,7 @@ public partial class CTIngame
 
 
         // draw regular items
-        CTMain.BeginSpritebatch(SpriteSortMode.UnityDeferred);
+        CTMain.BeginSpriteBatch(SpriteSortMode.UnityDeferred);
         foreach (LevelObject lo in LevelCurrent.ListAllObjects)
         {
             // safe to draw
@@ -552,7 +552,7 @@ public partial class CTIngame
 
 
         // draw effects
-        CTMain.BeginSpritebatch(SpriteSortMode.BackToFront);
+        CTMain.BeginSpriteBatch(SpriteSortMode.BackToFront);
 
         foreach (Fire fire in FireManager.Fires)
         {
@@ -629,7 +629,7 @@ public partial class CTIngame
         // except the matte layer, which always draws.
         if (se.TextureBase != null)
         {
-            CTMain.BeginSpritebatch(SpriteSortMode.BackToFront);
+            CTMain.BeginSpriteBatch(SpriteSortMode.BackToFront);
             foreach (Particle p in se.Emitter.ParticleList)
             {
                 CTMain.SpriteBatch.Draw(se.TextureBase, p.Position,
@@ -639,7 +639,7 @@ public partial class CTIngame
         }
 
         // Inner emitter light gray 
-        CTMain.BeginSpritebatch(SpriteSortMode.Immediate);
+        CTMain.BeginSpriteBatch(SpriteSortMode.Immediate);
         foreach (Particle p in se.Emitter.ParticleList)
         {
             CTMain.SpriteBatch.Draw(se.TextureMatte, p.Position,
@@ -650,7 +650,7 @@ public partial class CTIngame
         if (se.TextureOverlay != null)
         {
             // Overlay Texture (with noise)
-            CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
             foreach (Particle p in se.Emitter.ParticleList)
             {
                 CTMain.SpriteBatch.Draw(se.TextureOverlay, p.Position, 
@@ -663,7 +663,7 @@ public partial class CTIngame
         if (se.TextureGlow != null)
         {
             // Yellow Glow
-            CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
             foreach (Particle p in se.Emitter.ParticleList)
             {
                 // Glow opacity is particle alpha times CalcGlowFade, and the glow uses its own

@@ -18,7 +18,7 @@ public partial class CTIngame
             // Bubbles sample the background pass through this global texture, so it must be set
             // after RenderBubblesBackground and before any bubble is drawn.
             Shader.SetGlobalTexture(this.strSceneTex, MainCamera.Instance.rtBubbles.Texture);
-            CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
             foreach (Bubble bubble in BubbleManager.Bubbles)
             {
                 // Each bubble gets its own material from slot 4 of the queue, because the
@@ -39,7 +39,7 @@ public partial class CTIngame
             }
             CTMain.SpriteBatch.SetMaterial(MaterialType.AlphaBlend, DrawPersistence.Once);
             CTMain.IgnoreResizeMatrix = false;
-            CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
             foreach (Bubble bubble in BubbleManager.Bubbles)
             {
                 // The outline is drawn 4% larger than the bubble so it rims the distortion effect
@@ -94,7 +94,7 @@ public partial class CTIngame
         this.SwapPingPongs();
 
         CTMain.IgnoreResizeMatrix = false;
-        CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+        CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
 
         // Flashes are walked from last to first. Only the order of drawing depends on this, since
         // nothing is removed here.
@@ -123,7 +123,7 @@ public partial class CTIngame
 
         if (CTIngame.LevelCurrent.RulesetType == RulesetType.Multiplayer || CTIngame.LevelCurrent.Name == this.strLaser)
         {
-            CTMain.BeginSpritebatch();
+            CTMain.BeginSpriteBatch();
             for (int index = 0; index < (CTIngame.LevelCurrent.Name == this.strLaser ? 1 : 2); ++index)
             {
                 if (CTIngame.PowerupSlot1[index] != PowerupType.None)
@@ -146,7 +146,7 @@ public partial class CTIngame
             CTMain.SpriteBatch.End();
         }
 
-        CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+        CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
 
         if (!this.LightPass)
         {
@@ -206,7 +206,7 @@ public partial class CTIngame
 
         if (PhysObject.GhostVisible)
         {
-            CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
             // GhostVectors must hold at least 8 points: dots 0..6 and the arrow at 7.
             for (int dot = 0; dot < 7; ++dot)
             {
@@ -225,7 +225,7 @@ public partial class CTIngame
         // GhostDots must be at least 1, because the last point holds the arrow.
         if (GhostVisible && CTIngame.fArrowScale[0] > 0f && CTIngame.GhostDots > 0)
         {
-            CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+            CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
             for (int dot = 0; dot < CTIngame.GhostDots - 1; ++dot)
             {
                 // When an object is highlighted, the dots take the arrow colour. Otherwise they
@@ -403,7 +403,7 @@ public partial class CTIngame
             return;
         }
 
-        CTMain.BeginSpritebatch();
+        CTMain.BeginSpriteBatch();
         // Draws the highlighted object once for each offset in a square grid of
         // blurRadius/blurStep to soften its edges. Player 1's copy sits at vec64 and player 2's at
         // vec192.
@@ -434,7 +434,7 @@ public partial class CTIngame
 
         CTMain.SpriteBatch.End();
 
-        CTMain.BeginSpritebatch(SpriteSortMode.Immediate);
+        CTMain.BeginSpriteBatch(SpriteSortMode.Immediate);
         CTMain.SpriteBatch.End();
     }
 

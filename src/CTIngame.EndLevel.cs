@@ -355,7 +355,7 @@ public partial class CTIngame
                     }
                     return;
                 }
-                CTMain.BeginSpritebatch(SpriteSortMode.Immediate);
+                CTMain.BeginSpriteBatch(SpriteSortMode.Immediate);
                 // Negative circle sizes are drawn at scale zero, so the closed circle stays
                 // invisible during the wait.
                 CTMain.SpriteBatch.Draw(texLightCircle512, vecCenterScreen * CTMain.ScreenFraction, null, CTHUD.cWhite, 0, vec256, EndLevelCircleSize < 0 ? 0 : EndLevelCircleSize, SpriteEffects.None, 0);
@@ -585,7 +585,7 @@ public partial class CTIngame
     internal void RenderComingUpNext()
     {
         ClearSprites.Instance.ManuallyClear();
-        CTMain.BeginSpritebatch();
+        CTMain.BeginSpriteBatch();
         // The transition renderer is hidden while the card is drawn and re-enabled once it shows
         // the new texture.
         Transition.Instance.TransitionRenderer.enabled = false;

@@ -697,7 +697,7 @@ public class CTLevelEditor
 				if(strLevelName != string.Empty)
 				{
 					retval = strLevelName;
-					retval = Evaluatestring(retval, true);
+					retval = EvaluateString(retval, true);
 					
 					NLwaitingOnText = false;
 					NLstartingNewLevel = true;
@@ -1117,7 +1117,7 @@ public class CTLevelEditor
 							// random string. Otherwise its current message is used. The result is
 							// applied later, once NLwaitingOnText is cleared.
 							if(ip.Message == string.Empty || ip.Message == null)
-								tempString = CTMain.ReturnRandomstring();
+								tempString = CTMain.ReturnRandomString();
 							else
 								tempString = ip.Message;
 							
@@ -1132,12 +1132,12 @@ public class CTLevelEditor
 				}
 			}
 			// Applies the entered text once the text box has finished. The text goes through
-			// Evaluatestring with b false, so it is not truncated to 36 characters and illegal
+			// EvaluateString with b false, so it is not truncated to 36 characters and illegal
 			// filename characters are kept.
 			if(NLinfoPoint != null && NLwaitingOnText == false)
 			{
 				InfoPoint ip = (InfoPoint)NLinfoPoint;
-				ip.Message = Evaluatestring(strTextEntry, false);
+				ip.Message = EvaluateString(strTextEntry, false);
 
 				NLinfoPoint = null;
 			}
@@ -1310,7 +1310,7 @@ public class CTLevelEditor
 		}
 		else
 		{
-			Evaluatestring(false);
+			EvaluateString(false);
 		}
 	    
 	    ip.Message = retval;
@@ -1321,7 +1321,7 @@ public class CTLevelEditor
 	public void GetNewLevelName(IAsyncResult result)
 	{
 		retval = string.Empty;
-		Evaluatestring(true);
+		EvaluateString(true);
 		
 		NLwaitingOnText = false;
 	}
@@ -1332,7 +1332,7 @@ public class CTLevelEditor
 	/// in IllegalChars become '_'. Fourth, when b is true, the result is cut to 36 characters. A
 	/// null or empty input gives "Blank". Example: "a\tb" becomes "a_b".
 	/// </summary>
-	public void Evaluatestring(bool b)
+	public void EvaluateString(bool b)
 	{
 	    if(testval == null || testval == string.Empty)
 			retval = "Blank";
@@ -1412,7 +1412,7 @@ public class CTLevelEditor
 	/// The same passes as above, working on a given string and returning the result. b true is used
 	/// for level names, which get the illegal-character pass and the 36 character limit.
 	/// </summary>
-	public string Evaluatestring(string str, bool b)
+	public string EvaluateString(string str, bool b)
 	{
 		string ret = string.Empty;
 	    
@@ -1500,7 +1500,7 @@ public class CTLevelEditor
 	/// </summary>
 	public void Draw()
 	{
-		CTMain.BeginSpritebatch();
+		CTMain.BeginSpriteBatch();
 		if (LevelEditorStatus == LevelEditorStatus.LevelSelect)
 		{
 			if (CTMain.CTMainMenu.MainMenu.TransitionOut == false)
@@ -1605,7 +1605,7 @@ public class CTLevelEditor
 		
 		if(LevelEditorStatus == LevelEditorStatus.Editing)
 		{
-			CTMain.BeginSpritebatch(SpriteSortMode.Immediate);
+			CTMain.BeginSpriteBatch(SpriteSortMode.Immediate);
 			backgroundPos.x = CTMain.TITLESAFEAREA.center.x;
 			backgroundPos.y = CTMain.TITLESAFEAREA.center.y;
 			// The background texture is centred on the safe area using an origin of 640 by 480.
@@ -1614,7 +1614,7 @@ public class CTLevelEditor
 			CTMain.SpriteBatch.Draw(CTMain.GetTexture(LevelCurrent.LevelStyle, 63), backgroundPos, null, CTHUD.cGray, 0f, backgroundOrigin, 1f, SpriteEffects.None, 0f);
 			CTMain.SpriteBatch.End();
 
-            CTMain.BeginSpritebatch(SpriteSortMode.UnityDeferred);
+            CTMain.BeginSpriteBatch(SpriteSortMode.UnityDeferred);
 
 			foreach(LevelObject lo in LevelCurrent.ListAllObjects)
 			{
@@ -1829,7 +1829,7 @@ public class CTLevelEditor
 				}
 			}
 			
-			CTMain.BeginSpritebatch(SpriteSortMode.Deferred);
+			CTMain.BeginSpriteBatch(SpriteSortMode.Deferred);
 
 			if (lvlActiveObject != null)
 			{

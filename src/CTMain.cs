@@ -1262,9 +1262,9 @@ public class CTMain : MonoBehaviour
 		texMenuBackground = Content.Load<Texture2D>("Textures/menuBackground");
 		texTitleMain = Content.Load<Texture2D>("Textures/titleMain");
 		
-		PopulateRandomstrings();
+		PopulateRandomStrings();
 		
-		CultureManager.Populatestrings();
+		CultureManager.PopulateStrings();
 
 		print("Loading audio... " + Time.realtimeSinceStartup);
 		Audio = new AudioManager();
@@ -1333,7 +1333,7 @@ public class CTMain : MonoBehaviour
 		}
 		
 		iCurrentDYK = UnityEngine.Random.Range(0, strDYKMsgs.Length);
-		strDYKMsgs[iCurrentDYK] = Formatstring(strDYKMsgs[iCurrentDYK], Font30, 640f);
+		strDYKMsgs[iCurrentDYK] = FormatString(strDYKMsgs[iCurrentDYK], Font30, 640f);
 		
 		float drawHeight = (Font36.MeasureString(strDYK).y + 32 + (Font30.MeasureString(strDYKMsgs[iCurrentDYK]).y));
 		
@@ -1375,7 +1375,7 @@ public class CTMain : MonoBehaviour
 		strDYKPrompts = newDYKPromptArray;
 	}
 	
-	internal string Formatstring(string str, SpriteFont font, float width)
+	internal string FormatString(string str, SpriteFont font, float width)
 	{
 		str += " ";
 		string outstr = string.Empty;
@@ -1952,7 +1952,7 @@ public class CTMain : MonoBehaviour
 		{
 			if(GameState != GameState.LevelEditor || (GameState == GameState.LevelEditor && CTLevelEditor.LevelEditorStatus != LevelEditorStatus.Editing))
 			{
-				BeginSpritebatch(SpriteSortMode.Deferred);
+				BeginSpriteBatch(SpriteSortMode.Deferred);
 				
 				SpriteBatch.SetMaterial(MaterialType.Opaque, DrawPersistence.Once);
 				SpriteBatch.Draw(texMenuBackground, SCREENAREA, CTHUD.cWhite);
@@ -1969,7 +1969,7 @@ public class CTMain : MonoBehaviour
 		// Menus: Draw Press Start / Loading / Did You Know
 		if(GameState == GameState.Null)
 		{
-			BeginSpritebatch();
+			BeginSpriteBatch();
 			
 			
 			if(LoadState == LoadState.GetPlayer && !IsOnPC)
@@ -2033,7 +2033,7 @@ public class CTMain : MonoBehaviour
 		// Menus: Critter loading animation
 		if(GameState == GameState.Null && LoadState == LoadState.InitialLoad && msgLoading.Visible)
 		{
-			BeginSpritebatch();
+			BeginSpriteBatch();
 			
 			if(vecCritterLoadOffsetL.x == 0f)
 			{
@@ -2052,7 +2052,7 @@ public class CTMain : MonoBehaviour
 		{
 			if(LogoStage == 0)
 			{
-				BeginSpritebatch();
+				BeginSpriteBatch();
 				
 				SpriteBatch.Draw(texLogoWhite, SCREENAREA, Color.black);
 				
@@ -2062,7 +2062,7 @@ public class CTMain : MonoBehaviour
 			}
 			else if(LogoStage == 1)
 			{
-				BeginSpritebatch();
+				BeginSpriteBatch();
 
 				SpriteBatch.Draw(texLogoWhite, SCREENAREA, Color.black);
 				
@@ -2074,7 +2074,7 @@ public class CTMain : MonoBehaviour
 			}
 			else if(LogoStage == 2)
 			{
-				BeginSpritebatch();
+				BeginSpriteBatch();
 				
 				SpriteBatch.Draw(texLogoWhite, SCREENAREA, Color.black);
 				
@@ -2084,7 +2084,7 @@ public class CTMain : MonoBehaviour
 			}
 			else if(LogoStage == 3)
 			{
-				BeginSpritebatch();
+				BeginSpriteBatch();
 				
 				SpriteBatch.Draw(texLogoWhite, SCREENAREA, Color.black);
 
@@ -2096,7 +2096,7 @@ public class CTMain : MonoBehaviour
 			}
 			else if(LogoStage == 4)
 			{
-				BeginSpritebatch();
+				BeginSpriteBatch();
 				
 				SpriteBatch.Draw(texLogoWhite, SCREENAREA, Color.white * (1f - LogoTimer / LogoTimerThreshold));
 				
@@ -2112,7 +2112,7 @@ public class CTMain : MonoBehaviour
 		if(XNAGame.IsMobile)
 			return;
 			
-		BeginSpritebatch();
+		BeginSpriteBatch();
 		if(GameState != GameState.Ingame && GameState != GameState.Preview)
 		SpriteBatch.Draw(texGrain[iActiveGrainImage], SCREENAREA, null, CTHUD.cWhite * CTHUD.cWhiteA0 + CTHUD.cOnlyAlpha * fGrainTransparency, 0f, Vector2.zero, GrainEffect[iActiveGrainEffect], 0f);
 		if(GameState != GameState.Ingame && GameState != GameState.Preview)
@@ -2422,7 +2422,7 @@ public class CTMain : MonoBehaviour
 		return retTex;
 	}
 	
-	private static void PopulateRandomstrings()
+	private static void PopulateRandomStrings()
 	{
 		RandomTextList.Add("I'm a lead farmer!");
 		RandomTextList.Add("They took the bar!");
@@ -2434,7 +2434,7 @@ public class CTMain : MonoBehaviour
 		RandomTextList.Add("FFFFFFFUUUUUUU");
 	}
 
-	public static string ReturnRandomstring()
+	public static string ReturnRandomString()
 	{
 		string outstring = string.Empty;
 		int i = UnityEngine.Random.Range(0, RandomTextList.Count);
@@ -2562,17 +2562,17 @@ public class CTMain : MonoBehaviour
 		}
 	}
 	
-	public static void BeginSpritebatch()
+	public static void BeginSpriteBatch()
 	{
 		SpriteBatch.Begin();
 	}
 	
-	public static void BeginSpritebatch(SpriteSortMode sortMode)
+	public static void BeginSpriteBatch(SpriteSortMode sortMode)
 	{
 		SpriteBatch.Begin(sortMode);
 	}
 	
-	public static void BeginSpritebatch(SpriteSortMode sortMode, Material mat)
+	public static void BeginSpriteBatch(SpriteSortMode sortMode, Material mat)
 	{
 		SpriteBatch.Begin(sortMode, mat);
 	}

@@ -1209,7 +1209,7 @@ public class CTMainMenu
 			vecMainTitlePos.y = -256f;
 		}
 		
-		CTMain.BeginSpritebatch(SpriteSortMode.Immediate);
+		CTMain.BeginSpriteBatch(SpriteSortMode.Immediate);
 		
 		if (MainMenu.Active)
 		{	vecMainTitlePos.y = CTMain.SCREENAREA.center.y - (256f + MainMenu.VerticalHeightFloat) / 2f - 512f *
@@ -1393,7 +1393,7 @@ public class CTMainMenu
 				msgNotBeaten.Visible = false;
 
 			if (!SPTrialMenu.MenuEntryList[SPTrialMenu.CurrentSelection].Enabled && !SPTrialMenu.MenuEntryList[SPTrialMenu.CurrentSelection].Special)
-			{	msgUnlockNeeded.Text = strNeed1 + ReturnLastStoredstring(SPTrialCostList[SPTrialMenu.CurrentSelection]) + strNeed2;
+			{	msgUnlockNeeded.Text = strNeed1 + ReturnLastStoredString(SPTrialCostList[SPTrialMenu.CurrentSelection]) + strNeed2;
 				msgUnlockNeeded.Visible = true;
 				msgBeatSpecial.Visible = false;
 				msgBeatStage.Visible = false;
@@ -1411,14 +1411,14 @@ public class CTMainMenu
 			}
 			
 			if (CTMain.PlayerBestResults[SPTrialFetchList[SPTrialMenu.CurrentSelection]] > 0 && CTMain.PlayerBestResults[SPTrialFetchList[SPTrialMenu.CurrentSelection]] < CTMain.PlayerBestPossible[SPTrialFetchList[SPTrialMenu.CurrentSelection]])
-			{	msgSomeSaved.Text = strSomeSave1 + ReturnLastStoredstring(CTMain.PlayerBestResults[SPTrialFetchList[SPTrialMenu.CurrentSelection]]) + strSomeSave2 + strPlayerBestPossible[SPTrialFetchList[SPTrialMenu.CurrentSelection]] + strSomeSave3;
+			{	msgSomeSaved.Text = strSomeSave1 + ReturnLastStoredString(CTMain.PlayerBestResults[SPTrialFetchList[SPTrialMenu.CurrentSelection]]) + strSomeSave2 + strPlayerBestPossible[SPTrialFetchList[SPTrialMenu.CurrentSelection]] + strSomeSave3;
 				msgSomeSaved.Visible = true;
 			}
 			else
 				msgSomeSaved.Visible = false;
 
 			if (CTMain.PlayerBestResults[SPTrialFetchList[SPTrialMenu.CurrentSelection]] > 0 && CTMain.PlayerBestResults[SPTrialFetchList[SPTrialMenu.CurrentSelection]] >= CTMain.PlayerBestPossible[SPTrialFetchList[SPTrialMenu.CurrentSelection]])
-			{	msgPerfect.Text = strPerfect1 + ReturnLastStoredstring(CTMain.PlayerBestResults[SPTrialFetchList[SPTrialMenu.CurrentSelection]]) + strPerfect2;
+			{	msgPerfect.Text = strPerfect1 + ReturnLastStoredString(CTMain.PlayerBestResults[SPTrialFetchList[SPTrialMenu.CurrentSelection]]) + strPerfect2;
 				msgPerfect.Visible = true;
 			}
 			else
@@ -1516,7 +1516,7 @@ public class CTMainMenu
 			if (SPCampaignMenu.CurrentSelection <= progress && CTMain.PlayerBestResults[SPCampaignMenu.CurrentSelection] <= 0)
 			{
 				if (!SPCampaignMenu.MenuEntryList[SPCampaignMenu.CurrentSelection].Enabled && !SPCampaignMenu.MenuEntryList[SPCampaignMenu.CurrentSelection].Special)
-				{	msgUnlockNeeded.Text = strNeed1 + ReturnLastStoredstring(SPCampaignCostList[SPCampaignMenu.CurrentSelection]) + strNeed2;
+				{	msgUnlockNeeded.Text = strNeed1 + ReturnLastStoredString(SPCampaignCostList[SPCampaignMenu.CurrentSelection]) + strNeed2;
 					msgUnlockNeeded.Visible = true;
 					msgBeatSpecial.Visible = false;
 					msgBeatStage.Visible = false;
@@ -1556,7 +1556,7 @@ public class CTMainMenu
 		}
 		
 		CTMain.SpriteBatch.End();
-		// Saved after drawing so ReturnLastStoredstring refreshes its text on the next selection
+		// Saved after drawing so ReturnLastStoredString refreshes its text on the next selection
 		// change only.
 		lastMenuNumber = currentMenuNumber;
 	}
@@ -1652,7 +1652,7 @@ public class CTMainMenu
 			if (menu.CurrentSelection <= progress && CTMain.PlayerBestResults[menu.CurrentSelection] <= 0)
 			{
 				if (!menu.MenuEntryList[menu.CurrentSelection].Enabled && !menu.MenuEntryList[menu.CurrentSelection].Special)
-				{	msgUnlockNeeded.Text = strNeed1 + ReturnLastStoredstring(SPCampaignCostList[menu.CurrentSelection]) + strNeed2;
+				{	msgUnlockNeeded.Text = strNeed1 + ReturnLastStoredString(SPCampaignCostList[menu.CurrentSelection]) + strNeed2;
 					msgUnlockNeeded.Visible = true;
 					msgBeatSpecial.Visible = false;
 					msgBeatStage.Visible = false;
@@ -1696,7 +1696,7 @@ public class CTMainMenu
     /// Returns the text of i only on the first call after the selection changed. Otherwise it
     /// returns the previous text, even for a different i.
     /// </summary>
-    public string ReturnLastStoredstring(int i)
+    public string ReturnLastStoredString(int i)
     {
         if (currentMenuNumber != lastMenuNumber)
             laststring = i.ToString();

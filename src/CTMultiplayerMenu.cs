@@ -405,7 +405,7 @@ public class CTMultiplayerMenu
     }
     
     public void Draw() {
-        CTMain.BeginSpritebatch(SpriteSortMode.Immediate);
+        CTMain.BeginSpriteBatch(SpriteSortMode.Immediate);
      	
 		if(menuMultiplayer.Active)
 		{

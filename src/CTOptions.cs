@@ -241,7 +241,7 @@ public class CTOptions
 
     public void Draw()
     {
-        CTMain.BeginSpritebatch();
+        CTMain.BeginSpriteBatch();
         menuOptions.Draw();
         CTMain.SpriteBatch.Draw(CTHUD.texTitleOptions, CTHUD.vecTitlePos, null, CTHUD.cWhite, 0f, CTHUD.vecTitleOrigin, 1f, SpriteEffects.None, 1f);
         // During a menu transition only the sliding menu and title are drawn; the value widgets

@@ -509,7 +509,7 @@ public class CTOptionsPC
 
 	private void DrawRemapping()
 	{
-		CTMain.BeginSpritebatch();
+		CTMain.BeginSpriteBatch();
 		this.decoyMenu.Draw();
 		if (!this.menuOptions.TransitionOut)
 		{
@@ -529,7 +529,7 @@ public class CTOptionsPC
 
 	private void DrawOptionMenu()
 	{
-		CTMain.BeginSpritebatch();
+		CTMain.BeginSpriteBatch();
 		this.menuOptions.Draw();
 		if (!this.decoyMenu.TransitionOut)
 		{

@@ -54,7 +54,7 @@ public class DropDownBox{
 		// through ValueChanged.
 		set{currentSelection=oldValue=value;}
 	}
-	public string Currentstring{
+	public string CurrentString{
 		get{
 			// An empty list yields the empty string instead of indexing Entries.
 			if(Entries.Count>0)
@@ -203,7 +203,7 @@ public class DropDownBox{
 		CTMain.SpriteBatch.Draw(CTLevelEditor.texWhite,rectBorder,ColorBorder);
 		
 		// --- Text
-		CTMain.SpriteBatch.DrawString(Font,Currentstring,Position+textOffset,ColorText);
+		CTMain.SpriteBatch.DrawString(Font,CurrentString,Position+textOffset,ColorText);
 		if(IsOpen==true){
 			testVector=Position;
 			testVector.y+=spacing;
@@ -230,7 +230,7 @@ public class CommandButton{
 	internal int Width,Height;
 	public Vector2 Position;
 	internal SpriteFont Font;
-	internal Vector2 vecstringPos;
+	internal Vector2 vecStringPos;
 	internal Color ColorText;
 	internal Texture2D Texture,TextureLight;
 	
@@ -260,8 +260,8 @@ public class CommandButton{
 	internal string Text{
 		set{
 			text=value;
-			vecstringPos.y=Height/2f-Font.MeasureString(text).y/2f;
-			vecstringPos.x=Width/2f-Font.MeasureString(text).x/2f;	
+			vecStringPos.y=Height/2f-Font.MeasureString(text).y/2f;
+			vecStringPos.x=Width/2f-Font.MeasureString(text).x/2f;	
 		}
 		get{return text;}
 	}
@@ -351,8 +351,8 @@ public class CommandButton{
 			// Text is drawn twice, first as an outline and then filled, shifted 2 px down while
 			// pressed.
 			if(Text!=strNull){
-				CTMain.CTHUD.DrawOutline(Font,Text,Position+vecstringPos+(IsDown==true?vec2:vecZero),CTHUD.cBlack,1);
-				CTMain.SpriteBatch.DrawString(Font,Text,Position+vecstringPos+(IsDown==true?vec2:vecZero),ColorText);
+				CTMain.CTHUD.DrawOutline(Font,Text,Position+vecStringPos+(IsDown==true?vec2:vecZero),CTHUD.cBlack,1);
+				CTMain.SpriteBatch.DrawString(Font,Text,Position+vecStringPos+(IsDown==true?vec2:vecZero),ColorText);
 			}
 		}
 		#endregion Type==Command
@@ -431,8 +431,8 @@ public class MenuButton:CommandButton{
 		// The pressed frame sits directly below the raised frame in the sheet; ExitButton places
 		// it to the right instead.
 		rectDrawFrameDown=new Rect(0,Height,Width,Height);	
-		vecstringPos.y=Height/2f-Font.MeasureString(Text).y/2f;
-		vecstringPos.x=Width/2f-Font.MeasureString(Text).x/2f;		
+		vecStringPos.y=Height/2f-Font.MeasureString(Text).y/2f;
+		vecStringPos.x=Width/2f-Font.MeasureString(Text).x/2f;		
 	}
 }
 public class ExitButton:CommandButton{

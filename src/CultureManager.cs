@@ -3,26 +3,26 @@ using System.Globalization;
 
 public static class CultureManager
 {
-    public static string Culturestring = string.Empty;
+    public static string CultureString = string.Empty;
 
     public static int Locale = 0;
 
-    public static Dictionary<string, Culturestring> TextList = new Dictionary<string, Culturestring>();
+    public static Dictionary<string, CultureString> TextList = new Dictionary<string, CultureString>();
 
     /// <summary>
     /// Each new entry adds itself; calling this twice may add duplicate keys.
     /// </summary>
-    public static void Populatestrings()
+    public static void PopulateStrings()
     {
-        new Culturestring("New Level", "Spanish", "Noveau Monde", "German");
-        new Culturestring("Load Level", "Spanish", "French", "German");
-        new Culturestring("Delete Level", "S", "F", "G");
+        new CultureString("New Level", "Spanish", "Noveau Monde", "German");
+        new CultureString("Load Level", "Spanish", "French", "German");
+        new CultureString("Delete Level", "S", "F", "G");
     }
 
     /// <summary>
     /// Locale stays at its previous value when the system language is none of these four.
     /// </summary>
-    public static string Getstring(string str)
+    public static string GetString(string str)
     {
         if (CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "en")
         {
@@ -40,6 +40,6 @@ public static class CultureManager
         {
             Locale = 3;
         }
-        return Culturestring;
+        return CultureString;
     }
 }

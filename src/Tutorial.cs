@@ -71,7 +71,7 @@ public class Tutorial : MonoBehaviour {
         // Wraps each hint to the tutorial width once, so the per-frame draw only colors and draws
         // it.
         for (int i = 0; i < strTut1.Length; i++) {
-            strTut1[i] = CTMain.Instance.Formatstring(strTut1[i],CTMain.Font36,Tut1Width);
+            strTut1[i] = CTMain.Instance.FormatString(strTut1[i],CTMain.Font36,Tut1Width);
         }
         strTut2[0] = "Some levels have orange dialog boxes that you can read in lieu of the game assaulting you with tutorial text.";
         strTut2Highlights[0] = "dialog";
@@ -89,7 +89,7 @@ public class Tutorial : MonoBehaviour {
         strTut2Highlights[4] = "We're";
         strTut2Endlights[4] = "best.";
         for (int i = 0; i < strTut2.Length; i++) {
-            strTut2[i] = CTMain.Instance.Formatstring(strTut2[i], CTMain.Font36, Tut2Width);
+            strTut2[i] = CTMain.Instance.FormatString(strTut2[i], CTMain.Font36, Tut2Width);
         }
     }
     void Start() {
