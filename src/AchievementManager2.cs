@@ -351,8 +351,8 @@ public class AchievementManager2 : MonoBehaviour
 				lerpTime = PopupMoveTime;
 			}
 			
-			var fatassFloat = Mathf.Lerp(-Popup.rect.height, fEdgeBuffer, lerpTime / PopupMoveTime);
-			Popup.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Bottom, fatassFloat, Popup.rect.height);
+			var bottomInset = Mathf.Lerp(-Popup.rect.height, fEdgeBuffer, lerpTime / PopupMoveTime);
+			Popup.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Bottom, bottomInset, Popup.rect.height);
 				
 			if (lerpTime == PopupMoveTime)
 			{

@@ -814,7 +814,7 @@ public class CTHUD : MonoBehaviour
 
         if (StorageHandler.IsSaving)
         {
-            Message ohlordielol = new Message("Saving...", CTMain.Font24,
+            Message savingMessage = new Message("Saving...", CTMain.Font24,
                 CTHUD.cWhite, 0f, HorizontalPosition.Left, VerticalPosition.Bottom);
         }
 

@@ -171,18 +171,18 @@ public partial class CTIngame
             // The shadow moves up to 8 pixels toward the screen centre in proportion to the
             // player's distance from it, and always sits 8 pixels lower. For example, a player at
             // the right edge gets x - 8.
-            this.testVector.x = CTIngame.posTargetPlayer[0].x - 8 * ((CTIngame.posTargetPlayer[0].x - CTMain.SCREENAREA.center.x) / (CTMain.SCREENAREA.width / 2));
-            this.testVector.y = CTIngame.posTargetPlayer[0].y + 8;
+            this.targetShadowPos.x = CTIngame.posTargetPlayer[0].x - 8 * ((CTIngame.posTargetPlayer[0].x - CTMain.SCREENAREA.center.x) / (CTMain.SCREENAREA.width / 2));
+            this.targetShadowPos.y = CTIngame.posTargetPlayer[0].y + 8;
             // This reads TargetPlayer1 without a null check, unlike the arrow above, so
             // TargetPlayer1 must be set whenever this pass runs.
-            CTMain.SpriteBatch.Draw(this.texTargetShadow, this.testVector + CTIngame.ShakeOffset, null, CTHUD.cWhite * 0.66f, CTIngame.LevelCurrent.TargetPlayer1.Rotation, CTIngame.LevelCurrent.TargetPlayer1.DrawOrigin, 1f, SpriteEffects.None, CTIngame.sortHUD + 0.002f);
+            CTMain.SpriteBatch.Draw(this.texTargetShadow, this.targetShadowPos + CTIngame.ShakeOffset, null, CTHUD.cWhite * 0.66f, CTIngame.LevelCurrent.TargetPlayer1.Rotation, CTIngame.LevelCurrent.TargetPlayer1.DrawOrigin, 1f, SpriteEffects.None, CTIngame.sortHUD + 0.002f);
             CTMain.SpriteBatch.Draw(CTIngame.texTarget, CTIngame.posTargetPlayer[0] + CTIngame.ShakeOffset, null, CTHUD.cWhite, CTIngame.LevelCurrent.TargetPlayer1.Rotation, CTIngame.LevelCurrent.TargetPlayer1.DrawOrigin, 1f, SpriteEffects.None, CTIngame.sortHUD);
 
             if (CTIngame.LevelCurrent.TargetPlayer2 != null)
             {
-                testVector.x = CTIngame.posTargetPlayer[1].x - 8 * ((CTIngame.posTargetPlayer[1].x - CTMain.SCREENAREA.center.x) / (CTMain.SCREENAREA.width / 2));
-                testVector.y = CTIngame.posTargetPlayer[1].y + 8;
-                CTMain.SpriteBatch.Draw(this.texTargetShadow, this.testVector + CTIngame.ShakeOffset, null, CTHUD.cWhite * 0.66f, CTIngame.LevelCurrent.TargetPlayer2.Rotation, CTIngame.LevelCurrent.TargetPlayer2.DrawOrigin, 1f, SpriteEffects.None, CTIngame.sortHUD + 0.002f);
+                targetShadowPos.x = CTIngame.posTargetPlayer[1].x - 8 * ((CTIngame.posTargetPlayer[1].x - CTMain.SCREENAREA.center.x) / (CTMain.SCREENAREA.width / 2));
+                targetShadowPos.y = CTIngame.posTargetPlayer[1].y + 8;
+                CTMain.SpriteBatch.Draw(this.texTargetShadow, this.targetShadowPos + CTIngame.ShakeOffset, null, CTHUD.cWhite * 0.66f, CTIngame.LevelCurrent.TargetPlayer2.Rotation, CTIngame.LevelCurrent.TargetPlayer2.DrawOrigin, 1f, SpriteEffects.None, CTIngame.sortHUD + 0.002f);
                 CTMain.SpriteBatch.Draw(CTIngame.texTarget, CTIngame.posTargetPlayer[1] + CTIngame.ShakeOffset, null, CTHUD.cWhite, CTIngame.LevelCurrent.TargetPlayer2.Rotation, CTIngame.LevelCurrent.TargetPlayer2.DrawOrigin, 1f, SpriteEffects.None, CTIngame.sortHUD);
             }
         }

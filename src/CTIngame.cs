@@ -35,7 +35,7 @@ public partial class CTIngame
 	private float RestartTimer;
 	private float YbuttonTimer;
 	private bool usedAimingTools;
-	private UnityEngine.Vector2 testVector;
+	private UnityEngine.Vector2 targetShadowPos;
 	public bool bVoluntarilyEndedLevel;
 	private static bool endLevelCheck;
 	private float LevelTransitionWait;

@@ -1338,20 +1338,20 @@ public class CTLevelEditor
 			retval = "Blank";
 		else
 		{
-      		bool iffound = true;
+      		bool notAllowed = true;
 			for (int i = 0; i < testval.Length; ++i)
 			{
-				iffound = true;
+				notAllowed = true;
 				for (int j = 0; j < strAllowed.Length; ++j)
 				{
 					if(testval[i].ToString() == strAllowed[j].ToString())
 					{
 						retval += testval[i];
-						iffound = false;
+						notAllowed = false;
 						break;
 					}
 				}
-	        	if(iffound)
+	        	if(notAllowed)
 				{
 			        retval += '_';
 				}	        
@@ -1420,20 +1420,20 @@ public class CTLevelEditor
 			ret = "Blank";
 		else
 		{
-      		bool iffound = true;
+      		bool notAllowed = true;
 			for (int i = 0; i < str.Length; ++i)
 			{
-				iffound = true;
+				notAllowed = true;
 				for (int j = 0; j < strAllowed.Length; ++j)
 				{
 					if(str[i].ToString() == strAllowed[j].ToString())
 					{
 						ret += str[i];
-						iffound = false;
+						notAllowed = false;
 						break;
 					}
 				}
-	        	if(iffound)
+	        	if(notAllowed)
 				{
 			        ret += '_';
 				}	        

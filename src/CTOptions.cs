@@ -29,7 +29,7 @@ public class CTOptions
 
     private Rect rectVolumeDraw = new Rect(0f, 0f, 128f, 64f);
 
-    private string test = string.Empty;
+    private string volumeText = string.Empty;
 
     private string[] strProfanity = new string[3];
 
@@ -256,25 +256,25 @@ public class CTOptions
         {
             if (i == 0)
             {
-                test = CTMain.PlayerInfo.VolumeSoundFX.ToString();
+                volumeText = CTMain.PlayerInfo.VolumeSoundFX.ToString();
                 // Volume 0..10 maps to a bar width of 0..128 pixels, e.g. 7 gives (int)(128 * 0.7)
                 // = 89; the source rect crops texVolume to that width.
                 rectVolumeDraw.width = (int)(128f * ((float)CTMain.PlayerInfo.VolumeSoundFX / 10f));
             }
             if (i == 1)
             {
-                test = CTMain.PlayerInfo.VolumeMusic.ToString();
+                volumeText = CTMain.PlayerInfo.VolumeMusic.ToString();
                 rectVolumeDraw.width = (int)(128f * ((float)CTMain.PlayerInfo.VolumeMusic / 10f));
             }
             if (i == 2)
             {
-                test = CTMain.PlayerInfo.VolumeVoice.ToString();
+                volumeText = CTMain.PlayerInfo.VolumeVoice.ToString();
                 rectVolumeDraw.width = (int)(128f * ((float)CTMain.PlayerInfo.VolumeVoice / 10f));
             }
             MenuEntry volumeEntry = menuOptions.MenuEntryList[i];
             vecVolumeNumber.y = volumeEntry.Position.y;
-            CTMain.CTHUD.DrawOutline(CTMain.Font36, test, vecVolumeNumber, CTHUD.cWhite, 1f);
-            CTMain.SpriteBatch.DrawString(CTMain.Font36, test, vecVolumeNumber, (i == menuOptions.CurrentSelection) ? CTHUD.cMaroon : CTHUD.cBlack);
+            CTMain.CTHUD.DrawOutline(CTMain.Font36, volumeText, vecVolumeNumber, CTHUD.cWhite, 1f);
+            CTMain.SpriteBatch.DrawString(CTMain.Font36, volumeText, vecVolumeNumber, (i == menuOptions.CurrentSelection) ? CTHUD.cMaroon : CTHUD.cBlack);
             // The bar sits 8 pixels above the number's baseline row; vecVolumeNumber.y is
             // rewritten from the entry every pass, so this shift does not accumulate.
             vecVolumeNumber.y -= 8f;

@@ -157,8 +157,8 @@ public class Campaign : MonoBehaviour
     /// </summary>
     public void LoadSPLevel(int i)
     {
-        int eye = Stage * LevelsPerStage + i;
-        string txt = LevelList[eye];
+        int levelIndex = Stage * LevelsPerStage + i;
+        string txt = LevelList[levelIndex];
         txt = Strip(txt);
         TextAsset sel = null;
 
@@ -213,7 +213,7 @@ public class Campaign : MonoBehaviour
         {
             LevelLoader.Instance.DropInLevel = sel;
             LevelLoader.Instance.LoadDropIn();
-            LevelLoader.SetCampaignLevelIndex(eye);
+            LevelLoader.SetCampaignLevelIndex(levelIndex);
         }
         else
         {
@@ -274,7 +274,7 @@ public class Campaign : MonoBehaviour
         return -1;
     }
 
-    private static string test = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890-+=_`,.?!@#$%^&*()'~<> :/";
+    private static string allowedChars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890-+=_`,.?!@#$%^&*()'~<> :/";
     /// <summary>
     /// Walks backward so removing a character does not shift the indexes still to be checked.
     /// </summary>
@@ -282,7 +282,7 @@ public class Campaign : MonoBehaviour
     {
         for (int i = str.Length - 1; i >= 0; i--)
         {
-            if (!test.Contains(str[i].ToString()))
+            if (!allowedChars.Contains(str[i].ToString()))
             {
                 str = str.Remove(i, 1);
             }

@@ -279,8 +279,8 @@ public class LevelLoader : MonoBehaviour
 		}
 
 		if (LevelCurrent.LevelStyle == LevelStyle.Storm) {
-			GameObject snow = Instantiate (LevelPrefabs.Instance.FXRainfall, new Vector3 (0, CamMobile.Height, 1), LevelPrefabs.Instance.FXLeaves.transform.rotation) as GameObject;
-			Grab (snow);
+			GameObject rain = Instantiate (LevelPrefabs.Instance.FXRainfall, new Vector3 (0, CamMobile.Height, 1), LevelPrefabs.Instance.FXLeaves.transform.rotation) as GameObject;
+			Grab (rain);
 			SoundManager.PlayLooped("rain", 0.25f, 1f);
 		}
 

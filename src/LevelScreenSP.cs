@@ -109,27 +109,27 @@ public class LevelScreenSP : MonoBehaviour {
     public void BeginDrag(){
     }
 
-	Vector3[] test = new Vector3[4];
+	Vector3[] panelCorners = new Vector3[4];
     public void EndDrag(){
 
 		if(ScrollComponent.velocity.x < -fWidth*SwipeThreshold && Campaign.Instance.Stage < 5){
 			int i = Campaign.Instance.Stage + 1;
-			StagePanels[i].GetWorldCorners(test);
+			StagePanels[i].GetWorldCorners(panelCorners);
 			Vector3 avg = Vector3.zero;
-			for(int k=0; k<test.Length; k++)
-				avg += test[k];
-			avg /= test.Length;
+			for(int k=0; k<panelCorners.Length; k++)
+				avg += panelCorners[k];
+			avg /= panelCorners.Length;
 
 			StartCoroutine(repositionAfterDrag(avg.x, i));
 			return;
 		}
 		if(ScrollComponent.velocity.x > fWidth*SwipeThreshold && Campaign.Instance.Stage > 0){
 			int i = Campaign.Instance.Stage - 1;
-			StagePanels[i].GetWorldCorners(test);
+			StagePanels[i].GetWorldCorners(panelCorners);
 			Vector3 avg = Vector3.zero;
-			for(int k=0; k<test.Length; k++)
-				avg += test[k];
-			avg /= test.Length;
+			for(int k=0; k<panelCorners.Length; k++)
+				avg += panelCorners[k];
+			avg /= panelCorners.Length;
 			
 			StartCoroutine(repositionAfterDrag(avg.x, i));
 			return;
@@ -138,11 +138,11 @@ public class LevelScreenSP : MonoBehaviour {
         if (Mathf.Abs(ScrollComponent.velocity.x) <= fWidth*SwipeThreshold)
         {
 			int i = Campaign.Instance.Stage;
-			StagePanels[i].GetWorldCorners(test);
+			StagePanels[i].GetWorldCorners(panelCorners);
 			Vector3 avg = Vector3.zero;
-			for(int k=0; k<test.Length; k++)
-				avg += test[k];
-			avg /= test.Length;
+			for(int k=0; k<panelCorners.Length; k++)
+				avg += panelCorners[k];
+			avg /= panelCorners.Length;
 
 			StartCoroutine(repositionAfterDrag(avg.x, i));
 			return;

@@ -74,7 +74,7 @@ public class CreateLevels : MonoBehaviour
     /// Whitelist for Strip: any character of a new level name that is not in this string is
     /// removed.
     /// </summary>
-    string test = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890-+=_`,.!@#$%^&()'~ ";
+    string allowedChars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890-+=_`,.!@#$%^&()'~ ";
 
     private void Start()
     {
@@ -446,7 +446,7 @@ public class CreateLevels : MonoBehaviour
         // be checked.
         for (int i = str.Length -1; i >= 0; i--)
         {
-            if (!test.Contains(str[i].ToString()))
+            if (!allowedChars.Contains(str[i].ToString()))
                 str = str.Remove(i, 1);
         }
 

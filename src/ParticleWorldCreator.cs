@@ -63,7 +63,7 @@ public class ParticleWorldCreator : MonoBehaviour
 
 	private ParticleWorld[] Children = null;
 
-	private bool test = false;
+	private bool anyChildAlive = false;
 
 	/// <summary>
 	/// Lets callers build the pieces before Unity would call Start; calling it more than once
@@ -205,17 +205,17 @@ public class ParticleWorldCreator : MonoBehaviour
 	/// </summary>
 	void Update()
 	{
-		test = false;
+		anyChildAlive = false;
 		for (int i = 0; i < this.NumberOfParticles; i++)
 		{
 			if (this.Children[i])
 			{
-				test = true;
+				anyChildAlive = true;
 				break;
 			}
 		}
 
-		if (!test) Destroy(this.gameObject);
+		if (!anyChildAlive) Destroy(this.gameObject);
 	}
 
 	public void Unparent()

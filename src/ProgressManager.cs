@@ -54,12 +54,12 @@ public class ProgressManager : MonoBehaviour
 		}
 
 		int j = 0;
-		string zero = "1";
+		string perfectMark = "1";
 		for (int i = 0; i < (Campaign.Instance.LevelList.Length * 2); i += 2)
 		{
 			// Convert.ToInt16 of the two-digit text.
 			iBestScore[j] = Convert.ToInt16(scores.Substring(i, 2));
-			bPerfectScore[j] = perfect.Substring(j, 1) == zero ? true : false;
+			bPerfectScore[j] = perfect.Substring(j, 1) == perfectMark ? true : false;
 			j++;
 		}
 	}

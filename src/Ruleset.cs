@@ -227,7 +227,7 @@ public class Ruleset {
 
     LevelObject testObj;
     bool bFirstRun;
-    int test;
+    int sawIndex;
 
     public static float BossHeightBomb = -448f;
     public static float BossHeightSaw = -96f;
@@ -553,10 +553,10 @@ public class Ruleset {
             }
 
             // The loop walks backwards so RemoveAt does not skip the element that follows.
-            for (test = Tracker_ListofSaws.Count - 1; test >= 0; test--) {
-                Buzzsaw bolo = (Buzzsaw)Tracker_ListofSaws[test];
-                if (bolo.Bloodied) {
-                    Tracker_ListofSaws.RemoveAt(test);
+            for (sawIndex = Tracker_ListofSaws.Count - 1; sawIndex >= 0; sawIndex--) {
+                Buzzsaw saw = (Buzzsaw)Tracker_ListofSaws[sawIndex];
+                if (saw.Bloodied) {
+                    Tracker_ListofSaws.RemoveAt(sawIndex);
                     CTMain.Audio.PlaySound(AudioManager.sndBeepGreat);
                 }
             }
@@ -1196,7 +1196,7 @@ public class Ruleset {
                 elevator.DoorL.Position += elevator.vecMove * 64f * Time.deltaTime *  CTMain.GT;
                 elevator.DoorR.Position -= elevator.vecMove * 64f * Time.deltaTime *  CTMain.GT;
 
-                // The doors snap shut at exactly 32 px so that the equality test below can hold.
+                // The doors snap shut at exactly 32 px so that the equality sawIndex below can hold.
                 if (Vector2.Distance(elevator.DoorL.Position, elevator.Position) <= 32f) {
                     elevator.DoorL.Position = elevator.Position - elevator.vec32;
                     elevator.DoorR.Position = elevator.Position + elevator.vec32;

@@ -17,7 +17,7 @@ public class SmokeEmitter : LevelObject
     public float TimerGlowFadeout = 0.5f;
 
     private float f;
-    private Vector2 test;
+    private Vector2 offsetFromEmitter;
 
     /// <summary>
     /// The emitter starts invisible, and Enabled stores the foreground flag.
@@ -47,12 +47,12 @@ public class SmokeEmitter : LevelObject
         }
         else
         {
-            test = Emitter.ePosition - p.Position;
+            offsetFromEmitter = Emitter.ePosition - p.Position;
             // Flipping x mirrors the angle, turning the glow the opposite way round from
             // Directional mode.
-            test.x *= -1;
+            offsetFromEmitter.x *= -1;
 
-            f = Mathf.Atan2(test.y, test.x);
+            f = Mathf.Atan2(offsetFromEmitter.y, offsetFromEmitter.x);
         }
         return f;
     }

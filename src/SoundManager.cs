@@ -12,8 +12,8 @@ public class SoundManager : MonoBehaviour {
 
 	public AudioClip[] AllSounds;
 	
-	AudioSource bStopFade;
-	static AudioSource bIsFading;
+	AudioSource sourceToStopFading;
+	static AudioSource fadingSource;
 	public float SoundVolume = 1;
 	
 	void Start(){
@@ -113,7 +113,7 @@ public class SoundManager : MonoBehaviour {
 	internal IEnumerator fade(AudioSource source, float time){
 		
 		// Only one fade is tracked at a time; a newer fade overwrites this field.
-		bIsFading = source;
+		fadingSource = source;
 		
 		float origVolume = source.volume;
 		
@@ -122,9 +122,9 @@ public class SoundManager : MonoBehaviour {
 			if (!source){
 				yield break;
 			}
-			else if (bStopFade == source){
-				bIsFading = null;
-				bStopFade = null;
+			else if (sourceToStopFading == source){
+				fadingSource = null;
+				sourceToStopFading = null;
 				yield break;
 			}
 			
@@ -133,7 +133,7 @@ public class SoundManager : MonoBehaviour {
 			yield return null;
 		}
 		
-		bIsFading = null;
+		fadingSource = null;
 		
 		// Set to zero explicitly because the loop ends before t/time reaches 1.
 		source.volume = 0;
@@ -141,8 +141,8 @@ public class SoundManager : MonoBehaviour {
 	}
 	
 	public static void StopFade(AudioSource source){
-		if (bIsFading){
-			Instance.bStopFade = source;
+		if (fadingSource){
+			Instance.sourceToStopFading = source;
 		}
 	}
 	

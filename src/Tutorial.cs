@@ -293,7 +293,7 @@ public class Tutorial : MonoBehaviour {
 		}
         if (iTut2 == 2 && Input.GetKeyDown(CTMain.PlayerOptions.KeyPreview)) {
 			ResetTimers ();
-			// Records the elevator height when preview is turned on. Line 247 uses it.
+			// Records the elevator height when preview is turned on. The elevator check below uses it.
 			timer3 = CTIngame.LevelCurrent.Elevator1.Position.y;
 			Nudge ();
         }

@@ -1049,15 +1049,15 @@ public class TutorialMobile : MonoBehaviour
         foreach (UnityEngine.UI.Button b in buttons)
         { b.interactable = true; }
 
-        string test = string.Empty;
+        string parsedMessage = string.Empty;
         do
         {
-            test = ParseMessage();
+            parsedMessage = ParseMessage();
             yield return null;
         }
-        while (string.IsNullOrEmpty(test));
+        while (string.IsNullOrEmpty(parsedMessage));
 
-        strHand = test;
+        strHand = parsedMessage;
 
         foreach (UnityEngine.UI.Button b in buttons)
         { b.interactable = false; }
@@ -1100,13 +1100,13 @@ public class TutorialMobile : MonoBehaviour
         while (isSlidingText) { yield return null; }
         button.interactable = true;
 
-        string test = string.Empty;
+        string parsedMessage = string.Empty;
         do
         {
-            test = ParseMessage();
+            parsedMessage = ParseMessage();
             yield return null;
         }
-        while (string.IsNullOrEmpty(test));
+        while (string.IsNullOrEmpty(parsedMessage));
 
         button.interactable = false;
 
