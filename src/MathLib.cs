@@ -6,8 +6,8 @@ using UnityRandom = UnityEngine.Random;
 
 public static class MathHelper
 {
-    public static float ToRadians(float f) { return 0.017453292f * f; }
-    public static float ToDegrees(float f) { return 57.29578f * f; }
+    public static float ToRadians(float f) { return Mathf.Deg2Rad * f; }
+    public static float ToDegrees(float f) { return Mathf.Rad2Deg * f; }
 }
 
 public static class Helper
