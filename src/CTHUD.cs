@@ -1521,12 +1521,12 @@ public class CTHUD : MonoBehaviour
                         if (CTIngame.LevelCurrent == null ||
                             (CTIngame.LevelCurrent != null && CTIngame.LevelCurrent.Name == strEmpty))
                         {
-                            (CTMain.CTMainMenu.menuCustomLevels as MenuSystem).Active = false;
-                            (CTMain.CTMainMenu.menuSpecialLevels as MenuSystem).Active = false;
-                            (CTMain.CTMainMenu.SPTrialMenu as MenuSystem).Active = false;
-                            (CTMain.CTMainMenu.SPCampaignMenu as MenuSystem).Active = false;
+                            CTMain.CTMainMenu.menuCustomLevels.Active = false;
+                            CTMain.CTMainMenu.menuSpecialLevels.Active = false;
+                            CTMain.CTMainMenu.SPTrialMenu.Active = false;
+                            CTMain.CTMainMenu.SPCampaignMenu.Active = false;
                             CTMain.GameState = GameState.MainMenu;
-                            (CTMain.CTMainMenu.MainMenu as MenuSystem).Active = true;
+                            CTMain.CTMainMenu.MainMenu.Active = true;
                         }
                         else
                         {

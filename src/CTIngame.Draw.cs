@@ -400,7 +400,7 @@ public partial class CTIngame
                 // The cast to Rect assumes every captured object has an AnimationCurrent; a
                 // captured object without one would throw here.
                 CTMain.SpriteBatch.Draw(CTMain.GetTexture(LevelCurrent.LevelStyle, lo.TextureID),
-                lo.Position + lo.InitOffsetDir * lo.InitOffsetAmount, (Rect)lo.AnimationCurrent.animationFrame, lo.Color,
+                lo.Position + lo.InitOffsetDir * lo.InitOffsetAmount, lo.AnimationCurrent.animationFrame, lo.Color,
                 lo.Rotation, lo.Origin, lo.Scale, lo.SpriteEffects, lo.DrawOrder);
 
             }
@@ -509,7 +509,7 @@ public partial class CTIngame
                     if (lo.AnimationCurrent != null)
                     {
                         CTMain.SpriteBatch.Draw(CTMain.GetTexture(LevelCurrent.LevelStyle, lo.TextureID),
-                        lo.ScreenPosition + lo.InitOffsetDir * lo.InitOffsetAmount, (Rect)lo.AnimationCurrent.animationFrame, (lo.Color * CTHUD.cWhiteA0) + (CTHUD.cOnlyAlpha * lo.Alpha),
+                        lo.ScreenPosition + lo.InitOffsetDir * lo.InitOffsetAmount, lo.AnimationCurrent.animationFrame, (lo.Color * CTHUD.cWhiteA0) + (CTHUD.cOnlyAlpha * lo.Alpha),
                         lo.Rotation, lo.Origin, lo.Scale, lo.SpriteEffects, lo.DrawOrder + lo.DrawOrderModifier);
                     }
                     else
@@ -561,7 +561,7 @@ public partial class CTIngame
                 AdjustTint(true, CTHUD.cWhite3, 1);
                 // Fire depth is sortParticleFX plus a per-fire modifier, so fires sort among the
                 // sortParticleFX particles.
-                CTMain.SpriteBatch.Draw(texFire, fire.Position, (Rect)fire.AnimationCurrent.animationFrame, CTHUD.cWhite,
+                CTMain.SpriteBatch.Draw(texFire, fire.Position, fire.AnimationCurrent.animationFrame, CTHUD.cWhite,
                     0f, fire.Origin, fire.Scale, SpriteEffects.None, sortParticleFX + fire.DrawOrderModifier);
             }
         }

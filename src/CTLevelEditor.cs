@@ -1850,9 +1850,8 @@ public class CTLevelEditor
 						// rotation 0 the angle is -90 degrees, which gives (0, -16), so the badge
 						// sits above the Button on screen.
 						float modAngle = lo.Rotation - MathHelper.ToRadians(90f);
-						shiftVector.x = (float)Mathf.Cos(modAngle); shiftVector.y = (float)Mathf.Sin(modAngle); shiftVector *= 16;
+						shiftVector.x = Mathf.Cos(modAngle); shiftVector.y = Mathf.Sin(modAngle); shiftVector *= 16;
 						
-						Button b12 = (Button)lo;
 						CTMain.SpriteBatch.Draw(texButtonLinkSelect, lo.Position + shiftVector, null, CTHUD.cWhite, 0f, CTIngame.vec64, 1f, SpriteEffects.None, 0.9f);
 					}
 				}

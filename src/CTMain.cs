@@ -802,12 +802,10 @@ public class CTMain : MonoBehaviour
 		PlayerBestPossible.Clear();
 		
 		print ("MAIN LOAD " + Time.realtimeSinceStartup);
-		LevelCollection Collection = new LevelCollection();
-		TextAsset asset = new TextAsset();
-		asset = (TextAsset)Resources.Load("Levels/fullCampaign");
+		TextAsset asset = (TextAsset)Resources.Load("Levels/fullCampaign");
 		XmlSerializer serializer = new XmlSerializer(typeof(LevelCollection));
 		StringReader reader = new StringReader(asset.text);
-		Collection = serializer.Deserialize(reader) as LevelCollection;
+		LevelCollection Collection = serializer.Deserialize(reader) as LevelCollection;
 		
 		foreach(Level lvl in Collection.Levels)
 		{
@@ -1079,12 +1077,10 @@ public class CTMain : MonoBehaviour
 		PlayerBestPossible.Clear();
 		
 		print ("MAIN LOAD " + Time.realtimeSinceStartup);
-		LevelCollection Collection = new LevelCollection();
-		TextAsset asset = new TextAsset();
-		asset = (TextAsset)Resources.Load("Levels/fullCampaign");
+		TextAsset asset = (TextAsset)Resources.Load("Levels/fullCampaign");
 		XmlSerializer serializer = new XmlSerializer(typeof(LevelCollection));
 		StringReader reader = new StringReader(asset.text);
-		Collection = serializer.Deserialize(reader) as LevelCollection;
+		LevelCollection Collection = serializer.Deserialize(reader) as LevelCollection;
 		
 		foreach(Level lvl in Collection.Levels)
 		{
@@ -1131,9 +1127,8 @@ public class CTMain : MonoBehaviour
 	{
 		object output = null;
 		
-		TextAsset asset = new TextAsset();
 		print ("Attempting to load: " + assetnameInResourcePath);
-		asset = (TextAsset)Resources.Load(assetnameInResourcePath);
+		TextAsset asset = (TextAsset)Resources.Load(assetnameInResourcePath);
 		
 		if(asset != null)
 		{

@@ -1217,7 +1217,7 @@ public class CTMainMenu
 			
 			// The main title is not drawn while any level list is sliding out over it.
 			if (!menuCustomLevels.TransitionOut && !menuSpecialLevels.TransitionOut && !SPTrialMenu.TransitionOut && !SPCampaignMenu.TransitionOut)
-				CTMain.SpriteBatch.Draw(CTMain.texTitleMain, (Vector2)vecMainTitlePos, null, CTHUD.cWhite, 0f, (Vector2)CTMain.texTitleMainOrigin, 1f, SpriteEffects.None, 1f);
+				CTMain.SpriteBatch.Draw(CTMain.texTitleMain, vecMainTitlePos, null, CTHUD.cWhite, 0f, CTMain.texTitleMainOrigin, 1f, SpriteEffects.None, 1f);
 		}
 		
 		// All progress messages are hidden first, and the active list's section below turns on the

@@ -52,7 +52,7 @@ public class DecalManager2 : MonoBehaviour
             // Pooled decals are hidden and parked far off screen until used.
             go.transform.position = new Vector3(-2048, -2048, 0);
             go.layer = 18;
-            SpriteRenderer sr = go.AddComponent<SpriteRenderer>() as SpriteRenderer;
+            SpriteRenderer sr = go.AddComponent<SpriteRenderer>();
             sr.material = DefaultDecalMaterial;
             sr.enabled = false;
             sr.sortingLayerName = "Decals";
@@ -68,7 +68,7 @@ public class DecalManager2 : MonoBehaviour
             GameObject go = new GameObject("Collider " + i);
             go.transform.position = new Vector3(-2048, -2048, 0);
             go.layer = 18;
-            SpriteRenderer sr = go.AddComponent<SpriteRenderer>() as SpriteRenderer;
+            SpriteRenderer sr = go.AddComponent<SpriteRenderer>();
             sr.material = DefaultDecalMaterial;
             sr.enabled = false;
             sr.sortingLayerName = "Decals";

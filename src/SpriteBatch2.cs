@@ -74,7 +74,7 @@ public class SpriteBatch2 : MonoBehaviour {
     
     void Update() {
         if (Input.GetButtonDown("Test")) {
-            Material[] mz = GameObject.FindObjectsOfType<Material>() as Material[];
+            Material[] mz = GameObject.FindObjectsOfType<Material>();
             print("Currently using " + mz.Length + " materials.");
         }
     }

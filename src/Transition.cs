@@ -478,8 +478,7 @@ public class Transition : MonoBehaviour
 		    
 		    try
 		    {
-		        TextAsset asset = new TextAsset();
-		        asset = (TextAsset)req.asset;
+		        TextAsset asset = (TextAsset)req.asset;
 		    
 		        if(asset != null)
 		        {
