@@ -380,8 +380,7 @@ public class Transition : MonoBehaviour
 					req = AssetStreamer.Instance.Assets.LoadAsset(levelPath + levelName);
 				}
 				
-				TextAsset asset = new TextAsset();
-				asset = (TextAsset)req;
+				TextAsset asset = (TextAsset)req;
 				
 				if(asset != null)
 				{
