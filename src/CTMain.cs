@@ -783,7 +783,15 @@ public class CTMain : MonoBehaviour
 		
 			if(lotw.isDone && string.IsNullOrEmpty(lotw.error))
 			{
-				CTMainMenu.LevelOfTheWeek = DeserializeFromText<Level>(lotw.text);
+				// A body that is not a level, such as a network's sign-in page, leaves no level of the week.
+				try
+				{
+					CTMainMenu.LevelOfTheWeek = DeserializeFromText<Level>(lotw.text);
+				}
+				catch
+				{
+					CTMainMenu.LevelOfTheWeek = null;
+				}
 			}
 		}
 		
@@ -1059,7 +1067,15 @@ public class CTMain : MonoBehaviour
 		
 			if(lotw.isDone && string.IsNullOrEmpty(lotw.error))
 			{
-				CTMainMenu.LevelOfTheWeek = DeserializeFromText<Level>(lotw.text);
+				// A body that is not a level, such as a network's sign-in page, leaves no level of the week.
+				try
+				{
+					CTMainMenu.LevelOfTheWeek = DeserializeFromText<Level>(lotw.text);
+				}
+				catch
+				{
+					CTMainMenu.LevelOfTheWeek = null;
+				}
 			}
 		}
 		

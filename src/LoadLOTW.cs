@@ -32,7 +32,17 @@ public class LoadLOTW : MenuAction {
             yield return null;
 
         if (www.isDone && string.IsNullOrEmpty(www.error))
-            level = CTMain.DeserializeFromText<Level>(www.text);
+        {
+            // A body that is not a level, such as a network's sign-in page, fails like no connection.
+            try
+            {
+                level = CTMain.DeserializeFromText<Level>(www.text);
+            }
+            catch
+            {
+                level = null;
+            }
+        }
 
         if (level != null)
             LevelLoader.LoadLevel(level);

@@ -1,5 +1,9 @@
 using System;
+using System.IO;
+using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -46,5 +50,37 @@ public class LevelOfTheWeekTests
 		Assert.Equal(GameState.MainMenu, CTMain.GameState);
 		Assert.Null(CTMainMenu.LevelOfTheWeek);
 		Assert.DoesNotContain(CTMain.CTMainMenu.MainMenu.MenuEntryList, e => e.Text == "Level of the Week");
+	}
+
+	[Fact]
+	public void AHostAnsweringWithASignInPageLeavesNoLevelOfTheWeek() { Isolated.Run(SignInPage); }
+
+	static void SignInPage()
+	{
+		TcpListener host = new TcpListener(IPAddress.Loopback, new Uri(Environment.GetEnvironmentVariable("HTTP_PROXY")).Port);
+		host.Start();
+		Task.Run(() =>
+		{
+			using (TcpClient client = host.AcceptTcpClient())
+			using (NetworkStream stream = client.GetStream())
+			{
+				StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+				while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+				string body = "<html><body>Sign in to use this network</body></html>";
+				stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/html\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body));
+			}
+		});
+		try
+		{
+			Play.Start(Play.ToMainMenu);
+		}
+		finally
+		{
+			host.Stop();
+		}
+
+		Assert.Equal(GameState.MainMenu, CTMain.GameState);
+		Assert.Null(CTMainMenu.LevelOfTheWeek);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 }
