@@ -1432,6 +1432,7 @@ public class CTMain : MonoBehaviour
 		char[] cArr = " ".ToCharArray();
 		char c = cArr[0];
 		
+		strLevelNameTransition = new string[1];
 		for(int i = 0; i < str.Length; i++)
 		{
 			outstr += str[i];
@@ -1473,7 +1474,7 @@ public class CTMain : MonoBehaviour
 		for(int i = 0; i < strLevelNameTransition.Length; i++)
 		{
 			vecLevelNameTransition[i] = new Vector2(CTMain.SCREENAREA.center.x - font.MeasureString(strLevelNameTransition[i]).x / 2f, levelY);
-			levelY += 16f;
+			levelY += font.MeasureString(strLevelNameTransition[i]).y + 16f;
 		}
 	}
 		
