@@ -475,7 +475,7 @@ public class Achievement2 : MonoBehaviour
 
 	IEnumerator routine12()
 	{
-		// Counts the perfect scores of the current stage. 
+		// Counts the perfect scores of the first stage. 
 		if (!ProgressManager.Instance	|| !Campaign.Instance	|| null == ProgressManager.Instance.bPerfectScore)
 			yield break;
 		

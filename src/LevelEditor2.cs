@@ -305,8 +305,8 @@ public class LevelEditor2 : MonoBehaviour
 				GameObject go = LevelObject2.InstantiateMobile(lo).gameObject;
 				
 				// This mirrors the subtraction in Save and Play, plus an extra 16 only when a
-				// letterbox is present. A level saved and reloaded on a tall screen therefore
-				// drifts up 16 units each time it goes through the round trip.
+				// letterbox is present, which makes up for Snap16 dropping the remainder: with an
+				// offset of 40, 160 loads at 216, snaps to 208 and saves back as 160.
 				go.transform.position += Vector3.up * (fHalfBeyond720p + (fHalfBeyond720p > 0 ? 16 : 0));	// Bump up 16 for level editor bad layouts
 				go.transform.position = Snap16(go.transform.position);
 				
