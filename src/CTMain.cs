@@ -783,15 +783,7 @@ public class CTMain : MonoBehaviour
 		
 			if(lotw.isDone && string.IsNullOrEmpty(lotw.error))
 			{
-				// A body that is not a level, such as a network's sign-in page, leaves no level of the week.
-				try
-				{
-					CTMainMenu.LevelOfTheWeek = DeserializeFromText<Level>(lotw.text);
-				}
-				catch
-				{
-					CTMainMenu.LevelOfTheWeek = null;
-				}
+				CTMainMenu.LevelOfTheWeek = DeserializeFromText<Level>(lotw.text);
 			}
 		}
 		
@@ -1067,15 +1059,7 @@ public class CTMain : MonoBehaviour
 		
 			if(lotw.isDone && string.IsNullOrEmpty(lotw.error))
 			{
-				// A body that is not a level, such as a network's sign-in page, leaves no level of the week.
-				try
-				{
-					CTMainMenu.LevelOfTheWeek = DeserializeFromText<Level>(lotw.text);
-				}
-				catch
-				{
-					CTMainMenu.LevelOfTheWeek = null;
-				}
+				CTMainMenu.LevelOfTheWeek = DeserializeFromText<Level>(lotw.text);
 			}
 		}
 		
@@ -1171,7 +1155,14 @@ public class CTMain : MonoBehaviour
 		XmlReaderSettings settings = new XmlReaderSettings();
 		settings.ProhibitDtd = true;
 		settings.XmlResolver = null;
-		output = serializer.Deserialize(XmlReader.Create(reader, settings));
+		// Text that is not a T, such as a network's sign-in page, reads as null, which callers take as a failed load.
+		try
+		{
+			output = serializer.Deserialize(XmlReader.Create(reader, settings));
+		}
+		catch
+		{
+		}
 		
 		return (T)output;
 	}

@@ -32,17 +32,7 @@ public class LoadLOTW : MenuAction {
             yield return null;
 
         if (www.isDone && string.IsNullOrEmpty(www.error))
-        {
-            // A body that is not a level, such as a network's sign-in page, fails like no connection.
-            try
-            {
-                level = CTMain.DeserializeFromText<Level>(www.text);
-            }
-            catch
-            {
-                level = null;
-            }
-        }
+            level = CTMain.DeserializeFromText<Level>(www.text);
 
         if (level != null)
             LevelLoader.LoadLevel(level);
